@@ -1,0 +1,5 @@
+public enum AbTestNames
+{
+    Test13 = 13,
+    Test14 = 14,
+}

@@ -1,0 +1,5 @@
+public enum ActionTarget
+{
+    Gem,
+    Tile
+}

@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// Перчислитель бустеров
+/// </summary>
+[Serializable]
+public enum Busters
+{
+    Lock,
+    BMulticolor,
+    BBum,
+    BBlini,
+    BPanda
+}

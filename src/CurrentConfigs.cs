@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+public class CurrentConfigs : MonoBehaviour {
+
+    private void Start()
+    {
+    }
+    void Update () {
+		
+	}
+
+
+}

@@ -1,0 +1,4 @@
+public enum EventTypeReward
+{
+    location, daily, sticker, market
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Тип падения воды
+/// </summary>
+public enum FallType
+{
+    First,
+    Second,
+    Third
+}

@@ -1,0 +1,9 @@
+using SelriRex;
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour; it has no behaviour to keep.
+/// </summary>
+public class FbControllerTests : MonoBehaviour {
+
+}

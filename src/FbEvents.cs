@@ -1,0 +1,12 @@
+/// <summary>
+/// события связанные с фейсбуком
+/// </summary>
+public enum FbEvents
+{
+    FbAvatarUpdate,
+    FbAvatarUpdateInvite,
+    FbLogIn,
+    FbLogInWithState,
+    FbLogOut,
+    ApprovedLife
+}

@@ -1,0 +1,8 @@
+public enum GameTypes
+{
+    None,
+    ByReceptTime,
+    ByReceptTurn,
+    ByAIRecipeAI,
+    ByAIChallange
+}

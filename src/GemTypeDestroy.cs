@@ -1,0 +1,10 @@
+/// <summary>
+/// Тип уничтожения гема
+/// </summary>
+public enum GemTypeDestroy
+{
+    Base,
+    Line,
+    MultiColor,
+    AutoDestroy
+}

@@ -1,0 +1,4 @@
+public interface IButton
+{
+    void Clicked();
+}

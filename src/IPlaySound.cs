@@ -1,0 +1,7 @@
+/// <summary>
+/// Игрет звук
+/// </summary>
+public interface IPlaySound
+{
+    void PlaySound();
+}

@@ -1,0 +1,4 @@
+public interface IReciveRequestItem
+{
+    void ProccesItem(UIWindowMailBox.SocialRequestsView fitem);
+}

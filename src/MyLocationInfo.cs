@@ -1,0 +1,10 @@
+using System;
+
+// Информация о координаью
+[Serializable]
+public struct MyLocationInfo
+{
+    // Координаты
+    public float latitude;
+    public float longitude;
+}

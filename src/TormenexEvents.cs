@@ -1,0 +1,7 @@
+public enum TormenexEvents
+{
+    AnswerFromPromoServer,
+    AnswerFromTimeServer,
+    LoadingSceneProgress,
+    UpdateLanguage
+}

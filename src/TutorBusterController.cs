@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class TutorBusterController : MonoBehaviour
+{
+    /// <summary>
+    /// None means the controller announces no booster.
+    /// </summary>
+    public Busters BusterId;
+
+    void Start()
+    {
+        if (BusterId != Busters.None)
+        {
+            // Announced on Start so the menu enables only this booster for the tutorial.
+            Messenger.Broadcast(GameEvents.BusteEnableForTutorial.ToString(), BusterId);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// Cloud save window. Save hands the work to CloudSaveLoadController, and the window keeps no
+/// state.
+/// </summary>
+public class UIWindowCloud : SimpleWindow
+{
+    #region public
+
+    public void Save()
+    {
+        CloudSaveLoadController.Instance.Save();
+    }
+
+    public void Load()
+    {
+    }
+
+    #endregion
+}

@@ -1,0 +1,46 @@
+using DarkTonic.MasterAudio;
+using Match3Core.ECS.Game.Stuff;
+using Match3Core.GameAnalytic;
+using UnityEngine;
+
+public class UIWindowNeedHearts : SimpleWindow
+{
+    public GameObject IsNotLogin;
+    public GameObject IsLogin;
+
+    public WindowNames VkWindowNameOpen;
+    public WindowNames FbWindowNameOpen;
+
+    protected override void Init()
+    {
+        base.Init();
+        // A login event can arrive while the window is hidden; AskFriendsForHp ignores it unless
+        // the window is active.
+        Messenger.AddListener( SelriRex.VkEvents.VKLogIn.ToString(), AskFriendsForHp );
+    }
+
+    protected override void Destroyed()
+    {
+        Messenger.RemoveListener( SelriRex.VkEvents.VKLogIn.ToString(), AskFriendsForHp );
+    }
+
+    protected override void CutsomActivate()
+    {
+        base.CutsomActivate();
+        // The logged-in view is always shown on activation.
+        SetView( true );
+    }
+
+    void SetView(bool state)
+    {
+        NGUITools.SetActive( IsLogin, state);
+        NGUITools.SetActive( IsNotLogin, !state);
+    }
+
+    public void AskFriendsForHp()
+    {
+        if ( !IsActive )
+            return;
+
+    }
+}
