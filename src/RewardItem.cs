@@ -16,12 +16,12 @@ public class RewardItem {
     public RewardItem() {
     }
 
-    public RewardItem(Skills s, int c) {
+    public RewardItem(Skills s, int c = 1) {
         Skill = s;
         CountSkills = c;
     }
 
-    public RewardItem(Busters b, int c) {
+    public RewardItem(Busters b, int c = 1) {
         Buster = b;
         CountBusters = c;
     }
@@ -66,10 +66,10 @@ public class RewardItem {
     }
 
     /// <summary>
-    /// Health is checked first here, and only the Status and Money kinds have a name.
+    /// Health is checked first here, and only the Life and Money kinds have a name.
     /// </summary>
     public string GetNamesForChests() {
-        if (CountHealth > 0 && Health==Healths.Status)
+        if (CountHealth > 0 && Health==Healths.Life)
         {
             return "Life Status_ Full";
         }

@@ -125,7 +125,7 @@ public class SimpleWindow : MonoBehaviour
     {
         // With WindowName set, the enum name wins over any string set earlier; with Unknow, the
         // string is used as given.
-        if (WindowName != WindowNames.Unknow)
+        if (WindowName != WindowNames.None)
         {
             if (WindowNameString != WindowName.ToString())
             {

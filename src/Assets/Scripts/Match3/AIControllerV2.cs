@@ -276,7 +276,7 @@ namespace Assets.Scripts.Match3
 						Debug.LogWarning("loose");
 						yield break;
 					}
-					case GameState.WaitingStepPlayer1:
+					case GameState.CanMove:
                     {
 						var gc = GameLoader.Instance.CurGC;
 						yield return StartCoroutine(SimulateSingleMove(gc, _iterations, Players.Player1, CurrentAlgo));

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Match3
             }
 
             // A robot player in ByAIRecipeAI games never spawns thieves.
-            if (gc.CurPlayer == Players.Robot && gc.CurLevelSettings.TypeGame == GameTypes.ByAIRecipeAI)
+            if (gc.CurPlayer == Players.Player2 && gc.CurLevelSettings.TypeGame == GameTypes.ByAIRecipeAI)
             {
                 return false;
             }

@@ -224,7 +224,7 @@ namespace Assets.Scripts.Match3
         /// Each printed line holds one value of the first index, so the printed rows follow the
         /// array's first dimension.
         /// </summary>
-        public static string BoardToString(Gem[,] bg,PrintType t)
+        public static string BoardToString(this Gem[,] bg,PrintType t)
         {
             int width = bg.GetLength(0);
             int heigth = bg.GetLength(1);

@@ -450,7 +450,7 @@ namespace Assets.Scripts.Match3
             List<Gem> secondClear = new List<Gem>();
             // The centre keeps any score it already has. Only an unscored centre gets the bomb
             // score.
-            if (bg[x, y].ScoreForDestoy == DestroyScoreType.Nothing) {
+            if (bg[x, y].ScoreForDestoy == 0) {
                 bg[x, y].ScoreForDestoy = _gc.GetScoreForDestroy(DestroyScoreType.Diamond);
             }
 
@@ -487,7 +487,7 @@ namespace Assets.Scripts.Match3
                 false);
             List<Gem> secondClear = new List<Gem>();
           
-            if (bg[x, y].ScoreForDestoy == DestroyScoreType.Nothing) {
+            if (bg[x, y].ScoreForDestoy == 0) {
                 bg[x, y].ScoreForDestoy = _gc.GetScoreForDestroy(DestroyScoreType.Diamond);
             }
             
@@ -763,7 +763,7 @@ namespace Assets.Scripts.Match3
                 x, y, search, false, deep, false,
                 GemColor.NoColor, null, false, !maySelf);
             List<Gem> secondClear = new List<Gem>();
-            if (bg[x, y].ScoreForDestoy == DestroyScoreType.Nothing) {
+            if (bg[x, y].ScoreForDestoy == 0) {
                 bg[x, y].ScoreForDestoy = _gc.GetScoreForDestroy(DestroyScoreType.LineDestoy);
             }
             foreach (Gem g in minusScore) {

@@ -143,7 +143,7 @@ namespace Assets.Scripts.Match3
         {
             foreach (var gem in gems)
             {
-                _bd.DestroyUsableNeighbors(boardGems, gem.X, gem.Y);
+                _bd.DestroyUsableNeighbors(boardGems, gem.X, gem.Y, 0);
             }
         }
 
@@ -1031,7 +1031,7 @@ namespace Assets.Scripts.Match3
             for (var index = 0; index < gemsSelected.Length; index++)
             {
                 var gem = gemsSelected[index];
-                gem.GType = EcRandom.Range(0, 2) == 0 ? GemTypes.Vertical : GemTypes.Horizontal;
+                gem.GType = EcRandom.Range(0, 2) == 0 ? GemTypes.Col : GemTypes.Row;
                 // The score is set only so the visual can show it, and it is cleared right after.
                 gem.ScoreForDestoy = _gc.GetScoreForDestroy(DestroyScoreType.BonusEnd);
                 //Run generator for gem

@@ -550,7 +550,7 @@ public static class BoardSearch
                 if (possibleTypes != null && possibleTypes.Contains(tmp.GType) == false)
                     continue;
 
-                if (returnNothing == false && bg[itemX, itemY].GType == GemTypes.NothingGemtype)
+                if (returnNothing == false && bg[itemX, itemY].GType == GemTypes.Nothing)
                     continue;
 
                 if (tmp.IsIndestructible())

@@ -137,7 +137,7 @@ namespace Assets.Scripts.Match3 {
             // Only the host updates the score and broadcasts the change; on other players any
             // assignment is silently dropped.
             set {
-                if (GameLoader.Instance.CurGC.CurPlayer == PlayerEnum.Host) {
+                if (GameLoader.Instance.CurGC.CurPlayer == Players.Player1) {
                     _curScore = value;
                     Messenger.Broadcast(GameEvents.ChangeScore.ToString(), _curScore);
                 }
@@ -308,7 +308,7 @@ namespace Assets.Scripts.Match3 {
                 mono.SetDebugView(false);
             }
             foreach (var index in list) {
-                _visualBoardGems[index / 10000, index % 10000].SetDebugView();
+                _visualBoardGems[index / 10000, index % 10000].SetDebugView(true);
             }
         }
 
@@ -594,7 +594,7 @@ namespace Assets.Scripts.Match3 {
         /// <summary>
         /// Turns one logic gem's destruction into queued animations. A positive DestroyTime first
         /// adds a pause of one tenth of that value, then resets it to zero so the pause is added
-        /// only once. Gems on ice only crack the ice and return. Gems whose type is not CommonTwo
+        /// only once. Gems on ice only crack the ice and return. Gems whose cell is not emptied (Nothing)
         /// are treated as becoming a special piece.
         /// </summary>
         public void DestroyGem(Gem gem, Tile tile) {
@@ -609,7 +609,7 @@ namespace Assets.Scripts.Match3 {
                 return;
             }
 
-            if (gem.GType == GemTypes.CommonTwo) {
+            if (gem.GType == GemTypes.Nothing) {
                 switch (gem.TypeOnDestroy) {
                     case GemTypes.Col:
                         // A combined swap of two special gems must be played only once, from the

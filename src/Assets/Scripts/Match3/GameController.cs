@@ -120,7 +120,7 @@ namespace Assets.Scripts.Match3
         public bool UserSkillOnLevel = false;
 
         public LoosesTypes Ltype { get { return _ltype; } set { _ltype = value; } }
-        private LoosesTypes _ltype = LoosesTypes.NoLoose;
+        private LoosesTypes _ltype = LoosesTypes.None;
 
         public Queue<Gem> ToSpwanQueue = new Queue<Gem>();
         public static System.Collections.Generic.List<Gem> CreatedGems = new List<Gem>();
@@ -297,7 +297,7 @@ namespace Assets.Scripts.Match3
             for (int i = 0; i < 3; i++)
             {
                 Busters bType = (Busters)(int)Eprefs.GetInt("BusterSlot_" + i);
-                if (bType == Busters.NoBuster)
+                if (bType == Busters.Lock)
                     continue;
 
                 var count = Eprefs.GetInt("Buster_" + bType);
@@ -443,7 +443,7 @@ namespace Assets.Scripts.Match3
         public CodeStage.AntiCheat.ObscuredTypes.ObscuredInt GetScoreForDestroy(DestroyScoreType gemType)
         {
             int score = 0;
-            if (gemType == DestroyScoreType.NoType || gemType == DestroyScoreType.MultiColar || gemType == DestroyScoreType.MultiColarBase ||
+            if (gemType == DestroyScoreType.LineDestoy || gemType == DestroyScoreType.MultiColar || gemType == DestroyScoreType.MultiColarBase ||
                 gemType == DestroyScoreType.Pon4ik || gemType == DestroyScoreType.PonchikDouble || gemType == DestroyScoreType.Chocolate ||
                 gemType == DestroyScoreType.ChocolateDouble || gemType == DestroyScoreType.BonusEnd || gemType == DestroyScoreType.BlockChest ||
                 gemType ==DestroyScoreType.DiamondBomb)
@@ -954,7 +954,7 @@ namespace Assets.Scripts.Match3
 
         public bool RegisterGemForRecipe(Gem gem, out string spname)//регистрация взрыва фигуры - используется для анимации счётчика рецепта, происходит только с обычными фигурками, не типами +
         {
-            return RecipeHelper.CheckInRecipe(CurPlayer == Players.Player1 ? FirstRecipe : SecondRecipe, gem, out spname);
+            return RecipeHelper.CheckInRecipe(CurPlayer == Players.Player1 ? FirstRecipe : SecondRecipe, gem, out spname, true);
         }
         public bool CheckGemHunny(Gem gem,out Tile outTile)//регистрация взрыва фигуры - используется для анимации счётчика рецепта, используется только для фигурко на хани
         {

@@ -194,7 +194,7 @@ namespace Assets.Scripts.Match3
 		{
 			// Idle time only accumulates while playing, idle and with helpers not disabled;
 			// reaching the cooldown shows a hint and restarts the count.
-			if (GameIsStart && CurGC.CurGameState == GameState.Idle && !_turnHelpers)
+			if (GameIsStart && CurGC.CurGameState == GameState.CanMove && !_turnHelpers)
 			{
 				_timeWithPlayerIdle += Time.deltaTime;
 				if (BoardVisualController.Instance.GemsHelpCooldown <= _timeWithPlayerIdle)
@@ -392,7 +392,7 @@ namespace Assets.Scripts.Match3
 					for (int i = 0; i < 3; i++)
 					{
 						Busters slot = (Busters)(int)Eprefs.GetInt("BusterSlot_" + i);
-						if (slot == Busters.None)
+						if (slot == Busters.Lock)
 						{
 							continue;
 						}

@@ -436,7 +436,7 @@ namespace Assets.Scripts.Match3
             // only if it is larger. Example: 100, then 50, leaves 100; then 0 leaves 0.
             set
             {
-                if (GType == GemTypes.Chest && value != 0)
+                if (GType == GemTypes.BlockChest && value != 0)
                     return;
 
                 if (value == 0 || value > _scoreForDestoy)

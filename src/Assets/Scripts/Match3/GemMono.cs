@@ -205,11 +205,16 @@ namespace Assets.Scripts.Match3
             currentfruitNum = -1;
         }
 
+        void PlayAnimation()
+        {
+            StopAllAnimation();
+        }
+
         void ChangeGameStateLogic(GameState gameState)
         {
             // Leaving the Loop state kills the hint and last-move sequences. Their OnKill
             // callbacks reset the visuals.
-            if (gameState != GameState.Loop)
+            if (gameState != GameState.CanMove)
             {
                 StopAllAnimation();
             }
@@ -342,7 +347,7 @@ namespace Assets.Scripts.Match3
                 return;
             }
 
-            act typeul = TypeEcDict[type];
+            act typeul = (act)TypeEcDict[type];
             switch (typeul)
             {
                 case act.EcActionTweenMover:

@@ -59,8 +59,8 @@ namespace Assets.Scripts.Match3
         };
 
         /// <summary>
-        /// Daily base rewards, one entry per position; the one-argument RewardItem form leaves the
-        /// amount to its default.
+        /// Daily base rewards, one entry per position; the one-argument RewardItem form gives an
+        /// amount of one.
         /// </summary>
         public static List<RewardItem> DailyBaseRewardsList = new List<RewardItem>
         {

@@ -1,0 +1,225 @@
+// Stand-in for DOTween (tween engine): DOTween's static entry points, DOVirtual, and the settings/control extension methods.
+using System;
+using System.Linq;
+using DG.Tweening.Core;
+using DG.Tweening.Plugins.Options;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+        public static Ease defaultEaseType = Ease.OutQuad;
+        /// <summary>
+        /// Engine.BusyCheck counts a playing tween as "still animating" unless it loops forever or its whole
+        /// run (delay and loops included) is longer than this many seconds: those are ambient pulses.
+        /// </summary>
+        public static float BusyHorizon = 60f;
+
+        public static Sequence Sequence()
+        {
+            var s = new Sequence();
+            TweenManager.Register(s);
+            return s;
+        }
+
+        public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return new TweenerCore<float, float, FloatOptions>(getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, (a, b) => a + b);
+        }
+        public static TweenerCore<int, int, NoOptions> To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
+        {
+            return new TweenerCore<int, int, NoOptions>(getter, setter, endValue, duration, (a, b, p) => (int)Math.Round(a + (b - a) * p), (a, b) => a + b);
+        }
+        public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+        {
+            return new TweenerCore<Vector3, Vector3, VectorOptions>(getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, (a, b) => a + b);
+        }
+        public static TweenerCore<Vector2, Vector2, VectorOptions> To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
+        {
+            return new TweenerCore<Vector2, Vector2, VectorOptions>(getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, (a, b) => a + b);
+        }
+        public static TweenerCore<Color, Color, ColorOptions> To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
+        {
+            return new TweenerCore<Color, Color, ColorOptions>(getter, setter, endValue, duration,
+                (a, b, p) => new Color(a.r + (b.r - a.r) * p, a.g + (b.g - a.g) * p, a.b + (b.b - a.b) * p, a.a + (b.a - a.a) * p),
+                (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a));
+        }
+
+        /// <summary>Kills the tweens whose target or id is the given object; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            int n = 0;
+            foreach (var t in TweenManager.tweens.ToArray())
+                if (t.active && t.sequenceParent == null && Matches(t, targetOrId)) { t.KillInternal(complete); n++; }
+            return n;
+        }
+        public static int KillAll(bool complete = false)
+        {
+            var all = TweenManager.tweens.Where(t => t.sequenceParent == null).ToArray();
+            foreach (var t in all) t.KillInternal(complete);
+            return all.Length;
+        }
+        public static int Complete(object targetOrId, bool withCallbacks = false)
+        {
+            int n = 0;
+            foreach (var t in TweenManager.tweens.ToArray())
+                if (t.active && t.sequenceParent == null && Matches(t, targetOrId) && !t.isComplete) { t.Complete(); n++; }
+            return n;
+        }
+        public static int CompleteAll(bool withCallbacks = false)
+        {
+            int n = 0;
+            foreach (var t in TweenManager.tweens.ToArray())
+                if (t.active && t.sequenceParent == null && !t.isComplete) { t.Complete(); n++; }
+            return n;
+        }
+        public static int Pause(object targetOrId) { return Each(targetOrId, t => t.Pause()); }
+        public static int Play(object targetOrId) { return Each(targetOrId, t => t.Play()); }
+        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
+        {
+            return TweenManager.tweens.Any(t => t.active && t.sequenceParent == null && Matches(t, targetOrId) && (!alsoCheckIfIsPlaying || t.isPlaying));
+        }
+        public static int TotalPlayingTweens() { TweenManager.CheckReset(); return TweenManager.tweens.Count(t => t.active && t.isPlaying && t.sequenceParent == null); }
+        /// <summary>Drops every tween without callbacks (a fresh player).</summary>
+        public static void Clear(bool destroy = false)
+        {
+            foreach (var t in TweenManager.tweens) t.active = false;
+            TweenManager.tweens.Clear();
+        }
+
+        /// <summary>What Engine.BusyCheck asks: is a tween of finite length still playing?</summary>
+        public static bool AnimatesSomething()
+        {
+            TweenManager.CheckReset();
+            foreach (var t in TweenManager.tweens)
+            {
+                if (!t.active || !t.isPlaying || t.sequenceParent != null || t.loops < 0) continue;
+                if (t.delay + t.FullDuration <= BusyHorizon) return true;
+            }
+            return false;
+        }
+
+        private static bool Matches(Tween t, object o) { return o != null && (Equals(t.target, o) || Equals(t.id, o)); }
+        private static int Each(object o, Action<Tween> a)
+        {
+            int n = 0;
+            foreach (var t in TweenManager.tweens.ToArray())
+                if (t.active && t.sequenceParent == null && Matches(t, o)) { a(t); n++; }
+            return n;
+        }
+    }
+
+    public static class DOVirtual
+    {
+        /// <summary>Tweens a virtual float and hands each value to the callback.</summary>
+        public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
+        {
+            float value = from;
+            var t = DOTween.To(() => value, x => { value = x; onVirtualUpdate?.Invoke(x); }, to, duration);
+            return t;
+        }
+        /// <summary>Calls the callback after the delay (by default regardless of Time.timeScale).</summary>
+        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
+        {
+            var s = DOTween.Sequence();
+            s.DoAppendInterval(delay);
+            s.onStepComplete = callback;
+            s.isIndependentUpdate = ignoreTimeScale;
+            return s;
+        }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
+        public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
+        public static T SetTarget<T>(this T t, object target) where T : Tween { if (t != null) t.target = target; return t; }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween { return SetLoops(t, loops, t == null ? LoopType.Restart : t.loopType); }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            if (t == null || t.started) return t;
+            t.loops = loops < 0 ? (t.sequenceParent != null ? 1 : -1) : loops == 0 ? 1 : loops;
+            t.loopType = loopType;
+            return t;
+        }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.easeType = ease; return t; }
+        public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null && !t.started) t.delay = delay; return t; }
+        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { if (t != null && !t.started) t.isRelative = isRelative; return t; }
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.isIndependentUpdate = isIndependentUpdate; return t; }
+        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween { if (t != null) t.isIndependentUpdate = isIndependentUpdate; return t; }
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
+        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPlay = action; return t; }
+        public static T OnPause<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPause = action; return t; }
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
+        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStepComplete = action; return t; }
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
+
+        public static Sequence Append(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoAppend(t); return s; }
+        public static Sequence Join(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoJoin(t); return s; }
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { if (s != null && s.CanAdd(t)) s.DoInsert(atPosition, t); return s; }
+        public static Sequence Prepend(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoPrepend(t); return s; }
+        public static Sequence AppendInterval(this Sequence s, float interval) { if (s != null && !s.started) s.DoAppendInterval(interval); return s; }
+        public static Sequence PrependInterval(this Sequence s, float interval) { if (s != null && !s.started) s.DoPrependInterval(interval); return s; }
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { if (s != null && !s.started) s.AddCallback(callback, s.Duration); return s; }
+        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) { if (s != null && !s.started) s.AddCallback(callback, atPosition); return s; }
+        public static Sequence PrependCallback(this Sequence s, TweenCallback callback) { if (s != null && !s.started) s.AddCallback(callback, 0); return s; }
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Kills the tween (optionally completing it first). Nested tweens are controlled by their Sequence.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t == null || !t.active) return;
+            if (t.sequenceParent != null) { Debug.LogWarning("DOTween: a tween nested in a Sequence can't be killed on its own"); return; }
+            t.KillInternal(complete);
+        }
+        public static void Complete(this Tween t)
+        {
+            if (t == null || !t.active || t.sequenceParent != null) return;
+            if (!t.isComplete) t.Goto(t.loops < 0 ? t.Duration : t.FullDuration);
+            if (!t.active) return;
+            if (t.autoKill) t.KillInternal(false);
+            else if (t.isPlaying) { t.isPlaying = false; t.onPause?.Invoke(); }
+        }
+        public static T Play<T>(this T t) where T : Tween
+        {
+            if (t == null || !t.active || t.sequenceParent != null) return t;
+            if (!t.isPlaying && !t.isComplete) { t.isPlaying = true; t.onPlay?.Invoke(); }
+            return t;
+        }
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t == null || !t.active || t.sequenceParent != null) return t;
+            if (t.isPlaying) { t.isPlaying = false; t.onPause?.Invoke(); }
+            return t;
+        }
+        public static void TogglePause(this Tween t) { if (t != null && t.isPlaying) t.Pause(); else t.Play(); }
+        /// <summary>Back to the start (values included) and playing again.</summary>
+        public static void Restart(this Tween t, bool includeDelay = true)
+        {
+            if (t == null || !t.active || t.sequenceParent != null) return;
+            Rewind(t, includeDelay);
+            t.isPlaying = true;
+            t.onPlay?.Invoke();
+        }
+        public static void Rewind(this Tween t, bool includeDelay = true)
+        {
+            if (t == null || !t.active || t.sequenceParent != null) return;
+            if (t.started) t.Goto(0, true);
+            t.elapsed = 0;
+            t.lastLoop = 0;
+            t.lastApplied = -1;
+            t.isComplete = false;
+            if (includeDelay) t.elapsedDelay = 0;
+            t.isPlaying = false;
+        }
+        public static bool IsActive(this Tween t) { return t != null && t.active; }
+        public static bool IsPlaying(this Tween t) { return t != null && t.active && t.isPlaying; }
+        public static bool IsComplete(this Tween t) { return t != null && t.active && t.isComplete; }
+        public static float Duration(this Tween t, bool includeLoops = true) { return t == null ? 0 : includeLoops ? t.FullDuration : t.Duration; }
+        public static float Elapsed(this Tween t, bool includeLoops = true) { return t == null ? 0 : t.elapsed; }
+    }
+}

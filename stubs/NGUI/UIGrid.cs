@@ -1,0 +1,59 @@
+// Stand-in for NGUI (UI toolkit): UIGrid, which lays out its children in cells, in their order under the grid.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+    public enum Arrangement { Horizontal, Vertical }
+
+    /// <summary>Horizontal fills rows left to right, then goes down; Vertical fills columns top to bottom, then goes right.</summary>
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    /// <summary>Cells per row (per column when vertical); 0 puts every child on one line.</summary>
+    public int maxPerLine;
+    /// <summary>Inactive children take no cell.</summary>
+    public bool hideInactive = true;
+    /// <summary>Set it to have the grid lay out its children on its next update.</summary>
+    public bool repositionNow;
+
+    private void Start() { Reposition(); }
+
+    private void Update()
+    {
+        if (!repositionNow) return;
+        repositionNow = false;
+        Reposition();
+    }
+
+    /// <summary>The children that take cells, in order.</summary>
+    public List<Transform> GetChildList()
+    {
+        var list = new List<Transform>();
+        foreach (Transform t in transform)
+            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
+        return list;
+    }
+
+    public Transform GetChild(int index)
+    {
+        var list = GetChildList();
+        return index >= 0 && index < list.Count ? list[index] : null;
+    }
+
+    /// <summary>Puts the n-th child in cell n, the first cell at the grid's origin, rows going down.</summary>
+    public void Reposition()
+    {
+        repositionNow = false;
+        var list = GetChildList();
+        for (int i = 0; i < list.Count; i++)
+        {
+            int along = maxPerLine > 0 ? i % maxPerLine : i;
+            int line = maxPerLine > 0 ? i / maxPerLine : 0;
+            int col = arrangement == Arrangement.Horizontal ? along : line;
+            int row = arrangement == Arrangement.Horizontal ? line : along;
+            var z = list[i].localPosition.z;
+            list[i].localPosition = new Vector3(col * cellWidth, -row * cellHeight, z);
+        }
+    }
+}

@@ -1,0 +1,286 @@
+// Stand-in for the Unity engine: Time, Debug, PlayerPrefs, Application, Resources, SystemInfo, Screen and attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static int frameCount { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+        public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
+        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
+        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeSinceLevelLoad { get { return time - SceneManagement.SceneManager.loadTime; } }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return false; } }
+        public static event Action<string, LogType> Logged;
+        private static void Write(LogType type, object message)
+        {
+            var text = message?.ToString() ?? "Null";
+            Console.Error.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+            Logged?.Invoke(text, type);
+        }
+        public static void Log(object message) { Write(LogType.Log, message); }
+        public static void Log(object message, Object context) { Write(LogType.Log, message); }
+        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
+        public static void LogWarning(object message) { Write(LogType.Warning, message); }
+        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
+        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
+        public static void LogError(object message) { Write(LogType.Error, message); }
+        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
+        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
+        public static void LogException(Exception e) { Write(LogType.Exception, e); }
+        public static void LogException(Exception e, Object context) { Write(LogType.Exception, e); }
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
+        public static void DrawLine(Vector3 a, Vector3 b) { }
+        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+        public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
+        public static void Break() { }
+    }
+
+    /// <summary>Prefs kept in a JSON file: UNITY_PLAYERPREFS names it, else ~/.match3/playerprefs.json.</summary>
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, object> values;
+        public static string FilePath
+        {
+            get
+            {
+                var env = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
+                return string.IsNullOrEmpty(env) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".match3", "playerprefs.json") : env;
+            }
+        }
+        private static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (values != null) return values;
+                values = new Dictionary<string, object>();
+                if (File.Exists(FilePath))
+                    foreach (var kv in JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) ?? new Dictionary<string, object>())
+                        values[kv.Key] = kv.Value is long l ? (object)(int)l : kv.Value is double d ? (object)(float)d : kv.Value;
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => Save();
+                return values;
+            }
+        }
+        /// <summary>Forgets what was read, so the next call reads the file again (a restart).</summary>
+        public static void Reload() { values = null; }
+        public static void SetInt(string key, int value) { Values[key] = value; }
+        public static void SetFloat(string key, float value) { Values[key] = value; }
+        public static void SetString(string key, string value) { Values[key] = value; }
+        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); }
+        public static void DeleteAll() { Values.Clear(); }
+        public static void Save()
+        {
+            if (values == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
+        }
+    }
+
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+    public enum SystemLanguage { English, Russian, German, French, Spanish, Italian, Portuguese, Chinese, Japanese, Korean, Turkish, Arabic, Unknown }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static string version { get; set; } = "1.0";
+        public static string identifier { get; set; } = "com.match3.game";
+        public static string bundleIdentifier { get { return identifier; } }
+        public static string productName { get; set; } = "Match3";
+        public static int targetFrameRate { get; set; }
+        public static bool runInBackground { get; set; }
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
+        /// <summary>UNITY_PERSISTENT_DATA names the folder, else ~/.match3/data.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                var env = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
+                var path = string.IsNullOrEmpty(env) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".match3", "data") : env;
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+        /// <summary>Every address the game asked to open, in order.</summary>
+        public static readonly List<string> OpenedUrls = new List<string>();
+        public static void OpenURL(string url) { OpenedUrls.Add(url); Console.Error.WriteLine("OpenURL: " + url); }
+        public static bool QuitRequested { get; private set; }
+        public static event Action quitting;
+        public static void Quit() { QuitRequested = true; quitting?.Invoke(); PlayerPrefs.Save(); }
+        public static void ExternalEval(string script) { }
+        public static void ExternalCall(string functionName, params object[] args) { }
+        public static void CaptureScreenshot(string filename) { }
+        public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
+        public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
+        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
+    }
+
+    public static class SystemInfo
+    {
+        /// <summary>UNITY_DEVICE_ID names this device, else a fixed id.</summary>
+        public static string deviceUniqueIdentifier { get { return Environment.GetEnvironmentVariable("UNITY_DEVICE_ID") ?? "local-device"; } }
+        public static string deviceName { get { return Environment.MachineName; } }
+        public static string deviceModel { get { return "PC"; } }
+        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
+        public static int processorCount { get { return Environment.ProcessorCount; } }
+        public static int graphicsMemorySize { get { return 0; } }
+        public static string graphicsDeviceName { get { return "None"; } }
+        public static string graphicsDeviceVersion { get { return "None"; } }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static int sleepTimeout { get; set; }
+        public static float dpi { get { return 96; } }
+        public static bool fullScreen { get; set; }
+    }
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class QualitySettings
+    {
+        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index) { level = index; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+        private static int level;
+        public static string[] names { get { return new[] { "Low", "Medium", "High" }; } }
+    }
+
+    /// <summary>Assets by path under the Resources folder next to the program: ScriptableObjects and TextAssets from
+    /// JSON and text files, prefabs from the builders the player registers, blank textures and sprites.</summary>
+    public static class Resources
+    {
+        public static readonly Dictionary<string, Func<GameObject>> PrefabBuilders = new Dictionary<string, Func<GameObject>>();
+        private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static Object Load(string path, Type type)
+        {
+            var key = type.FullName + ":" + path;
+            if (cache.TryGetValue(key, out var cached) && cached != null) return cached;
+            var obj = LoadNew(path, type);
+            if (obj != null) cache[key] = obj;
+            return obj;
+        }
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type), isDone = true, progress = 1 }; }
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var dir = Path.Combine(Root, path);
+            if (!Directory.Exists(dir)) return new T[0];
+            return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'))
+                .Distinct().Select(p => Load<T>(p)).Where(o => o != null).ToArray();
+        }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
+        public static void UnloadAsset(Object asset) { }
+        /// <summary>Forgets loaded assets, so the next Load reads the files again.</summary>
+        public static void ClearCache() { cache.Clear(); }
+
+        private static string FindFile(string path, params string[] exts)
+        {
+            foreach (var e in exts)
+            {
+                var f = Path.Combine(Root, path + e);
+                if (File.Exists(f)) return f;
+            }
+            return null;
+        }
+
+        private static Object LoadNew(string path, Type type)
+        {
+            if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
+            {
+                if (PrefabBuilders.TryGetValue(path, out var build))
+                {
+                    var go = build();
+                    go.isAsset = true;
+                    go.dontDestroy = true;
+                    go.name = Path.GetFileName(path);
+                    if (typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+                    return go;
+                }
+                if (type != typeof(Object)) return null;
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))
+            {
+                var file = FindFile(path, ".json", ".asset");
+                if (file == null) return null;
+                var json = File.ReadAllText(file);
+                var actual = type;
+                if (!typeof(ScriptableObject).IsAssignableFrom(type)) return null;
+                var so = ScriptableObject.CreateInstance(actual);
+                JsonConvert.PopulateObject(json, so, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+                so.name = Path.GetFileName(path);
+                return so;
+            }
+            if (typeof(TextAsset).IsAssignableFrom(type))
+            {
+                var file = FindFile(path, ".txt", ".json", ".bytes", ".xml", ".csv", "");
+                return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+            }
+            if (typeof(Texture2D).IsAssignableFrom(type)) return new Texture2D(2, 2) { name = Path.GetFileName(path) };
+            if (typeof(Sprite).IsAssignableFrom(type)) return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero, Path.GetFileName(path));
+            if (typeof(Material).IsAssignableFrom(type)) return new Material((Shader)null) { name = Path.GetFileName(path) };
+            if (typeof(AudioClip).IsAssignableFrom(type)) return new AudioClip { name = Path.GetFileName(path) };
+            return null;
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type t0) { m_Type0 = t0; }
+        public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
+        public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
+    }
+    public class PropertyAttribute : Attribute { }
+}

@@ -1,0 +1,61 @@
+// Stand-in for the Unity engine's WWW and WWWForm: real HTTP requests through HttpClient.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents)); }
+        public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
+        public byte[] data { get { return new FormUrlEncodedContent(fields).ReadAsByteArrayAsync().Result; } }
+    }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        private readonly Task task;
+        private byte[] result;
+        public string url { get; private set; }
+        public string error { get; private set; }
+        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
+
+        public WWW(string url) : this(url, (HttpContent)null) { }
+        public WWW(string url, WWWForm form) : this(url, form == null ? null : new FormUrlEncodedContent(form.fields)) { }
+        public WWW(string url, byte[] postData) : this(url, postData == null ? null : new ByteArrayContent(postData)) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData) { }
+        private WWW(string url, HttpContent content)
+        {
+            this.url = url;
+            task = Task.Run(async () =>
+            {
+                try
+                {
+                    var response = content == null ? await client.GetAsync(url) : await client.PostAsync(url, content);
+                    foreach (var h in response.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
+                    result = await response.Content.ReadAsByteArrayAsync();
+                    if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                }
+                catch (Exception e) { error = e.InnerException?.Message ?? e.Message; result = new byte[0]; }
+            });
+        }
+
+        public bool isDone { get { return task.IsCompleted; } }
+        public float progress { get { return isDone ? 1 : 0; } }
+        public override bool keepWaiting { get { return !isDone; } }
+        public byte[] bytes { get { task.Wait(); return result ?? new byte[0]; } }
+        public string text { get { return Encoding.UTF8.GetString(bytes); } }
+        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+        public Texture2D textureNonReadable { get { return texture; } }
+        public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
+        public void Dispose() { }
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
+        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
+    }
+}
