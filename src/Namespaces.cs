@@ -8,3 +8,8 @@ namespace Assets.Scripts.Match3.Admin { }
 namespace AssemblyCSharp { }
 namespace Assets.Scripts.UI.Windows { }
 namespace Assets.Scripts.Match3.Editor { }
+namespace SelriRex.Analitics { }
+namespace Match3Core.ECS.Game.Stuff { }
+namespace Match3Core.GameAnalytic { }
+namespace Assets.Helpers { }
+namespace UI { }

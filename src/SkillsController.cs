@@ -476,7 +476,7 @@ public class SkillsController : MonoBehaviour
                         return false;
                     break;
                 case Skills.SLopata:
-                    if(gem.LogicGem.GType == GemTypes.Block || gem.LogicGem.GType == GemTypes.None)
+                    if(gem.LogicGem.GType == GemTypes.Block || gem.LogicGem.GType == GemTypes.Nothing)
                         return false;
                     if (gem.LogicGem.IsIndestructible())
                         return false;

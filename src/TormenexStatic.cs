@@ -72,6 +72,28 @@ public static class TormenexStatic
             if (element != null) element.SetActive(element == active);
     }
 
+    /// <summary>The first component of the object (or, with inChildren, of its children too) that
+    /// implements T, or null.</summary>
+    public static T As<T>(this Component component, bool inChildren) where T : class
+    {
+        var all = AsMass<T>(component, inChildren);
+        return all.Count > 0 ? all[0] : null;
+    }
+
+    /// <summary>Every component of the object (or, with inChildren, of its children too) that
+    /// implements T.</summary>
+    public static List<T> AsMass<T>(this Component component, bool inChildren) where T : class
+    {
+        var components = inChildren ? component.GetComponentsInChildren<Component>(true) : component.GetComponents<Component>();
+        var result = new List<T>();
+        foreach (var c in components)
+        {
+            var t = c as T;
+            if (t != null) result.Add(t);
+        }
+        return result;
+    }
+
     /// <summary>How long the action takes, in seconds.</summary>
     public static float TimeCheck(Action action)
     {

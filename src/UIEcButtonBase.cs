@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Generic button: runs an optional ICheckToClick, then every IDoLogic on the object in ascending
 /// Priority order, unless the interface is locked.
 /// </summary>
-public class UIEcButtonBase : MonoBehaviour {
+public class UIEcButtonBase : MonoBehaviour, IButton {
 
 	
 	

@@ -12,17 +12,17 @@ public class UIScoreLabel : MonoBehaviour
 
     void Awake()
     {
-        Messenger.AddListener<int>(GameEvents.ChangeScore.ToString(), SetNewScore);
+        Messenger.AddListener<ObscuredInt>(GameEvents.ChangeScore.ToString(), SetNewScore);
         // Target and shown score both start at 0, so nothing animates until the first ChangeScore.
         SetNewScore(0);
     }
     
     private void OnDestroy()
     {
-        Messenger.RemoveListener<int>(GameEvents.ChangeScore.ToString(), SetNewScore);
+        Messenger.RemoveListener<ObscuredInt>(GameEvents.ChangeScore.ToString(), SetNewScore);
     }
 
-    void SetNewScore(int newScore)
+    void SetNewScore(ObscuredInt newScore)
     {
         Debug.Log("new s " + newScore);
         _curRealScore = newScore;

@@ -12,7 +12,7 @@ namespace SelriRex
             return JsonConvert.SerializeObject(value);
         }
 
-        public static T DeserializeObject<T>(string json)
+        public static T DeserializeObject<T>(this string json)
         {
             return JsonConvert.DeserializeObject<T>(json);
         }

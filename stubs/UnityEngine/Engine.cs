@@ -26,12 +26,19 @@ namespace UnityEngine
         /// <summary>Clears every object and timer: a fresh player (tests call it between runs).</summary>
         public static void Reset()
         {
+            foreach (var go in objects)
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); endOfFrame.Clear(); invokes.Clear();
             AfterUpdate = null; pendingSceneLoad = null;
             Time.time = 0; Time.frameCount = 0;
         }
 
         internal static void Register(GameObject go) { objects.Add(go); }
+        /// <summary>Makes the object a prefab asset: outside every scene, never awake, copied by Instantiate.</summary>
+        public static void MarkAsAsset(GameObject go) { go.isAsset = true; go.dontDestroy = true; }
         internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed && !g.isAsset).ToArray(); }
         public static IEnumerable<GameObject> RootObjects() { return SceneObjects().Where(g => g.transform.parent == null); }
 

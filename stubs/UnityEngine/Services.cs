@@ -181,6 +181,8 @@ namespace UnityEngine
     public static class Resources
     {
         public static readonly Dictionary<string, Func<GameObject>> PrefabBuilders = new Dictionary<string, Func<GameObject>>();
+        /// <summary>Builders for every prefab under a folder (key ending in '/'), given the path.</summary>
+        public static readonly Dictionary<string, Func<string, GameObject>> PrefabFolders = new Dictionary<string, Func<string, GameObject>>();
         private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -223,7 +225,11 @@ namespace UnityEngine
         {
             if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
-                if (PrefabBuilders.TryGetValue(path, out var build))
+                Func<GameObject> build;
+                if (!PrefabBuilders.TryGetValue(path, out build))
+                    foreach (var folder in PrefabFolders)
+                        if (path.StartsWith(folder.Key)) { var f = folder.Value; build = () => f(path); }
+                if (build != null)
                 {
                     var go = build();
                     go.isAsset = true;

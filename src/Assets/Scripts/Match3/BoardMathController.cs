@@ -991,7 +991,7 @@ namespace Assets.Scripts.Match3
         /// <summary>
         /// Gems on any ice tile are excluded.
         /// </summary>
-        public static List<Gem> GetRandomGemsForBuster(Gem[,] board, Tile[,] tb, bool immutable)
+        public static List<Gem> GetRandomGemsForBuster(Gem[,] board, Tile[,] tb, bool immutable = false)
         {
             var l = BoardSearch.GetNeighbors(board, 0, 0, StructureSearch.Squad, false, 99, true, GemColor.NoColor, new HashSet<GemTypes>() { GemTypes.Base }, false, true);
             for (var i = l.Count - 1; i >= 0; i--)

@@ -559,11 +559,9 @@ namespace Assets.Scripts.Match3
                 return;
             }
             // The helper bonus fires once the counter reaches the repeat value and takes this
-            // pass's animation.
-            if (move == _everyMove)
+            // pass's animation; when it does not fire, the turn goes on.
+            if (move == _everyMove && HalloweenHelp())
             {
-
-                HalloweenHelp();
                 return;
             }
 

@@ -203,6 +203,13 @@ namespace Assets.Scripts.Match3
 					BoardVisualController.Instance.ShowOneOfMove(CurGC.AllMoves);
 				}
 			}
+			// The clock of a timed level runs once the first swipe starts it; at the limit the
+			// idle board is checked, which loses the level.
+			if (GameIsStart && _timerIsRun)
+			{
+				GameTimer += Time.deltaTime;
+				if (GameTimer >= CurGC.CurLevelSettings.TimeToLoose && CurGC.CurGameState == GameState.CanMove) CurGC.CheckGameWinLoose();
+			}
 		}
 
 		public void ToggleEditMode()
@@ -378,7 +385,7 @@ namespace Assets.Scripts.Match3
 							WindowManager.instance.OpenWindow(WindowNames.Loose);
 							break;
 						default:
-							WindowManager.instance.OpenWindow(WindowNames.Loose);
+							WindowManager.instance.OpenWindow(WindowNames.EndTurns);
 							break;
 					}
 					break;

@@ -9,8 +9,9 @@ namespace Assets.Scripts.Match3.UI
 
         private void OnClick()
         {
-            // The window closes right after the purchase call, whatever that call does.
-            GameLoader.Instance.BuyContinueGame();
+            // A paid continue adds its turns; the window closes either way.
+            if (GameLoader.Instance.BuyContinueGame())
+                GameLoader.Instance.CurGC.AddContinueGame();
             Window.DeactivateThis();
         }
     }

@@ -425,6 +425,8 @@ public class UIWindowMainGame : SimpleWindow
 
     void Update()
     {
+        if ( GameLoader.Instance.CurGC.CurLevelSettings.TypeGame == GameTypes.ByReceptTime && _curGameTime != GameLoader.Instance.GameTimer )
+            SetNewTime( _curGameTime = GameLoader.Instance.GameTimer );
         if ( _curScore == _curRealScore )
             return;
         SmoothScores();

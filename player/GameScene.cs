@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Match3;
+using Assets.Scripts.Match3.UI;
+using Assets.Scipts.SelriRex.UI;
+using PathologicalGames;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// The Game scene: the board with its views and pools, the HUD and the game's popups, the
+    /// managers. Objects are woken in the order the code needs: the window manager and the
+    /// windows, the board's views, the managers, and the level loader last.
+    /// </summary>
+    public static class GameScene
+    {
+        public static void Build()
+        {
+            var persistent = Scenes.Persistent();
+            var ui = UiRoot();
+            var hud = Hud(ui.transform);
+            var popups = Popups(ui.transform);
+            var pools = Pools();
+            var board = Board(ui.transform, pools);
+            var managers = Player.Build.Obj("Managers");
+            Player.Build.Add<AIControllerV2>(managers, a =>
+            {
+                a.Config = Resources.Load<AiConfig>("AiConfig");
+                a.AISearchAlgo = new List<AIControllerV2.TypeMontecarlo>();
+                a.AISearchAlgoToggles = new List<UIToggle>();
+            });
+            Player.Build.Add<SkillsController>(Player.Build.Obj("SkillsController", managers.transform));
+            Player.Build.Add<AnimalCreator>(Player.Build.Obj("AnimalCreator", managers.transform));
+            Player.Build.Add<HalloweenLoader>(Player.Build.Obj("HalloweenLoader", managers.transform),
+                h => h.UrlToHalloweenData = Scenes.ServerUrl("halloween"));
+            var loader = Player.Build.Obj("GameLoader");
+            Player.Build.Add<GameLoader>(loader, g => g.CheckForCorrectPosition = true);
+            Player.Build.Wake(persistent, pools, ui, managers, loader);
+            Player.Build.Wake(hud.SkillButtons);
+        }
+
+        private static GameObject UiRoot()
+        {
+            var ui = Player.Build.Obj("UI Root");
+            var camera = Player.Build.Obj("Camera", ui.transform);
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
+            camera.AddComponent<UICamera>();
+            Player.Build.Add<WindowManager>(Player.Build.Obj("WindowManager", ui.transform));
+            return ui;
+        }
+
+        private class HudParts { public GameObject SkillButtons; }
+
+        private static HudParts Hud(Transform ui)
+        {
+            var hud = Player.Build.Window<UIWindowMainGame>(ui, WindowNames.MainGameView, 1, w =>
+            {
+                w.IsActive = true;
+                w.Stars = Enumerable.Range(0, 3).Select(i => Player.Build.Obj("Star" + i, w.transform)).ToList();
+                w.Recipe1 = Recipe(w.transform, "Recipe1");
+                w.Recipe2 = Recipe(w.transform, "Recipe2");
+                w.SkillsButtons = new UIEcButtonSkill[0];
+                var light = Player.Build.Obj("PumkinLight", w.transform);
+                light.AddComponent<UISprite>();
+                w.PumkinLight = light.AddComponent<TweenColor>();
+            });
+            Player.Build.Button(hud.transform, "ButtonExit", typeof(UIEcButtonOpenWindow))
+                .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.ExitFromLevel;
+            Player.Build.Button(hud.transform, "ButtonHelp", typeof(UIEcButtonOpenWindow))
+                .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.TutorialWindow;
+            var skills = Player.Build.Obj("Skills", hud.transform);
+            skills.SetActive(false);
+            return new HudParts { SkillButtons = skills };
+        }
+
+        private static UIWindowMainGame.RecipeInGame Recipe(Transform parent, string name)
+        {
+            var root = Player.Build.Obj(name, parent);
+            var grid = Player.Build.Child<UIGrid>(root.transform, "GridForRecieptSprites");
+            return new UIWindowMainGame.RecipeInGame
+            {
+                NoRecipeCather = Player.Build.Child<UIButtonRecipeEdit>(root.transform, "NoRecipeCather"),
+                GridForRecieptSprites = grid,
+                Arrow = Player.Build.Obj("Arrow", root.transform),
+                RecipeItems = Player.Build.Many<RecipeView>(grid.transform, "Goal", 4).ToList()
+            };
+        }
+
+        private static GameObject Popups(Transform ui)
+        {
+            var popups = Player.Build.Obj("Popups", ui);
+
+            var check = Player.Build.Window<UIWindowRecipeCheck>(popups.transform, WindowNames.RecipeCheck, 2, w =>
+                w.RecipeItems = Player.Build.Many<RecipeView>(w.transform, "Goal", 4).ToList());
+            Player.Build.Button(check.transform, "ButtonPlay", typeof(UIEcButtonCloseParentWindow));
+
+            var win = Player.Build.Window<UIWindowWin>(popups.transform, WindowNames.Win, 2, w =>
+            {
+                w.StarsSprite = Enumerable.Range(0, 3).Select(i => Player.Build.Obj("Star" + i, w.transform)).ToList();
+                w.TopUsers = Player.Build.Many<UserTopController>(w.transform, "TopUser", 3);
+                w.FirstReward = ScriptableObject.CreateInstance<InviteRewards>();
+                w.SecondReward = ScriptableObject.CreateInstance<InviteRewards>();
+            });
+            Player.Build.Button(win.transform, "ButtonNext", win, "ButtonNext");
+            Player.Build.Button(win.transform, "ButtonMenu", typeof(UIEcButtonLoadScene))
+                .GetComponent<UIEcButtonLoadScene>().SceneName = SceneNames.MainMenu;
+
+            var endTurns = Player.Build.Window<UIWindowEndTurns>(popups.transform, WindowNames.EndTurns, 2, w =>
+            {
+                w.Reciepts = Player.Build.Many<RecipeView>(w.transform, "Goal", 4);
+                w.BonusesView = Player.Build.Many<BonusInfoController>(w.transform, "Bonus", 4);
+            });
+            Player.Build.Button(endTurns.ButtonBonus.transform, "ButtonBuy", endTurns, "BuyContinue");
+            Player.Build.Button(endTurns.transform, "ButtonGiveUp", endTurns, "ShowCloudAdventureNotification");
+
+            var lost = Player.Build.Window<UIWindowLostEvent>(popups.transform, WindowNames.Loose, 2, w =>
+            {
+                w.MayGame = SceneNames.Game;
+                w.NotMayGame = SceneNames.MainMenu;
+            });
+            foreach (var group in new[] { lost.HasLifes, lost.HasLifesThief })
+            {
+                var replay = Player.Build.Button(group.transform, "ButtonReplay", typeof(UIEcButtonReGame)).GetComponent<UIEcButtonReGame>();
+                replay.MayGame = SceneNames.Game;
+                replay.NotMayGame = SceneNames.MainMenu;
+            }
+            Player.Build.Button(lost.transform, "ButtonMenu", typeof(UIEcButtonLoadScene))
+                .GetComponent<UIEcButtonLoadScene>().SceneName = SceneNames.MainMenu;
+
+            Player.Build.Window<UIWindowPreWin>(popups.transform, WindowNames.PreWin, 2);
+            Player.Build.Window<UIWindowShuffle>(popups.transform, WindowNames.Shuffle, 3);
+
+            var help = Player.Build.Window<InGameHelpManager>(popups.transform, WindowNames.TutorialWindow, 2, w =>
+                w.StageDots = Player.Build.Many<UISprite>(w.transform, "Dot", w.MaxStage));
+            Player.Build.Button(help.transform, "ButtonNext", help, "NextStage");
+            Player.Build.Button(help.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+
+            var exit = Player.Build.Window<UIExitFromLevelWindow>(popups.transform, WindowNames.ExitFromLevel, 2);
+            Player.Build.Button(exit.transform, "ButtonExit", exit, "Exit").AddComponent<UIEcButtonExit>();
+            Player.Build.Button(exit.transform, "ButtonStay", typeof(UIEcButtonCloseParentWindow));
+
+            Scenes.LoadingWindows(popups.transform);
+            return popups;
+        }
+
+        private static GameObject Pools()
+        {
+            var pools = Player.Build.Obj("Pools");
+            foreach (var name in new[] { PoolNames.Gems, PoolNames.Effects })
+                Player.Build.Obj(name + "Pool", pools.transform).AddComponent<SpawnPool>().poolName = name.ToString();
+            return pools;
+        }
+
+        private static GameObject Board(Transform ui, GameObject pools)
+        {
+            var board = Player.Build.Obj("Board", ui);
+            var effects = pools.transform.Find("EffectsPool").GetComponent<SpawnPool>();
+            Player.Build.Add<BoardVisualController>(board, bvc =>
+            {
+                bvc.ParticlesColors = Enumerable.Repeat(new Color32(255, 255, 255, 255), 14).ToList();
+                bvc.GemScoreColors = Enumerable.Repeat(new Color32(255, 255, 255, 255), 14).ToList();
+                bvc.SimpleDestroyEffect = Effect<ParticlesFromPool>(effects, "SimpleDestroyEffect");
+                bvc.LineDestroyEffect = Effect<ParticlesWithMove>(effects, "LineDestroyEffect");
+                bvc.SmartCircleEffect = Effect<ParticlesFromPool>(effects, "SmartCircleEffect");
+                bvc.ScoreEffect = Effect<ScoreLabel>(effects, "ScoreEffect");
+                bvc.FlyGemEffect = Effect<ReceptFlyGem>(effects, "FlyGemEffect");
+                bvc.CookieTileEffect = Effect<ParticlesFromPool>(effects, "CookieTileEffect");
+                bvc.ChocolateTileEffect = Effect<ParticlesFromPool>(effects, "ChocolateTileEffect");
+                bvc.IceTileEffect = Effect<ParticlesFromPool>(effects, "IceTileEffect");
+                bvc.ParticleElectroExplozion = Effect<ParticlesFromPool>(effects, "ParticleElectroExplozion");
+                bvc.ParticleWinFly = Effect<ParticlesWithMove>(effects, "ParticleWinFly");
+                bvc.MulticolorEffectRays = Effect<ParticlesFromPool>(effects, "MulticolorEffectRays");
+                bvc.MulticolorEffectRaysLongLife = Effect<ParticlesFromPool>(effects, "MulticolorEffectRaysLongLife");
+                bvc.ParticlePumkinBolt = Effect<ReceptFlyGem>(effects, "ParticlePumkinBolt");
+                bvc.ParticlePumkinBoom = Effect<ParticlesFromPool>(effects, "ParticlePumkinBoom");
+                bvc.ParticlePumkinHit = Effect<ParticlesFromPool>(effects, "ParticlePumkinHit");
+                bvc.ParticleWinboom = Effect<ParticlesFromPool>(effects, "ParticleWinboom");
+                bvc.DixiesTypesPrefabs = Enumerable.Range(0, 8).Select(i => Effect<ReceptFlyGem>(effects, "Dixie" + i)).ToArray();
+                bvc.DixiesBoomTypesPrefabs = Enumerable.Range(0, 8).Select(i => Effect<ParticlesFromPool>(effects, "DixieBoom" + i)).ToArray();
+            });
+            var gems = Player.Build.Obj("Gems", board.transform);
+            Player.Build.Add<GemsCreator>(gems, g => g.GemMonoPrefab = GemPrefab().transform);
+            pools.transform.Find("GemsPool").GetComponent<SpawnPool>().AddPrefab(gems.GetComponent<GemsCreator>().GemMonoPrefab);
+            var tiles = Player.Build.Obj("Tiles", board.transform);
+            Player.Build.Add<TileCreator>(tiles, t =>
+            {
+                t.TilePref = TilePrefab();
+                t.TileUpPref = Player.Build.Prefab("TileUp", p => Player.Build.Add<TileUpMono>(p));
+                t.MaskGemPrefab = Player.Build.Prefab("MaskGem", p => p.AddComponent<UISprite>());
+                t.MaskPlaceHolder = Player.Build.Prefab("MaskPlaceHolder", p => p.AddComponent<UISprite>());
+            });
+            Player.Build.Add<UIBoardClickCatcher>(Player.Build.Obj("BoardClickCatcher", board.transform));
+            return board;
+        }
+
+        /// <summary>An effect prefab of the Effects pool, with the component its players look for.</summary>
+        private static Transform Effect<T>(SpawnPool pool, string name) where T : MonoBehaviour
+        {
+            var prefab = Player.Build.Prefab(name, p =>
+            {
+                var ps = Player.Build.Obj("Particles", p.transform).AddComponent<ParticleSystem>();
+                Player.Build.Add<T>(p, c =>
+                {
+                    if (c is ParticlesFromPool pfp) pfp.ParticleSystemT = ps.transform;
+                    if (c is ParticlesWithMove pwm) { pwm.Particles = ps; pwm.Speed = 10; }
+                    if (c is ReceptFlyGem rfg) rfg.PoolName = PoolNames.Effects;
+                    if (c is ScoreLabel sl) sl.PoolName = PoolNames.Effects;
+                });
+            });
+            pool.AddPrefab(prefab);
+            return prefab.transform;
+        }
+
+        private static GameObject GemPrefab()
+        {
+            return Player.Build.Prefab("Gem", p => Player.Build.Add<GemMono>(p, g =>
+            {
+                g.FruitsAnimated = Enumerable.Range(0, 6).Select(i =>
+                {
+                    var fruit = Player.Build.Obj("Fruit" + (i + 1), p.transform);
+                    Player.Build.Add<FruitAnimationController>(fruit);
+                    fruit.SetActive(false);
+                    return fruit;
+                }).ToArray();
+                g.TurnsToDestroy = Player.Build.Child<UILabel>(Player.Build.Obj("TurnsBack", p.transform).transform, "TurnsToDestroy");
+            }));
+        }
+
+        private static GameObject TilePrefab()
+        {
+            return Player.Build.Prefab("Tile", p => Player.Build.Add<TileMono>(p));
+        }
+    }
+}
