@@ -17,12 +17,17 @@ namespace Player
     public static class Game
     {
         /// <summary>Game time the player runs after every command before it looks for quiet.</summary>
-        public const float MinSettle = 1f;
+        public const float MinSettle = 2f;
         public const float MaxSettle = 30f;
 
+        /// <summary>A fresh player: nothing from an earlier start is left in the engine or the libraries.</summary>
         public static void Start()
         {
             Engine.Reset();
+            Messenger.Cleanup();
+            DG.Tweening.DOTween.Clear();
+            DarkTonic.MasterAudio.MasterAudio.ClearPlayed();
+            PlayerPrefs.Reload();
             Scenes.Register();
             Engine.BusyCheck += GameIsBusy;
             SceneManager.LoadScene(FirstScene());

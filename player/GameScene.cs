@@ -20,9 +20,10 @@ namespace Player
         {
             var persistent = Scenes.Persistent();
             var ui = UiRoot();
-            var hud = Hud(ui.transform);
-            var popups = Popups(ui.transform);
             var pools = Pools();
+            var effects = pools.transform.Find("EffectsPool").GetComponent<SpawnPool>();
+            var hud = Hud(ui.transform, effects);
+            var popups = Popups(ui.transform);
             var board = Board(ui.transform, pools);
             var managers = Player.Build.Obj("Managers");
             Player.Build.Add<AIControllerV2>(managers, a =>
@@ -43,10 +44,12 @@ namespace Player
 
         private static GameObject UiRoot()
         {
+            // As NGUI's root does: the UI is scaled so the screen's height is two world units.
             var ui = Player.Build.Obj("UI Root");
+            ui.transform.localScale = Vector3.one * (2f / Screen.height);
             var camera = Player.Build.Obj("Camera", ui.transform);
             camera.tag = "MainCamera";
-            camera.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
+            camera.AddComponent<Camera>().orthographicSize = 1f;
             camera.AddComponent<UICamera>();
             Player.Build.Add<WindowManager>(Player.Build.Obj("WindowManager", ui.transform));
             return ui;
@@ -54,7 +57,7 @@ namespace Player
 
         private class HudParts { public GameObject SkillButtons; }
 
-        private static HudParts Hud(Transform ui)
+        private static HudParts Hud(Transform ui, SpawnPool effects)
         {
             var hud = Player.Build.Window<UIWindowMainGame>(ui, WindowNames.MainGameView, 1, w =>
             {
@@ -62,6 +65,8 @@ namespace Player
                 w.Stars = Enumerable.Range(0, 3).Select(i => Player.Build.Obj("Star" + i, w.transform)).ToList();
                 w.Recipe1 = Recipe(w.transform, "Recipe1");
                 w.Recipe2 = Recipe(w.transform, "Recipe2");
+                var done = Effect<ParticlesFromPool>(effects, "ReceptCompleteAnimation").gameObject;
+                foreach (var goal in w.Recipe1.RecipeItems.Concat(w.Recipe2.RecipeItems)) goal.Animation.ReceptCompleteAnimationPrefab = done;
                 w.SkillsButtons = new UIEcButtonSkill[0];
                 var light = Player.Build.Obj("PumkinLight", w.transform);
                 light.AddComponent<UISprite>();
@@ -79,6 +84,7 @@ namespace Player
         private static UIWindowMainGame.RecipeInGame Recipe(Transform parent, string name)
         {
             var root = Player.Build.Obj(name, parent);
+            root.transform.localPosition = new Vector3(name == "Recipe1" ? -300 : 300, 600, 0);
             var grid = Player.Build.Child<UIGrid>(root.transform, "GridForRecieptSprites");
             return new UIWindowMainGame.RecipeInGame
             {

@@ -9,7 +9,8 @@ namespace Player
     {
         public static void Register()
         {
-            SceneManager.Register(SceneNames.MainMenu.ToString(), () => { Debug.LogError("The MainMenu scene is not built yet"); });
+            // Until the menu scene is built, the menu goes straight on to the selected level.
+            SceneManager.Register(SceneNames.MainMenu.ToString(), () => SceneManager.LoadScene(SceneNames.Game.ToString()));
             SceneManager.Register(SceneNames.Game.ToString(), GameScene.Build);
             Resources.PrefabFolders["Models/"] = path => Build.Prefab(path, p => { });
         }

@@ -32,7 +32,7 @@ namespace UnityEngine
                 foreach (var c in go.components) c.destroyed = true;
             }
             objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); endOfFrame.Clear(); invokes.Clear();
-            AfterUpdate = null; pendingSceneLoad = null;
+            AfterUpdate = null; BusyCheck = null; pendingSceneLoad = null;
             Time.time = 0; Time.frameCount = 0;
         }
 

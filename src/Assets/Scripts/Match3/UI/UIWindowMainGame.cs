@@ -176,6 +176,9 @@ public class UIWindowMainGame : SimpleWindow
                 NGUITools.SetActive( TurnGameObject, false );
                 NGUITools.SetActive( TimeGameObject, true );
                 SetNewTime( 0 );
+                NGUITools.SetActive( AIRecipe, false );
+                NGUITools.SetActive( RecieptGameObject, true );
+                LoadReciept( GameLoader.Instance.CurGC.FirstRecipe, Recipe1 );
                 break;
 
             case GameTypes.ByAIRecipeAI:

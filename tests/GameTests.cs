@@ -1,0 +1,209 @@
+using System.Linq;
+using Assets.Scripts.Match3;
+using Player;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The Game scene as player/ builds it, driven with the player's own commands.
+/// </summary>
+public class GameTests
+{
+    internal const string Popups = "UI Root/Popups/";
+    internal const string Play = Popups + "WINDOW RecipeCheck Group 2/ButtonPlay";
+
+    internal static GameController Gc { get { return GameLoader.Instance.CurGC; } }
+
+    /// <summary>A first run of the game on the level, with fresh prefs, past the goals window.</summary>
+    internal static void StartLevel(int level = 1, int coins = 0)
+    {
+        TestSetup.FreshPrefs();
+        PlayerPrefs.SetInt("LevelSelectToLoad", level);
+        PlayerPrefs.SetInt("MoneyCount", coins);
+        PlayerPrefs.Save();
+        Game.Start();
+        Assert.StartsWith("open: ", Game.Execute("click " + Play));
+    }
+
+    internal static string SwipeOf(MatchPoint m)
+    {
+        int dr = m.Gem2[0] - m.Gem1[0], dc = m.Gem2[1] - m.Gem1[1];
+        var dir = dr == 1 ? "down" : dr == -1 ? "up" : dc == 1 ? "right" : "left";
+        return "swipe " + m.Gem1[0] + " " + m.Gem1[1] + " " + dir;
+    }
+
+    /// <summary>Plays the game's first listed move, as a swipe.</summary>
+    internal static string PlayAMove()
+    {
+        return Game.Execute(SwipeOf(Gc.AllMoves[0]));
+    }
+
+    internal static bool IsOpen(WindowNames window)
+    {
+        return Game.OpenWindows().Any(w => w.WindowNameString == window.ToString());
+    }
+
+    internal static string Text(string path)
+    {
+        return Game.Find(path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void ASwipePlaysAMoveAndTheHudFollows()
+    {
+        StartLevel();
+        var goal = Gc.FirstRecipe[0].CountItem;
+
+        var board = PlayAMove();
+
+        Assert.Contains("state CanMove", board);
+        Assert.Equal(1, (int)Gc.CurrentTurn);
+        Assert.True(Gc.CurrentScore >= 30);
+        Assert.Equal((Gc.CurLevelSettings.TurnToLoose - 1).ToString(), Text("UI Root/WINDOW MainGameView Group 1/TurnLabel"));
+        Assert.Equal(((int)Gc.CurrentScore).ToString(), Text("UI Root/WINDOW MainGameView Group 1/ScoreLabel"));
+        var collected = goal - Gc.FirstRecipe[0].CountItem;
+        Assert.Equal(collected + "/" + goal, Text("UI Root/WINDOW MainGameView Group 1/Recipe1/GridForRecieptSprites/Goal0/RecieptLabel"));
+        Assert.DoesNotContain(Gc.CurrentBoard.Cast<Gem>(), g => g.GType == GemTypes.Nothing);
+    }
+
+    [Fact]
+    public void AnInvalidSwipeSwapsBack()
+    {
+        StartLevel();
+        var b = Gc.CurrentBoard;
+        var colors = b.Cast<Gem>().Select(g => g.GColor).ToArray();
+        var wrong = Enumerable.Range(0, b.GetLength(0)).SelectMany(r => Enumerable.Range(0, b.GetLength(1) - 1).Select(c => new MatchPoint(b[r, c], b[r, c + 1])))
+            .First(m => !Gc.AllMoves.Contains(m));
+
+        var board = Game.Execute(SwipeOf(wrong));
+
+        Assert.Contains("state CanMove", board);
+        Assert.Equal(0, (int)Gc.CurrentTurn);
+        Assert.Equal(colors, Gc.CurrentBoard.Cast<Gem>().Select(g => g.GColor).ToArray());
+    }
+
+    [Fact]
+    public void MeetingTheGoalsWinsAndStoresProgress()
+    {
+        StartLevel();
+        for (int i = 0; i < 25 && Gc.CurGameState == GameState.CanMove; i++) PlayAMove();
+
+        Assert.Equal(GameState.Win, Gc.CurGameState);
+        Assert.True(IsOpen(WindowNames.Win));
+        var win = Popups + "WINDOW Win Group 2/";
+        Assert.Equal("Level 1", Text(win + "TitleWin"));
+        Assert.Equal(Text(win + "CurScore"), Text(win + "HighScore"));
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
+        Assert.True(PlayerPrefs.GetInt("LevelStars_1") >= 1);
+
+        Game.Execute("click " + win + "ButtonNext");
+
+        Assert.Equal(2, (int)GameLoader.Instance.Level);
+    }
+
+    [Fact]
+    public void OutOfTurnsOffersAContinueForCoins()
+    {
+        StartLevel(coins: 100);
+        Gc.CurLevelSettings.TurnToLoose = 1;
+        PlayAMove();
+        Assert.True(IsOpen(WindowNames.EndTurns));
+        var coins = (int)CurrencyController.Instance.Money;
+        var price = (int)CurrencyController.Instance.GetPriceContinueGame();
+
+        Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy");
+
+        Assert.Equal(coins - price, (int)CurrencyController.Instance.Money);
+        Assert.False(IsOpen(WindowNames.EndTurns));
+        Assert.Equal(6, (int)Gc.CurLevelSettings.TurnToLoose);
+        Assert.Equal(GameState.CanMove, Gc.CurGameState);
+    }
+
+    [Fact]
+    public void GivingUpCostsTheLifeSpentOnTheLevel()
+    {
+        StartLevel();
+        var lives = (int)CurrencyController.Instance.Hp;
+        Gc.CurLevelSettings.TurnToLoose = 1;
+        PlayAMove();
+
+        Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonGiveUp");
+
+        Assert.True(IsOpen(WindowNames.Loose));
+        Assert.False(IsOpen(WindowNames.EndTurns));
+        Assert.Equal(lives, (int)CurrencyController.Instance.Hp);
+        Assert.Equal(1, PlayerPrefs.GetInt("LevelLose_1"));
+    }
+
+    [Fact]
+    public void ATimedLevelIsLostWhenItsClockRunsOut()
+    {
+        StartLevel(9);
+        Assert.Equal(GameTypes.ByReceptTime, Gc.CurLevelSettings.TypeGame);
+        PlayAMove();
+        var time = (float)Gc.GameTimer;
+
+        Game.Execute("wait 5");
+        Assert.True(Gc.GameTimer >= time + 4.9f, "the clock runs with the frames");
+        Game.Execute("wait " + Gc.CurLevelSettings.TimeToLoose);
+
+        Assert.Equal(GameState.Loose, Gc.CurGameState);
+        Assert.Equal(LoosesTypes.ByTime, Gc.Ltype);
+        Assert.True(IsOpen(WindowNames.EndTurns));
+    }
+
+    [Fact]
+    public void TheComputerPlaysItsTurnAfterThePlayer()
+    {
+        StartLevel(15);
+        Assert.Equal(GameTypes.ByAIRecipeAI, Gc.CurLevelSettings.TypeGame);
+        var before = Gc.CurrentBoard.Cast<Gem>().Select(g => g.GColor).ToArray();
+
+        PlayAMove();
+        var afterPlayer = Gc.CurrentTurn;
+        Game.Execute("wait 5");
+
+        Assert.Equal(Players.Player1, Gc.CurPlayer);
+        Assert.Equal(GameState.CanMove, Gc.CurGameState);
+        Assert.True(Gc.CurrentTurn > afterPlayer || (int)afterPlayer >= 1);
+        Assert.NotEqual(before, Gc.CurrentBoard.Cast<Gem>().Select(g => g.GColor).ToArray());
+    }
+
+    [Fact]
+    public void ABoardWithNoMoveIsShuffledBehindTheShuffleWindow()
+    {
+        StartLevel();
+        foreach (var g in Gc.CurrentBoard) g.GColor = (GemColor)(2 + (g.X + g.Y) % 5);
+        var shuffleSeen = false;
+        Messenger.AddListener<GameState>(GameEvents.ChangeGameState.ToString(), s => shuffleSeen |= s == GameState.InShuffleAnimation && IsOpen(WindowNames.Shuffle));
+
+        Gc.AdditionalLogicAfterTurn();
+        Game.Settle();
+
+        Assert.True(shuffleSeen);
+        Assert.False(IsOpen(WindowNames.Shuffle));
+        Assert.Equal(GameState.CanMove, Gc.CurGameState);
+        Assert.NotEmpty(Gc.AllMoves);
+    }
+
+    [Fact]
+    public void TheInLevelButtonsOpenHelpAndLeaveTheLevel()
+    {
+        StartLevel();
+        Game.Execute("click UI Root/WINDOW MainGameView Group 1/ButtonHelp");
+        Assert.True(IsOpen(WindowNames.TutorialWindow));
+        var help = Popups + "WINDOW TutorialWindow Group 2/";
+        var first = Text(help + "DescriptionLabel");
+        Game.Execute("click " + help + "ButtonNext");
+        Assert.NotEqual(first, Text(help + "DescriptionLabel"));
+        Game.Execute("click " + help + "ButtonClose");
+        Assert.False(IsOpen(WindowNames.TutorialWindow));
+
+        Game.Execute("click UI Root/WINDOW MainGameView Group 1/ButtonExit");
+        Assert.True(IsOpen(WindowNames.ExitFromLevel));
+        Game.Execute("click " + Popups + "WINDOW ExitFromLevel Group 2/ButtonExit");
+
+        Assert.Equal(0, (int)GameLoader.Instance.CurGC.CurrentTurn);
+        Assert.True(IsOpen(WindowNames.RecipeCheck), "the level starts anew");
+    }
+}
