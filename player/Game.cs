@@ -28,6 +28,7 @@ namespace Player
             DG.Tweening.DOTween.Clear();
             DarkTonic.MasterAudio.MasterAudio.ClearPlayed();
             PlayerPrefs.Reload();
+            GameServerStandIn.GameServer.Start(ConfigManager.GetConfig().UrlForCheckConf);
             Scenes.Register();
             Engine.BusyCheck += GameIsBusy;
             SceneManager.LoadScene(FirstScene());
@@ -58,6 +59,8 @@ namespace Player
         {
             var loader = GameLoader.Instance;
             if (loader == null || loader.CurGC == null) return false;
+            // The computer's turn: it thinks, then plays.
+            if (loader.GameIsStart && loader.CurGC.CurPlayer == Players.Player2 && loader.CurGC.CurGameState == GameState.CanMove) return true;
             switch (loader.CurGC.CurGameState)
             {
                 case GameState.InSwipeAnimation:

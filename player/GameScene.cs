@@ -180,7 +180,7 @@ namespace Player
                 bvc.ParticleWinFly = Effect<ParticlesWithMove>(effects, "ParticleWinFly");
                 bvc.MulticolorEffectRays = Effect<ParticlesFromPool>(effects, "MulticolorEffectRays");
                 bvc.MulticolorEffectRaysLongLife = Effect<ParticlesFromPool>(effects, "MulticolorEffectRaysLongLife");
-                bvc.ParticlePumkinBolt = Effect<ReceptFlyGem>(effects, "ParticlePumkinBolt");
+                bvc.ParticlePumkinBolt = Effect<ParticlesFromPool>(effects, "ParticlePumkinBolt");
                 bvc.ParticlePumkinBoom = Effect<ParticlesFromPool>(effects, "ParticlePumkinBoom");
                 bvc.ParticlePumkinHit = Effect<ParticlesFromPool>(effects, "ParticlePumkinHit");
                 bvc.ParticleWinboom = Effect<ParticlesFromPool>(effects, "ParticleWinboom");

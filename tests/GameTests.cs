@@ -38,6 +38,18 @@ public class GameTests
         return Game.Execute(SwipeOf(Gc.AllMoves[0]));
     }
 
+    /// <summary>Whether the piece at from, moved to to, stands in a line of three of its colour there.</summary>
+    private static bool Lands(int[] from, int[] to)
+    {
+        var b = Gc.CurrentBoard;
+        var color = b[from[0], from[1]].GColor;
+        System.Func<int, int, bool> same = (r, c) => r >= 0 && c >= 0 && r < b.GetLength(0) && c < b.GetLength(1)
+            && !(r == from[0] && c == from[1]) && b[r, c].GColor == color;
+        int r0 = to[0], c0 = to[1];
+        return (same(r0, c0 - 1) && same(r0, c0 + 1)) || (same(r0, c0 - 1) && same(r0, c0 - 2)) || (same(r0, c0 + 1) && same(r0, c0 + 2))
+            || (same(r0 - 1, c0) && same(r0 + 1, c0)) || (same(r0 - 1, c0) && same(r0 - 2, c0)) || (same(r0 + 1, c0) && same(r0 + 2, c0));
+    }
+
     internal static bool IsOpen(WindowNames window)
     {
         return Game.OpenWindows().Any(w => w.WindowNameString == window.ToString());
@@ -157,16 +169,46 @@ public class GameTests
     {
         StartLevel(15);
         Assert.Equal(GameTypes.ByAIRecipeAI, Gc.CurLevelSettings.TypeGame);
-        var before = Gc.CurrentBoard.Cast<Gem>().Select(g => g.GColor).ToArray();
+        var players = new System.Collections.Generic.List<Players>();
+        Messenger.AddListener<Players>(GameEvents.ChangePlayer.ToString(), players.Add);
+        var computersGoals = Gc.SecondRecipe.Sum(r => r.CountItem);
 
         PlayAMove();
-        var afterPlayer = Gc.CurrentTurn;
-        Game.Execute("wait 5");
 
+        Assert.Equal(new[] { Players.Player2, Players.Player1 }, players.Take(2));
         Assert.Equal(Players.Player1, Gc.CurPlayer);
         Assert.Equal(GameState.CanMove, Gc.CurGameState);
-        Assert.True(Gc.CurrentTurn > afterPlayer || (int)afterPlayer >= 1);
-        Assert.NotEqual(before, Gc.CurrentBoard.Cast<Gem>().Select(g => g.GColor).ToArray());
+        Assert.True(Gc.SecondRecipe.Sum(r => r.CountItem) < computersGoals, "the computer's move counts for its goals");
+    }
+
+    [Fact]
+    public void HalloweenPumpkinsComeAfterTheStagesOfSpecialPieces()
+    {
+        ConfigManager.GetConfig().EnableHalloween = true;
+        try
+        {
+            StartLevel(5);
+            Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
+            var bar = Game.Find("UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar").GetComponent<UISprite>();
+            var fills = new System.Collections.Generic.List<float>();
+            for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
+            {
+                // The piece that the swap moves into the line becomes a line piece, so the move
+                // blasts one special piece.
+                var m = Gc.AllMoves.First(x => Lands(x.Gem1, x.Gem2) || Lands(x.Gem2, x.Gem1));
+                var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
+                Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
+                Game.Execute(SwipeOf(m));
+                fills.Add(bar.fillAmount);
+            }
+
+            Assert.Contains(fills, f => f > 0 && f < 1);
+            Assert.Contains("TikvaHelp", DarkTonic.MasterAudio.MasterAudio.Played);
+        }
+        finally
+        {
+            ConfigManager.GetConfig().EnableHalloween = false;
+        }
     }
 
     [Fact]
