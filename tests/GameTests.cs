@@ -132,7 +132,7 @@ public class GameTests
     }
 
     [Fact]
-    public void GivingUpCostsTheLifeSpentOnTheLevel()
+    public void GivingUpCostsTheLifeSpentOnTheLevelAndReplays()
     {
         StartLevel();
         var lives = (int)CurrencyController.Instance.Hp;
@@ -145,6 +145,11 @@ public class GameTests
         Assert.False(IsOpen(WindowNames.EndTurns));
         Assert.Equal(lives, (int)CurrencyController.Instance.Hp);
         Assert.Equal(1, PlayerPrefs.GetInt("LevelLose_1"));
+
+        Game.Execute("click " + Popups + "WINDOW Loose Group 2/HasLifes/ButtonReplay");
+
+        Assert.True(IsOpen(WindowNames.RecipeCheck), "the level starts again");
+        Assert.Equal(0, (int)Gc.CurrentTurn);
     }
 
     [Fact]
