@@ -149,7 +149,7 @@ public class LevelIcon : MonoBehaviour, IDoLogic, ICheckToClick {
 		// The chosen level is saved for whichever window opens next.
 		Eprefs.SetInt("LevelSelectToLoad",LevelNumber);
 		// With zero HP, the player gets the need-more-HP window instead of the level info.
-		WindowManager.instance.OpenWindow(CurrencyController.Instance.Hp>0?WindowNames.LevelInfo:WindowNames.HealthPointsNeedMore);
+		WindowManager.instance.OpenWindow(CurrencyController.Instance.Hp>0?WindowNames.LevelSelect:WindowNames.NeedHears);
 
 
 

@@ -13,3 +13,4 @@ namespace Match3Core.ECS.Game.Stuff { }
 namespace Match3Core.GameAnalytic { }
 namespace Assets.Helpers { }
 namespace UI { }
+namespace Assets.Scripts.Ui.Windows { }

@@ -19,7 +19,7 @@ public static class TormenexStatic
     }
 
     /// <summary>A copy of the prefab as a child of parent, on the parent's layer.</summary>
-    public static GameObject InstantiateInParent(GameObject prefab, Transform parent)
+    public static GameObject InstantiateInParent(this GameObject prefab, Transform parent)
     {
         var go = Object.Instantiate(prefab, parent, false);
         go.layer = parent.gameObject.layer;

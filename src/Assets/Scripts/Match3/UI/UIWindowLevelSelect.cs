@@ -463,7 +463,7 @@ namespace Assets.Scripts.Match3.UI
                 Eprefs.SetBool("AdsBusAOn", true);
                 Eprefs.SetBool("AdsBusterState",true);
             }
-            if (_curLevel < curLvl && !Eprefs.GetBool("AdsBusAOn", false) && GameLoader.Instance != null && GameLoader.Instance.CurGC.Ltype != LevelType.Regular)
+            if (_curLevel < curLvl && !Eprefs.GetBool("AdsBusAOn", false) && GameLoader.Instance != null && GameLoader.Instance.CurGC.Ltype != LoosesTypes.None)
             {
                 Eprefs.SetBool("AdsBusAOn", true);
                 Eprefs.SetBool("AdsBusterState",true);
