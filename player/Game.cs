@@ -91,7 +91,7 @@ namespace Player
                     case "click":
                         var target = Find(rest);
                         if (target == null) return "no object " + rest;
-                        if (!UICamera.Click(target)) return "nothing to tap at " + rest;
+                        if (!Tap(target)) return "nothing to tap at " + rest;
                         Settle();
                         return Windows();
                     case "swipe":
@@ -203,6 +203,18 @@ namespace Player
             if (gc.CurLevelSettings.TypeGame == GameTypes.ByAIRecipeAI)
                 sb.AppendLine("computer's goals: " + string.Join(", ", gc.SecondRecipe.Select(r => r.ParamItem.GType + " " + r.ParamItem.GColor + " " + r.CountItem + " left")));
             return sb.ToString().TrimEnd();
+        }
+
+        /// <summary>A tap on the object. The board's pieces lie under the widget that catches touches on
+        /// the board, so a tap on one of them lands on that widget, at the piece.</summary>
+        private static bool Tap(GameObject target)
+        {
+            var catcher = Object.FindObjectOfType<UIBoardClickCatcher>();
+            if (catcher == null || (target.GetComponent<GemMono>() == null && target.GetComponent<TileMono>() == null))
+                return UICamera.Click(target);
+            UICamera.Press(catcher.gameObject, target.transform.position);
+            UICamera.Release();
+            return true;
         }
 
         /// <summary>A finger pressed on the tile, dragged one tile in the direction, and lifted.</summary>

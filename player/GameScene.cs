@@ -24,6 +24,8 @@ namespace Player
             var effects = pools.transform.Find("EffectsPool").GetComponent<SpawnPool>();
             var hud = Hud(ui.transform, effects);
             var popups = Popups(ui.transform);
+            foreach (var skill in Skills)
+                BuySkillWindow(popups.transform, skill);
             var board = Board(ui.transform, pools);
             var managers = Player.Build.Obj("Managers");
             Player.Build.Add<AIControllerV2>(managers, a =>
@@ -32,7 +34,23 @@ namespace Player
                 a.AISearchAlgo = new List<AIControllerV2.TypeMontecarlo>();
                 a.AISearchAlgoToggles = new List<UIToggle>();
             });
-            Player.Build.Add<SkillsController>(Player.Build.Obj("SkillsController", managers.transform));
+            Player.Build.Add<SkillsController>(Player.Build.Obj("SkillsController", managers.transform), c =>
+            {
+                c.MagicWand = Wand(c.transform, "MagicWand", effects);
+                c.KistochkaWand = Wand(c.transform, "KistochkaWand", effects);
+                c.KistEffect = Enumerable.Range(0, 6).Select(i => Player.Build.Obj("KistEffect" + i, c.transform).transform).ToList();
+            });
+            Player.Build.Add<ComboSound>(Player.Build.Obj("ComboSound", managers.transform), c =>
+            {
+                c.ComboSounds = new List<ComboSound.ComboSoundItem>
+                {
+                    new ComboSound.ComboSoundItem { Player = Players.Player1, Name = SoundNames.Combo1, OnCombo = 2 },
+                    new ComboSound.ComboSoundItem { Player = Players.Player1, Name = SoundNames.Combo2, OnCombo = 3 },
+                    new ComboSound.ComboSoundItem { Player = Players.Player1, Name = SoundNames.Combo3, OnCombo = 4 },
+                    new ComboSound.ComboSoundItem { Player = Players.Player2, Name = SoundNames.CompCombo1, OnCombo = 2 },
+                    new ComboSound.ComboSoundItem { Player = Players.Player2, Name = SoundNames.CompCombo2, OnCombo = 3 }
+                };
+            });
             Player.Build.Add<AnimalCreator>(Player.Build.Obj("AnimalCreator", managers.transform));
             Player.Build.Add<HalloweenLoader>(Player.Build.Obj("HalloweenLoader", managers.transform),
                 h => h.UrlToHalloweenData = Scenes.ServerUrl("halloween"));
@@ -67,7 +85,9 @@ namespace Player
                 w.Recipe2 = Recipe(w.transform, "Recipe2");
                 var done = Effect<ParticlesFromPool>(effects, "ReceptCompleteAnimation").gameObject;
                 foreach (var goal in w.Recipe1.RecipeItems.Concat(w.Recipe2.RecipeItems)) goal.Animation.ReceptCompleteAnimationPrefab = done;
-                w.SkillsButtons = new UIEcButtonSkill[0];
+                var skillRow = Player.Build.Obj("Skills", w.transform);
+                skillRow.SetActive(false);
+                w.SkillsButtons = Skills.Select(skill => SkillButton(skillRow.transform, skill, effects)).ToArray();
                 var light = Player.Build.Obj("PumkinLight", w.transform);
                 light.AddComponent<UISprite>();
                 w.PumkinLight = light.AddComponent<TweenColor>();
@@ -76,9 +96,41 @@ namespace Player
                 .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.ExitFromLevel;
             Player.Build.Button(hud.transform, "ButtonHelp", typeof(UIEcButtonOpenWindow))
                 .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.TutorialWindow;
-            var skills = Player.Build.Obj("Skills", hud.transform);
-            skills.SetActive(false);
-            return new HudParts { SkillButtons = skills };
+            return new HudParts { SkillButtons = hud.transform.Find("Skills").gameObject };
+        }
+
+        private static readonly Skills[] Skills = { global::Skills.SLopata, global::Skills.SKozel, global::Skills.SSvin, global::Skills.SKistochka, global::Skills.SMagicWand, global::Skills.SPanda };
+
+        /// <summary>A skill button of the HUD: a tap selects the skill; with no charges its
+        /// "buy" face opens the skill's buy window.</summary>
+        private static UIEcButtonSkill SkillButton(Transform parent, Skills skill, SpawnPool effects)
+        {
+            var go = Player.Build.Button(parent, "Skill" + skill);
+            go.GetComponent<UIEcButtonBaseNgui>().IsCheckForClick = true;
+            var button = Player.Build.Add<UIEcButtonSkill>(go, b =>
+            {
+                b.SkillId = skill;
+                b.SkillAnimationPrefab = Effect<ParticlesFromPool>(effects, "SkillAnimation" + skill).gameObject;
+            });
+            Player.Build.Button(button.ZeroSkill.transform, "ButtonBuy", typeof(UIEcButtonOpenWindow))
+                .GetComponent<UIEcButtonOpenWindow>().AlternativeStringName = "BuySkill" + skill;
+            return button;
+        }
+
+        private static void BuySkillWindow(Transform parent, Skills skill)
+        {
+            var window = Player.Build.Window<UIWindowBuySkill>(parent, WindowNames.None, 4, w => w.SkillToBuy = skill);
+            window.WindowNameString = "BuySkill" + skill;
+            Player.Build.Button(window.transform, "ButtonBuy", window, "BuySkill");
+            Player.Build.Button(window.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>A wand of the skills: its landing plays an effect from the pool.</summary>
+        private static Transform Wand(Transform parent, string name, SpawnPool effects)
+        {
+            var wand = Player.Build.Child<ReceptItemAnimation>(parent, name);
+            wand.ReceptCompleteAnimationPrefab = Effect<ParticlesFromPool>(effects, name + "Effect").gameObject;
+            return wand.transform;
         }
 
         private static UIWindowMainGame.RecipeInGame Recipe(Transform parent, string name)

@@ -15,11 +15,14 @@ public class GameTests
     internal static GameController Gc { get { return GameLoader.Instance.CurGC; } }
 
     /// <summary>A first run of the game on the level, with fresh prefs, past the goals window.</summary>
-    internal static void StartLevel(int level = 1, int coins = 0)
+    internal static void StartLevel(int level = 1, int coins = 0, bool keepPrefs = false)
     {
-        TestSetup.FreshPrefs();
+        if (!keepPrefs)
+        {
+            TestSetup.FreshPrefs();
+            PlayerPrefs.SetInt("MoneyCount", coins);
+        }
         PlayerPrefs.SetInt("LevelSelectToLoad", level);
-        PlayerPrefs.SetInt("MoneyCount", coins);
         PlayerPrefs.Save();
         Game.Start();
         Assert.StartsWith("open: ", Game.Execute("click " + Play));
