@@ -217,25 +217,27 @@ namespace Player
             return true;
         }
 
-        /// <summary>A finger pressed on the tile, dragged one tile in the direction, and lifted.</summary>
+        /// <summary>A finger pressed on the tile, dragged one tile in each direction given, and lifted.</summary>
         private static string Swipe(string args)
         {
             var a = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            if (a.Length != 3) return "swipe <row> <col> <up|down|left|right>";
+            if (a.Length < 3) return "swipe <row> <col> <up|down|left|right> [more directions]";
             int row = int.Parse(a[0]), col = int.Parse(a[1]);
-            int dr = 0, dc = 0;
-            switch (a[2])
-            {
-                case "up": dr = -1; break;
-                case "down": dr = 1; break;
-                case "left": dc = -1; break;
-                case "right": dc = 1; break;
-                default: return "direction: up, down, left or right";
-            }
             var catcher = Object.FindObjectOfType<UIBoardClickCatcher>();
             if (catcher == null) return "no board";
             UICamera.Press(catcher.gameObject, TileCentre(catcher, row, col));
-            UICamera.DragTo(TileCentre(catcher, row + dr, col + dc));
+            foreach (var dir in a.Skip(2))
+            {
+                switch (dir)
+                {
+                    case "up": row--; break;
+                    case "down": row++; break;
+                    case "left": col--; break;
+                    case "right": col++; break;
+                    default: UICamera.Release(); return "direction: up, down, left or right";
+                }
+                UICamera.DragTo(TileCentre(catcher, row, col));
+            }
             UICamera.Release();
             Settle();
             return Board();

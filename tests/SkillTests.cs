@@ -67,6 +67,20 @@ public class SkillTests
     }
 
     [Fact]
+    public void TheBrushTakesAPathOfFivePieces()
+    {
+        StartWith("Skill_SKistochka", 1);
+        Game.Execute("click " + SkillRow + "SkillSKistochka");
+
+        Game.Execute("swipe 1 1 right right");
+        Assert.Equal(1, PlayerPrefs.GetInt("Skill_SKistochka"));
+        Game.Execute("swipe 1 1 right right down down");
+
+        Assert.Equal(0, PlayerPrefs.GetInt("Skill_SKistochka"));
+        Assert.Equal(GameState.CanMove, Gc.CurGameState);
+    }
+
+    [Fact]
     public void WithNoChargesTheButtonOpensTheBuyWindow()
     {
         StartWith("MoneyCount", 500);
