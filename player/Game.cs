@@ -37,7 +37,7 @@ namespace Player
 
         private static string FirstScene()
         {
-            return SceneNames.Game.ToString();
+            return SceneNames.MainMenu.ToString();
         }
 
         /// <summary>Frames until nothing animates: at least MinSettle, at most MaxSettle of game time.</summary>

@@ -9,10 +9,24 @@ namespace Player
     {
         public static void Register()
         {
-            // Until the menu scene is built, the menu goes straight on to the selected level.
-            SceneManager.Register(SceneNames.MainMenu.ToString(), () => SceneManager.LoadScene(SceneNames.Game.ToString()));
+            SceneManager.Register(SceneNames.MainMenu.ToString(), MenuScene.Build);
             SceneManager.Register(SceneNames.Game.ToString(), GameScene.Build);
             Resources.PrefabFolders["Models/"] = path => Build.Prefab(path, p => { });
+            MenuScene.RegisterPrefabs();
+        }
+
+        /// <summary>The UI root as NGUI's root scales it (the screen's height is two world units), with
+        /// the camera that takes the touches and the window manager.</summary>
+        public static GameObject UiRoot()
+        {
+            var ui = Build.Obj("UI Root");
+            ui.transform.localScale = Vector3.one * (2f / Screen.height);
+            var camera = Build.Obj("Camera", ui.transform);
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>().orthographicSize = 1f;
+            camera.AddComponent<UICamera>();
+            Build.Add<WindowManager>(Build.Obj("WindowManager", ui.transform));
+            return ui;
         }
 
         /// <summary>The singletons that every scene carries; the first copy survives scene loads.</summary>

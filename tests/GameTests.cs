@@ -24,6 +24,8 @@ public class GameTests
         }
         PlayerPrefs.SetInt("LevelSelectToLoad", level);
         PlayerPrefs.Save();
+        // Each level replays the seed it was saved with, so every run plays the same boards.
+        ConfigManager.GetConfig().GenerateNewSeedOnLoad = false;
         Game.Start();
         Assert.StartsWith("open: ", Game.Execute("click " + Play));
     }

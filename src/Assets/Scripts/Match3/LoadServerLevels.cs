@@ -18,14 +18,14 @@ namespace Assets.Scripts.Match3
         }
 
         /// <summary>The level stored as LevelSelectToLoad (level 1 when none is).</summary>
-        public LevelSettings LoadLevelDataBySelect()
+        public SessionStackTrace LoadLevelDataBySelect()
         {
             int level = Eprefs.GetInt("LevelSelectToLoad", 1);
             return LoadLevelDataById(level == 0 ? 1 : level);
         }
 
         /// <summary>The level's first variation in its chapter config, or the level by its id.</summary>
-        public LevelSettings LoadLevelDataById(int level)
+        public SessionStackTrace LoadLevelDataById(int level)
         {
             var menu = LoadMenuLevel(level);
             if (menu == null || menu.Selection == null || menu.Selection.Count == 0)
@@ -33,20 +33,27 @@ namespace Assets.Scripts.Match3
             return LoadLevelByName(menu.GetNameSelLevel(menu.Selection[0]));
         }
 
-        public LevelSettings LoadLevelByName(string levelName)
+        /// <summary>A level to play: with GenerateNewSeedOnLoad in the config it gets a new random seed,
+        /// otherwise it replays the seed it was saved with.</summary>
+        public SessionStackTrace LoadLevelByName(string levelName)
         {
-            var session = LoadSessinFromResources(ConfigManager.GetConfig().PathToLevels + "/" + levelName);
-            return session == null ? null : session.LvlSettings;
+            return ForPlay(LoadSessinFromResources(ConfigManager.GetConfig().PathToLevels + "/" + levelName));
         }
 
-        public LevelSettings LoadLevelByPath(string path)
+        public SessionStackTrace LoadLevelByPath(string path)
         {
             if (!File.Exists(path))
             {
                 Debug.LogError("No level file " + path);
                 return null;
             }
-            return JSONController.DeSerializeSession(File.ReadAllText(path)).LvlSettings;
+            return ForPlay(JSONController.DeSerializeSession(File.ReadAllText(path)));
+        }
+
+        private static SessionStackTrace ForPlay(SessionStackTrace session)
+        {
+            if (session != null && ConfigManager.GetConfig().GenerateNewSeedOnLoad) session.NewSeed();
+            return session;
         }
 
         public static SessionStackTrace LoadSessinFromResources(string path)

@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using Assets.Scripts.Match3;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The MainMenu scene as player/ builds it, driven with the player's own commands; where a job
+/// crosses to the Game scene the test follows it there.
+/// </summary>
+public class MenuTests
+{
+    private const string Map = "UI Root/WINDOW ChapterSelect Group 0/";
+    private const string Select = "UI Root/Popups/WINDOW LevelSelect Group 2/";
+
+    private static string Icon(int level)
+    {
+        return Map + "Map/ChaptersGrid/Chapter0/Path/LevelPos" + (level - 1) + "/LevelIcon(Clone)/";
+    }
+
+    private static MenuChapterLoader Loader
+    {
+        get { return (MenuChapterLoader)WindowManager.instance.GetWindowByName(WindowNames.ChapterSelect); }
+    }
+
+    /// <summary>A start of the game with fresh prefs, those given set first.</summary>
+    private static void StartMenu(params (string key, int value)[] prefs)
+    {
+        TestSetup.FreshPrefs();
+        foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
+        PlayerPrefs.Save();
+        Game.Start();
+    }
+
+    private static bool Shown(string path)
+    {
+        return Game.Find(path) != null;
+    }
+
+    /// <summary>From the map into level 1 and past its goals window.</summary>
+    private static void PlayLevel1()
+    {
+        Game.Execute("click " + Icon(1));
+        Game.Execute("click " + Select + "ButtonPlay");
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Game.Execute("click " + GameTests.Play);
+    }
+
+    [Fact]
+    public void AFirstRunOpensTheMapWithLevel1Open()
+    {
+        StartMenu();
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(5, PlayerPrefs.GetInt("HpCount"));
+        Assert.Equal(0, PlayerPrefs.GetInt("MoneyCount"));
+        Assert.Equal(3, PlayerPrefs.GetInt("Buster_" + Busters.BBum));
+        Assert.Equal("1", GameTests.Text(Icon(1) + "NumberLabel"));
+        Assert.True(Shown(Icon(1) + "PostomentOn"));
+        Assert.True(Shown(Icon(2) + "PostomentOf"));
+        Assert.False(Shown(Icon(2) + "NumberLabel"));
+        Assert.Equal("5", GameTests.Text(Map + "Hearts/CountHeals"));
+        Assert.Equal("0", GameTests.Text(Map + "Mail/Mails"));
+    }
+
+    [Fact]
+    public void AnOpenLevelOpensLevelSelectALockedOneDoesNot()
+    {
+        StartMenu();
+        Game.Execute("click " + Icon(2));
+        Assert.False(GameTests.IsOpen(WindowNames.LevelSelect));
+
+        Game.Execute("click " + Icon(1));
+
+        Assert.True(GameTests.IsOpen(WindowNames.LevelSelect));
+        Assert.Equal(1, PlayerPrefs.GetInt("LevelSelectToLoad"));
+        Assert.Equal("Level 1", GameTests.Text(Select + "LevelNumberLabel"));
+        Assert.Equal("Collect the goals", GameTests.Text(Select + "DescriptionLabel").Trim());
+        Assert.Equal("3", GameTests.Text(Select + "Boosters/Booster0/CountBusters"));
+
+        StartMenu(("HpCount", 0));
+        Game.Execute("click " + Icon(1));
+        Assert.True(GameTests.IsOpen(WindowNames.NeedHears));
+        Assert.False(GameTests.IsOpen(WindowNames.LevelSelect));
+    }
+
+    [Fact]
+    public void ASelectedBoosterGoesIntoTheLevelAndIsSpent()
+    {
+        StartMenu();
+        var progress = new List<float>();
+        Messenger.AddListener<float>(TormenexEvents.LoadingSceneProgress.ToString(), progress.Add);
+        Game.Execute("click " + Icon(1));
+        Game.Execute("click " + Select + "Boosters/Booster0/BonusBgUnLock");
+        Assert.True(Shown(Select + "Boosters/Booster0/ActivateMark"));
+
+        Game.Execute("click " + Select + "ButtonPlay");
+
+        Assert.Contains(0f, progress);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, (int)GameLoader.Instance.Level);
+        Assert.Equal((int)Busters.BBum, PlayerPrefs.GetInt("BusterSlot_0"));
+        Assert.Equal(0, PlayerPrefs.GetInt("BusterSlot_1"));
+        Game.Execute("click " + GameTests.Play);
+        GameTests.PlayAMove();
+        Assert.Equal(2, PlayerPrefs.GetInt("Buster_" + Busters.BBum));
+        Assert.Equal(0, PlayerPrefs.GetInt("BusterSlot_0"));
+    }
+
+    [Fact]
+    public void WinningOrLeavingALevelReturnsToTheMap()
+    {
+        StartMenu();
+        PlayLevel1();
+        for (int i = 0; i < 25 && GameTests.Gc.CurGameState == GameState.CanMove; i++) GameTests.PlayAMove();
+        Assert.True(GameTests.IsOpen(WindowNames.Win));
+
+        Game.Execute("click " + GameTests.Popups + "WINDOW Win Group 2/ButtonMenu");
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.True(Shown(Icon(1) + "StarOn0"));
+        Assert.Equal("2", GameTests.Text(Icon(2) + "NumberLabel"));
+        Assert.False(Shown(Icon(3) + "NumberLabel"));
+        var chapter = Loader.Chapters[0];
+        Assert.Equal(chapter.StickerPositions[1].position, chapter.StickerObject.transform.position);
+
+        Game.Execute("click " + Icon(2));
+        Game.Execute("click " + Select + "ButtonPlay");
+        Game.Execute("click UI Root/WINDOW MainGameView Group 1/ButtonExit");
+        Game.Execute("click " + GameTests.Popups + "WINDOW ExitFromLevel Group 2/ButtonExit");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ALostLevelTakesALifeThatComesBackWithTime()
+    {
+        StartMenu();
+        PlayLevel1();
+        GameTests.Gc.CurLevelSettings.TurnToLoose = 1;
+        GameTests.PlayAMove();
+        Game.Execute("click " + GameTests.Popups + "WINDOW EndTurns Group 2/ButtonGiveUp");
+        Game.Execute("click " + GameTests.Popups + "WINDOW Loose Group 2/ButtonMenu");
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal("4", GameTests.Text(Map + "Hearts/CountHeals"));
+        Assert.StartsWith("09:", GameTests.Text(Map + "Hearts/HpTimer/HpTamerLabel"));
+        Game.Execute("wait " + GemVisualConfig.TimeLifeReturn);
+        Assert.Equal("5", GameTests.Text(Map + "Hearts/CountHeals"));
+        Assert.False(Shown(Map + "Hearts/HpTimer"));
+
+        StartMenu(("HpUnlimEnd", (int)TormenexStatic.GetCurTime() + 300));
+        Assert.True(Shown(Map + "Hearts/InfinityOn"));
+        Assert.False(Shown(Map + "Hearts/CountHeals"));
+        Assert.Matches("^0[45]:[0-5][0-9]$", GameTests.Text(Map + "Hearts/HpTimer/HpTamerLabel"));
+    }
+
+    [Fact]
+    public void TheMapShowsTheCurrentLevelAndLeadsToTheChapterWindows()
+    {
+        StartMenu(("LevelMaxReached", 12), ("LevelSelectToLoad", 12));
+
+        Assert.Equal(0, Loader.CurChap);
+        Assert.Equal(12, Loader.ChaptersCenterChild.centeredObject.GetComponent<LevelIcon>().LevelNumber);
+        Assert.Equal("12", GameTests.Text(Icon(12) + "NumberLabel"));
+        Assert.False(Shown(Icon(13) + "NumberLabel"));
+
+        Game.Execute("click " + Map + "Map/ChaptersGrid/Chapter0/ButtonStars");
+        Assert.True(GameTests.IsOpen(WindowNames.StarsWindow));
+        Game.Execute("click UI Root/Popups/WINDOW StarsWindow Group 2/ButtonPlayNow");
+        Assert.True(GameTests.IsOpen(WindowNames.LevelSelect));
+        Assert.Equal("Level 12", GameTests.Text(Select + "LevelNumberLabel"));
+
+        Game.Execute("click " + Map + "Map/ChaptersGrid/Chapter99/ButtonComingSoon");
+        Assert.True(GameTests.IsOpen(WindowNames.LockChapterSoon));
+        Assert.True(Shown("UI Root/Popups/WINDOW LockChapterSoon Group 2/NotMayTravel"));
+    }
+
+    [Fact]
+    public void StoredLevelIdsAreRemappedByTheUpdateString()
+    {
+        var config = ConfigManager.GetConfig();
+        var update = config.UpdateString;
+        config.UpdateString = "{\"1\": 2, \"2\": 3}";
+        try
+        {
+            StartMenu(("LevelMaxReached", 2), ("LevelStars_1", 3), ("LevelHightScore_1", 900));
+
+            Assert.Equal(3, PlayerPrefs.GetInt("LevelMaxReached"));
+            Assert.Equal(3, PlayerPrefs.GetInt("LevelStars_2"));
+            Assert.Equal(900, PlayerPrefs.GetInt("LevelHightScore_2"));
+            Assert.True(Shown(Icon(2) + "StarOn2"));
+            Assert.Equal("3", GameTests.Text(Icon(3) + "NumberLabel"));
+        }
+        finally
+        {
+            config.UpdateString = update;
+        }
+    }
+}
