@@ -27,6 +27,8 @@ public class GameTests
         // Each level replays the seed it was saved with, so every run plays the same boards.
         ConfigManager.GetConfig().GenerateNewSeedOnLoad = false;
         Game.Start();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
+        Game.Settle();
         Assert.StartsWith("open: ", Game.Execute("click " + Play));
     }
 
@@ -115,7 +117,8 @@ public class GameTests
 
         Game.Execute("click " + win + "ButtonNext");
 
-        Assert.Equal(2, (int)GameLoader.Instance.Level);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelSelectToLoad"));
     }
 
     [Fact]
@@ -255,7 +258,6 @@ public class GameTests
         Assert.True(IsOpen(WindowNames.ExitFromLevel));
         Game.Execute("click " + Popups + "WINDOW ExitFromLevel Group 2/ButtonExit");
 
-        Assert.Equal(0, (int)GameLoader.Instance.CurGC.CurrentTurn);
-        Assert.True(IsOpen(WindowNames.RecipeCheck), "the level starts anew");
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }
