@@ -16,4 +16,10 @@ public class AnalyticController
     {
         Flurry.LogEvent(eventName, parameters);
     }
+
+    /// <summary>Marks the session as an approved admin's, so its events can be told apart.</summary>
+    public void SpecialAdminEvent()
+    {
+        LogEvent("SpecialAdminEvent", new Dictionary<string, string> { { "user", Eprefs.GetString(SK.UserKey, string.Empty) } });
+    }
 }

@@ -14,3 +14,5 @@ namespace Match3Core.GameAnalytic { }
 namespace Assets.Helpers { }
 namespace UI { }
 namespace Assets.Scripts.Ui.Windows { }
+namespace Match3.Debugging { }
+namespace Extensions { }

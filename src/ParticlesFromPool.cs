@@ -13,9 +13,10 @@ public class ParticlesFromPool : MonoBehaviour
     public Transform ParticleSystemT;
     public float LifeTime = 1f;
 
-    public void Play()
+    /// <summary>Starts the effect; withChildren also starts the particle systems of its children.</summary>
+    public void Play(bool withChildren = true)
     {
-        foreach (var ps in GetComponentsInChildren<ParticleSystem>(true))
+        foreach (var ps in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : GetComponents<ParticleSystem>())
         {
             ps.gameObject.SetActive(true);
             ps.Play();

@@ -70,9 +70,9 @@ public class TestRandomGeneration : MonoBehaviour
         Debug.Log(_localR.Next(0, 10));
         Debug.Log(_localR.Next(0, 10));
         // Next(0, 2) returns 0 or 1, so each special type has an even chance.
-        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.FSpecial3 : GemTypes.FSpecial2));
-        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.FSpecial3 : GemTypes.FSpecial2));
-        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.FSpecial3 : GemTypes.FSpecial2));
-        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.FSpecial3 : GemTypes.FSpecial2));
+        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.Col : GemTypes.Row));
+        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.Col : GemTypes.Row));
+        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.Col : GemTypes.Row));
+        Debug.Log((GemTypes)(_localR.Next(0, 2) == 0 ? GemTypes.Col : GemTypes.Row));
     }
 }

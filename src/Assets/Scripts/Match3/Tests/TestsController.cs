@@ -383,7 +383,7 @@ namespace Assets.Scripts.Match3.Tests
             {
                 // Copies through a full serialize and deserialize round trip, in contrast to the
                 // property copy above.
-                Gem g2 = ObjectCopier.Clone(gem);
+                Gem g2 = TormenexStatic.CloneJson(gem);
             }
 
         }

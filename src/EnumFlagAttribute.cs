@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks an enum field as a set of flags, so the inspector edits it as a mask.
+/// </summary>
+public class EnumFlagAttribute : PropertyAttribute
+{
+    public string enumName;
+
+    public EnumFlagAttribute()
+    {
+    }
+
+    public EnumFlagAttribute(string name)
+    {
+        enumName = name;
+    }
+}
