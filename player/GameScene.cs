@@ -96,6 +96,7 @@ namespace Player
                 .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.ExitFromLevel;
             Player.Build.Button(hud.transform, "ButtonHelp", typeof(UIEcButtonOpenWindow))
                 .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.TutorialWindow;
+            OptionsWindows.Opener(hud.transform);
             return new HudParts { SkillButtons = hud.transform.Find("Skills").gameObject };
         }
 
@@ -200,6 +201,7 @@ namespace Player
             Player.Build.Button(exit.transform, "ButtonExit", exit, "Exit").AddComponent<UIEcButtonExit>();
             Player.Build.Button(exit.transform, "ButtonStay", typeof(UIEcButtonCloseParentWindow));
 
+            OptionsWindows.Build(popups.transform);
             Scenes.LoadingWindows(popups.transform);
             return popups;
         }

@@ -23,11 +23,12 @@ namespace Player
             Player.Build.Add<DefaultPrefsData>(Player.Build.Obj("DefaultPrefsData", startup.transform));
             Player.Build.Add<UpdateManager>(Player.Build.Obj("UpdateManager", startup.transform));
             Player.Build.Add<RunGameCounter>(Player.Build.Obj("RunGameCounter", startup.transform));
+            var localization = OptionsWindows.Components(startup.transform);
             var persistent = Scenes.Persistent();
             var ui = Scenes.UiRoot();
             Popups(ui.transform);
             Map(ui.transform);
-            Player.Build.Wake(startup, persistent, ui);
+            Player.Build.Wake(localization, startup, persistent, ui);
         }
 
         /// <summary>Registers the chapter prefabs that the map loads by path.</summary>
@@ -63,6 +64,7 @@ namespace Player
                 w.MailAnimator = mail.AddComponent<Animator>();
             });
             Player.Build.Button(map.transform, "ButtonPlay", typeof(UIEcButtonLevelIcon));
+            OptionsWindows.Opener(map.transform);
         }
 
         private static GameObject Instance(int chapter, Transform grid)
@@ -180,6 +182,7 @@ namespace Player
             // The map counts the mail from the mailbox's meta-game tasks.
             Player.Build.Window<UIWindowMailBox>(popups, WindowNames.MailBox, 2);
 
+            OptionsWindows.Build(popups);
             Scenes.LoadingWindows(popups);
         }
     }

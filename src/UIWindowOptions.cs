@@ -54,6 +54,7 @@ public class UIWindowOptions : SimpleWindow
 
     void UpdateQuality(QualityPrefixs quality)
     {
+        GameQualityController.QualityModelPrefix = quality;
         _quality = quality;
         UpdateView();
     }

@@ -26,7 +26,7 @@ public class UIWindowRateApp : SimpleWindow
 	{
 		base.CutsomDeActivate();
 		// State -1 becomes 2 when closed, so later prompts follow the repeat rules.
-		if (Eprefs.GetInt(SK.RateAppState) == -1)
+		if (Eprefs.GetInt(SK.RateAppState, -1) == -1)
 		{
 			Eprefs.SetInt(SK.RateAppState, 2);
 		}
@@ -47,17 +47,17 @@ public class UIWindowRateApp : SimpleWindow
     {
         Debug.Log("OnGetTimeFromServer " + servTime);
 		// The first server time seen is stored as the start of play.
-		if (Eprefs.GetInt(SK.FirstRunGameTime) == -1)
+		if (Eprefs.GetInt(SK.FirstRunGameTime, -1) == -1)
 		{
 			Eprefs.SetInt(SK.FirstRunGameTime, servTime);
 		}
-		if (Eprefs.GetInt(SK.RateAppState) == 0
-					|| Eprefs.GetInt(SK.RateAppState) == 1)
+		if (Eprefs.GetInt(SK.RateAppState, -1) == 0
+					|| Eprefs.GetInt(SK.RateAppState, -1) == 1)
 		{
 			return;
 		}
 
-		if (Eprefs.GetInt(SK.RateAppState) == -1)
+		if (Eprefs.GetInt(SK.RateAppState, -1) == -1)
         {
             int countRunGame = Eprefs.GetInt(SK.CountRunGame);
             // With unit 60, 4320 units since the first run give 72, meeting
