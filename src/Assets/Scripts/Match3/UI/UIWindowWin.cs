@@ -345,6 +345,8 @@ namespace Assets.Scripts.Match3.UI
         private bool CheckNeedRate(int servTime)
         {
             var r = Eprefs.GetInt(SK.RateAppState , -1);
+            // States 0 and 1 (rated, or never again) stop all prompts, as in the rate window.
+            if (r == 0 || r == 1) return false;
             if (r == -1)
             {
                 var runs = Eprefs.GetInt(SK.CountRunGame, 0);
