@@ -57,6 +57,7 @@ namespace Player
             var loader = Player.Build.Obj("GameLoader");
             Player.Build.Add<GameLoader>(loader, g => g.CheckForCorrectPosition = true);
             Player.Build.Wake(persistent, pools, ui, managers, loader);
+            TutorialPrefabs.GameComponents(ui.transform);
             Player.Build.Wake(hud.SkillButtons);
         }
 

@@ -28,6 +28,7 @@ namespace Player
             var ui = Scenes.UiRoot();
             Popups(ui.transform);
             Map(ui.transform);
+            TutorialPrefabs.MenuComponents(ui.transform);
             Player.Build.Wake(localization, startup, persistent, ui);
         }
 

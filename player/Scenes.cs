@@ -13,6 +13,7 @@ namespace Player
             SceneManager.Register(SceneNames.Game.ToString(), GameScene.Build);
             Resources.PrefabFolders["Models/"] = path => Build.Prefab(path, p => { });
             MenuScene.RegisterPrefabs();
+            TutorialPrefabs.Register();
         }
 
         /// <summary>The UI root as NGUI's root scales it (the screen's height is two world units), with

@@ -9,7 +9,7 @@ public class TutorBusterController : MonoBehaviour
 
     void Start()
     {
-        if (BusterId != Busters.None)
+        if (BusterId != Busters.Lock)
         {
             // Announced on Start so the menu enables only this booster for the tutorial.
             Messenger.Broadcast(GameEvents.BusteEnableForTutorial.ToString(), BusterId);

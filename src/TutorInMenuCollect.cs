@@ -38,7 +38,7 @@ public class TutorInMenuCollect : TutorBase
     {
         Debug.Log("busterClick " + busterName);
         // Only the booster named by the tutorial advances the stage and unlocks the play button.
-        if (busterName != Busters.None)
+        if (busterName != Busters.Lock)
             if (busterName == _TutorBusterController.BusterId)
             {
                 Debug.Log("busterClick " + busterName);
@@ -129,7 +129,7 @@ public class TutorInMenuCollect : TutorBase
                 DeactivateStage(CurStage - 1);
             }
         }
-        else if (gameState == GameState.WaitingSwap)
+        else if (gameState == GameState.CanMove)
         {
             ActivateStage(CurStage);
         }
@@ -137,8 +137,11 @@ public class TutorInMenuCollect : TutorBase
 
     public override void TutorComplitePhase()
     {
-        base.TutorComplitePhase();
-        // Runs after the counter advance, so CurStage - 1 is the stage just finished.
+        // Stages are saved under the menu prefix, as completion is, so they never collide with the
+        // in-game tutorials' stage keys; runs after the counter advance, so CurStage - 1 is the
+        // stage just finished.
+        Eprefs.SetInt(SK.TutorMenuComplitePrefix + IdTutor + "_" + CurStage, 1);
+        CurStage++;
         if (StageTutors[CurStage - 1].UnlockAfterComplite)
         {
             TutorLoaderMenu.Instance.DeActivateTutorLock();

@@ -57,8 +57,9 @@ public class TutorIngameGameCollect : TutorBase
     {
         base.TutorStart();
 
-        // Stage 0 is shown even when TutorStart returned early on a finished tutorial, after the
-        // object was disabled.
+        // A finished tutorial returned early from TutorStart (not started, object disabled), so
+        // stage 0 is shown only for one that runs.
+        if (!IsStarted) return;
         ActivateStage(0);
     }
 
@@ -117,7 +118,7 @@ public class TutorIngameGameCollect : TutorBase
                 DeactivateStage(CurStage - 1);
             }
         }
-        else if (gameState == GameState.WaitingSwap)
+        else if (gameState == GameState.CanMove)
         {
             ActivateStage(CurStage);
         }

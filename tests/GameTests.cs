@@ -22,6 +22,7 @@ public class GameTests
             TestSetup.FreshPrefs();
             PlayerPrefs.SetInt("MoneyCount", coins);
         }
+        PlayerPrefs.SetInt("TutorComplite_1", 1);
         PlayerPrefs.SetInt("LevelSelectToLoad", level);
         PlayerPrefs.Save();
         // Each level replays the seed it was saved with, so every run plays the same boards.

@@ -28,6 +28,7 @@ public class MenuTests
     private static void StartMenu(params (string key, int value)[] prefs)
     {
         TestSetup.FreshPrefs();
+        PlayerPrefs.SetInt("TutorComplite_1", 1);
         foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
         PlayerPrefs.Save();
         Game.Start();
