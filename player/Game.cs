@@ -156,7 +156,9 @@ namespace Player
                 if (go == null) return "no object " + path;
                 roots = new[] { go };
             }
-            else roots = OpenWindows().Select(w => w.gameObject);
+            else roots = OpenWindows().Select(w => w.gameObject)
+                .Concat(Object.FindObjectsOfType<TutorLoader>().Select(t => t.gameObject))
+                .Concat(Object.FindObjectsOfType<TutorLoaderMenu>().Select(t => t.gameObject));
             foreach (var root in roots) Describe(root, sb);
             return sb.ToString().TrimEnd();
         }
