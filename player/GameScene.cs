@@ -26,6 +26,7 @@ namespace Player
             var popups = Popups(ui.transform);
             foreach (var skill in Skills)
                 BuySkillWindow(popups.transform, skill);
+            ShopWindows.Build(popups.transform);
             var board = Board(ui.transform, pools);
             var managers = Player.Build.Obj("Managers");
             Player.Build.Add<AIControllerV2>(managers, a =>

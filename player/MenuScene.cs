@@ -26,8 +26,8 @@ namespace Player
             var localization = OptionsWindows.Components(startup.transform);
             var persistent = Scenes.Persistent();
             var ui = Scenes.UiRoot();
-            Popups(ui.transform);
-            Map(ui.transform);
+            var badge = Popups(ui.transform);
+            Map(ui.transform, badge);
             TutorialPrefabs.MenuComponents(ui.transform);
             Player.Build.Wake(localization, startup, persistent, ui);
         }
@@ -38,11 +38,12 @@ namespace Player
             Resources.PrefabFolders["Chapters/"] = path => Chapter(int.Parse(path.Substring("Chapters/".Length)));
         }
 
-        private static void Map(Transform ui)
+        private static void Map(Transform ui, UISaleBage badge)
         {
             var map = Player.Build.Window<MenuChapterLoader>(ui, WindowNames.ChapterSelect, 0, w =>
             {
                 w.IsActive = true;
+                w.Bage = badge;
                 var scroll = Player.Build.Obj("Map", w.transform);
                 scroll.AddComponent<UIPanel>();
                 w.ChaptersGrid = Player.Build.Child<UIGrid>(scroll.transform, "ChaptersGrid");
@@ -137,7 +138,7 @@ namespace Player
             });
         }
 
-        private static void Popups(Transform ui)
+        private static UISaleBage Popups(Transform ui)
         {
             var popups = Player.Build.Obj("Popups", ui).transform;
 
@@ -183,8 +184,10 @@ namespace Player
             // The map counts the mail from the mailbox's meta-game tasks.
             Player.Build.Window<UIWindowMailBox>(popups, WindowNames.MailBox, 2);
 
+            var badge = ShopWindows.Build(popups);
             OptionsWindows.Build(popups);
             Scenes.LoadingWindows(popups);
+            return badge;
         }
     }
 }

@@ -2,7 +2,7 @@ using AssemblyCSharp;
 using UnityEngine;
 public class AbTestPurchases : MonoBehaviour
 {
-    public BuysEnum[] PurchasesForAbTest;
+    public CurrencyController.BuysEnum[] PurchasesForAbTest;
 
     string[] suffixForGroups = new string[] { string.Empty, "a", "b", "c" };
 
@@ -20,7 +20,7 @@ public class AbTestPurchases : MonoBehaviour
         if (group == 0)
             return;
         Debug.Log("SET purchase group " + group);
-        foreach (BuysEnum buy in PurchasesForAbTest)
+        foreach (CurrencyController.BuysEnum buy in PurchasesForAbTest)
         {
             // This appends to the shared BuyList entry, so running it twice would stack the
             // suffix.

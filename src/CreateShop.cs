@@ -11,7 +11,7 @@ public class CreateShop : MonoBehaviour
 {
     public GameObject ShopItemPrefab;
     public UIGrid Grid;
-    public List<BuysEnum> ShopItems;
+    public List<CurrencyController.BuysEnum> ShopItems;
 
     private CreateShopItem[] _shopItems;
 
@@ -30,16 +30,16 @@ public class CreateShop : MonoBehaviour
         // size after Awake.
         for (int i = 0; i < ShopItems.Count; i++)
         {
-            BuysEnum item = ShopItems[i];
+            CurrencyController.BuysEnum item = ShopItems[i];
             _shopItems[i].SetParams(item);
         }
     }
 
-    private void SuccessfulTransaction(BuysEnum item)
+    private void SuccessfulTransaction(CurrencyController.BuysEnum item)
     {
         for (int i = 0; i < ShopItems.Count; i++)
         {
-            BuysEnum item1 = ShopItems[i];
+            CurrencyController.BuysEnum item1 = ShopItems[i];
             _shopItems[i].SetParams(item1);
         }
     }

@@ -12,7 +12,7 @@ public class CreateShopItem : MonoBehaviour
     public Localize BuyLabel;
     public Localize DescriptionLabel;
     public UIBuyItemLabel UnibillLabel;
-    public BuysEnum Id;
+    public CurrencyController.BuysEnum Id;
     public GameObject DefaultView;
     public UILabel Count;
 
@@ -24,7 +24,7 @@ public class CreateShopItem : MonoBehaviour
     public GameObject PopBanner;
     public GameObject InfinityLife;
 
-    public void SetParams(BuysEnum id)
+    public void SetParams(CurrencyController.BuysEnum id)
     {
         Id = id;
 
@@ -61,16 +61,16 @@ public class CreateShopItem : MonoBehaviour
         }
 
         // Banners are tied to fixed pack ids. Adding a pack means editing these three checks.
-        NGUITools.SetActive(InfinityLife, id == BuysEnum.CoinsPack5 || id == BuysEnum.CoinsPack6);
-        NGUITools.SetActive(BestBanner, id == BuysEnum.CoinsPack6 || id == BuysEnum.Lifepack3);
-        NGUITools.SetActive(PopBanner, id == BuysEnum.CoinsPack4);
+        NGUITools.SetActive(InfinityLife, id == CurrencyController.BuysEnum.CoinsPack5 || id == CurrencyController.BuysEnum.CoinsPack6);
+        NGUITools.SetActive(BestBanner, id == CurrencyController.BuysEnum.CoinsPack6 || id == CurrencyController.BuysEnum.Lifepack3);
+        NGUITools.SetActive(PopBanner, id == CurrencyController.BuysEnum.CoinsPack4);
     }
 
     private void OnEnable()
     {
         // The max-life increase tile is removed once MaxHpIncrease is above 0, so it can be bought
         // once.
-        if (Id == BuysEnum.LifeMaxIncrease)
+        if (Id == CurrencyController.BuysEnum.LifeMaxIncrease)
         {
             if (Eprefs.GetInt("MaxHpIncrease", 0) > 0)
             {

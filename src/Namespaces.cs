@@ -16,3 +16,5 @@ namespace UI { }
 namespace Assets.Scripts.Ui.Windows { }
 namespace Match3.Debugging { }
 namespace Extensions { }
+namespace Airbrush { }
+namespace Assets.Scripts.UI.ShopScripts { }

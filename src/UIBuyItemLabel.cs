@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 
 public class UIBuyItemLabel : MonoBehaviour
 {
-    public BuysEnum PurchaseId;
+    public CurrencyController.BuysEnum PurchaseId;
     public UILabel LabelPrice;
     public Localize DestroyComponent;
 

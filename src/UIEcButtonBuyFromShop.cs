@@ -2,12 +2,12 @@ using UnityEngine;
 using Assets.Scripts.Match3;
 
 public class UIEcButtonBuyFromShop : MonoBehaviour, IDoLogic{
-	public BuysEnum ItemToBuy;
+	public CurrencyController.BuysEnum ItemToBuy;
 
 	
 	public void DoLogic() {
 		// The shop item is sent as the payload of the BuyItem event.
-		Messenger.Broadcast<BuysEnum>(BuyEvents.BuyItem.ToString(), ItemToBuy);
+		Messenger.Broadcast<CurrencyController.BuysEnum>(BuyEvents.BuyItem.ToString(), ItemToBuy);
 	}
 
 public int PriorityOrder = 1;

@@ -16,18 +16,18 @@ public class UIWindowPayment : SimpleWindow
     protected override void Init()
     {
         base.Init();
-        Messenger.AddListener<BuysEnum>(BuyEvents.BuyItem.ToString(), StartTransaction);
+        Messenger.AddListener<CurrencyController.BuysEnum>(BuyEvents.BuyItem.ToString(), StartTransaction);
         Messenger.AddListener(BuyEvents.BuyFromShopFaild.ToString(), FaildTransaction);
     }
 
     protected override void Destroyed()
     {
         base.Destroyed();
-        Messenger.RemoveListener<BuysEnum>(BuyEvents.BuyItem.ToString(), StartTransaction);
+        Messenger.RemoveListener<CurrencyController.BuysEnum>(BuyEvents.BuyItem.ToString(), StartTransaction);
         Messenger.RemoveListener(BuyEvents.BuyFromShopFaild.ToString(), FaildTransaction);
     }
 
-    private void StartTransaction(BuysEnum item)
+    private void StartTransaction(CurrencyController.BuysEnum item)
     {
         ActivateThis(false);
         NGUITools.SetActive(StartBuy, true);

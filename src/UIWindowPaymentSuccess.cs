@@ -9,7 +9,7 @@ public class UIWindowPaymentSuccess : SimpleWindow
     public UISprite SpriteBuyItem;
     private bool _isDoubled;
 
-    private BuysEnum _curItem;
+    private CurrencyController.BuysEnum _curItem;
 
     public UIWindowPaymentSuccess()
     {
@@ -18,16 +18,16 @@ public class UIWindowPaymentSuccess : SimpleWindow
     protected override void Init()
     {
         base.Init();
-        Messenger.AddListener<BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
+        Messenger.AddListener<CurrencyController.BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
     }
 
     protected override void Destroyed()
     {
         base.Destroyed();
-        Messenger.RemoveListener<BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
+        Messenger.RemoveListener<CurrencyController.BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
     }
 
-    private void SuccessfulTransaction(BuysEnum item)
+    private void SuccessfulTransaction(CurrencyController.BuysEnum item)
     {
         _isDoubled = false;
         Eprefs.SetBool(SK.IsSomthingBuy, true);

@@ -10,8 +10,8 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class UIWindowStarterPack : SimpleWindow {
     //init ui
-    public BuysEnum DefaultItem;
-    public BuysEnum SaleItem;
+    public CurrencyController.BuysEnum DefaultItem;
+    public CurrencyController.BuysEnum SaleItem;
     public UILabel DefaultPrice;
     public UILabel SalePrice;
     public UILabel CountLolipop;
@@ -28,7 +28,7 @@ public class UIWindowStarterPack : SimpleWindow {
         SalePrice.text = I2.Loc.ScriptLocalization.Get(CurrencyController.BuyList[SaleItem].StoreId + postFix);
         DefaultPrice.text = I2.Loc.ScriptLocalization.Get(CurrencyController.BuyList[DefaultItem].StoreId + postFix);
         Messenger.AddListener(BuyEvents.EngineIsInit.ToString(), Reload);
-        Messenger.AddListener<BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
+        Messenger.AddListener<CurrencyController.BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
         CountLolipop.text = CurrencyController.BuyListCount[SaleItem].ToString();
         // If the store initialised earlier, the EngineIsInit event has already passed, so prices
         // are loaded right away.
@@ -47,12 +47,12 @@ public class UIWindowStarterPack : SimpleWindow {
     {
         base.Destroyed();
         Messenger.RemoveListener(BuyEvents.EngineIsInit.ToString(), Reload);
-        Messenger.RemoveListener<BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
+        Messenger.RemoveListener<CurrencyController.BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
     }
 
-    private void SuccessfulTransaction(BuysEnum item)
+    private void SuccessfulTransaction(CurrencyController.BuysEnum item)
     {
-        if (item == BuysEnum.StarterPack)
+        if (item == CurrencyController.BuysEnum.StarterPack)
         {
             Eprefs.SetInt(SK.StarterSalePackDone, 1);
             

@@ -35,16 +35,16 @@ namespace Assets.Scripts.Match3
             _groupToToggle.Add(NoLifesAdsThief);
             _groupToToggle.Add(NoLifesThief);
 
-            Messenger.AddListener<BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
+            Messenger.AddListener<CurrencyController.BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
         }
 
         protected override void Destroyed()
         {
             base.Destroyed();
-            Messenger.RemoveListener<BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
+            Messenger.RemoveListener<CurrencyController.BuysEnum>(BuyEvents.BuyFromShopSuccessful.ToString(), SuccessfulTransaction);
         }
 
-        private void SuccessfulTransaction( BuysEnum item )
+        private void SuccessfulTransaction( CurrencyController.BuysEnum item )
         {
             UpdateView();
         }

@@ -1,0 +1,187 @@
+using System.Linq;
+using Assets.Scripts.Match3;
+using Player;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>
+/// Coins, the shop, the store's purchases, the timed offers and restore, in the Game scene as
+/// player/ builds it. The store stand-in answers every purchase unpaid unless the test itself
+/// pays the next one.
+/// </summary>
+public class EconomyTests
+{
+    private const string Popups = GameTests.Popups;
+    private const string SkillRow = "UI Root/WINDOW MainGameView Group 1/Skills/";
+    private const string Shop = Popups + "WINDOW BuyMoney Group 5/";
+    private const string Badge = Popups + "SaleBage/BageContent/";
+
+    private static GameController Gc { get { return GameTests.Gc; } }
+    private static int Money { get { return CurrencyController.Instance.Money; } }
+
+    private static void Start(int coins, params (string key, int value)[] prefs)
+    {
+        TestStore.Reset();
+        TestSetup.FreshPrefs();
+        PlayerPrefs.SetInt("MoneyCount", coins);
+        foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
+        PlayerPrefs.Save();
+        GameTests.StartLevel(keepPrefs: true);
+    }
+
+    /// <summary>The seconds of a countdown shown as hh:mm:ss.</summary>
+    private static int Seconds(string hms)
+    {
+        var p = hms.Split(':').Select(int.Parse).ToArray();
+        return p[0] * 3600 + p[1] * 60 + p[2];
+    }
+
+    private static bool IsOpen(string window)
+    {
+        return Game.OpenWindows().Any(w => w.WindowNameString == window);
+    }
+
+    /// <summary>A skill bought from its HUD button and buy window.</summary>
+    private static void BuySkill(Skills skill)
+    {
+        Game.Execute("click " + SkillRow + "Skill" + skill + "/ZeroSkill/ButtonBuy");
+        Game.Execute("click " + Popups + "WINDOW BuySkill" + skill + " Group 4/ButtonBuy");
+    }
+
+    [Fact]
+    public void TheCoinLabelShowsTheStoredCoinsAndFollowsTheirChanges()
+    {
+        Start(60);
+
+        BuySkill(global::Skills.SKozel);
+        Assert.True(IsOpen("BuyMoney"), "100 coins are more than the 60 stored");
+        Assert.Equal("60", GameTests.Text(Shop + "MoneyLabel"));
+
+        BuySkill(global::Skills.SLopata);
+
+        Assert.Equal(10, Money);
+        Assert.Equal("10", GameTests.Text(Shop + "MoneyLabel"));
+    }
+
+    [Fact]
+    public void CoinsBuyABoosterATimerRechargeAndAContinueOrOpenTheShop()
+    {
+        Start(70);
+        var prices = CurrencyController.Instance;
+
+        WindowManager.instance.OpenWindow("BuyBusterBBum");
+        Assert.Equal(prices.PriceForBuster[Busters.BBum].ToString(), GameTests.Text(Popups + "WINDOW BuyBusterBBum Group 4/PriceLabel"));
+        var boosters = PlayerPrefs.GetInt("Buster_BBum");
+        Game.Execute("click " + Popups + "WINDOW BuyBusterBBum Group 4/ButtonBuy");
+        Assert.Equal(70 - 40, Money);
+        Assert.Equal(boosters + 3, PlayerPrefs.GetInt("Buster_BBum"));
+        Assert.False(IsOpen("BuyBusterBBum"));
+
+        // Bombs whose timers run out on the next move.
+        foreach (var gem in Gc.CurrentBoard) gem.Timer = 1;
+        Gc.CurLevelSettings.TimerBombMax = 5;
+        GameTests.PlayAMove();
+        Assert.Equal(LoosesTypes.TimerBomb, Gc.Ltype);
+        WindowManager.instance.OpenWindow("TimerBomb");
+        Game.Execute("click " + Popups + "WINDOW TimerBomb Group 2/ButtonBuy");
+        Assert.Equal(30 - prices.RechargeTimerBombs, Money);
+        Assert.Equal(5, Gc.CurrentBoard.Cast<Gem>().Max(g => g.Timer));
+        Assert.Equal(GameState.CanMove, Gc.CurGameState);
+
+        foreach (var goal in Gc.FirstRecipe) goal.CountItem = 1000;
+        Gc.CurLevelSettings.TurnToLoose = Gc.CurrentTurn + 1;
+        GameTests.PlayAMove();
+        Assert.True(GameTests.IsOpen(WindowNames.EndTurns));
+        Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy");
+
+        Assert.True(IsOpen("BuyMoney"), "a continue costs " + prices.GetPriceContinueGame() + " and no coins are left");
+        Assert.Equal(0, Money);
+        Assert.Equal(GameState.Loose, Gc.CurGameState);
+    }
+
+    [Fact]
+    public void TheShopSellsPacksAtStorePricesAndGrantsOnlyWhatIsPaid()
+    {
+        Start(30);
+        BuySkill(global::Skills.SKozel);
+        var pack = Shop + "Grid/Shop Imte CoinsPack1/";
+        var product = PurchaseControllerUnity.MController.products.WithID(CurrencyController.BuyList[CurrencyController.BuysEnum.CoinsPack1].StoreId);
+        Assert.Equal(product.metadata.localizedPriceString, GameTests.Text(pack + "ButtonBuy/Price"));
+        Assert.Equal("25", GameTests.Text(pack + "SaleView/SaleDefCount"));
+        Assert.Equal("50", GameTests.Text(pack + "SaleView/SaleNewCount"));
+
+        Game.Execute("click " + pack + "ButtonBuy");
+        Assert.True(GameTests.IsOpen(WindowNames.Payment));
+        Assert.Equal("The purchase failed.", GameTests.Text(Popups + "WINDOW Payment Group 6/FailedBuy/Message"));
+        Assert.Equal(30, Money);
+        Game.Execute("click " + Popups + "WINDOW Payment Group 6/ButtonClose");
+
+        TestStore.PayNextPurchase();
+        Game.Execute("click " + pack + "ButtonBuy");
+        Assert.True(IsOpen("PaymentSuccess"));
+        Assert.False(GameTests.IsOpen(WindowNames.Payment));
+        Assert.Equal(30, Money);
+        Game.Execute("click " + Popups + "WINDOW PaymentSuccess Group 6/ButtonOk");
+        Assert.Equal(30 + 2 * 25, Money);
+
+        TestStore.PayNextPurchase();
+        Game.Execute("click " + pack + "ButtonBuy");
+        Game.Execute("click " + Popups + "WINDOW PaymentSuccess Group 6/ButtonOk");
+        Assert.Equal(80 + 25, Money);
+    }
+
+    [Fact]
+    public void OffersOpenOnTheirConditionsCountDownOnTheBadgeAndExpire()
+    {
+        Start(0);
+        Assert.True(Eprefs.GetBool(SK.StarterSalePackIn), "the starter pack opened for a player with few coins");
+        var left = Seconds(GameTests.Text(Badge + "TimeLabel")) + Time.time;
+        Assert.InRange(left, 43190, 43201);
+        Assert.NotNull(Game.Find(Badge + "ViewSaleStarter"));
+        Game.Execute("wait 60");
+        // The badge counts down in a float of some 43000 s, which rounds each frame's step by a few percent.
+        Assert.InRange(Seconds(GameTests.Text(Badge + "TimeLabel")) + Time.time, left - 8, left + 8);
+
+        // Twelve hours pass, but for five seconds, before the game starts again.
+        PlayerPrefs.SetInt(SK.StarterSalePackTime, PlayerPrefs.GetInt(SK.StarterSalePackTime) - 43200 + 5);
+        GameTests.StartLevel(keepPrefs: true);
+        Assert.False(GameTests.IsOpen(WindowNames.SaleWindow));
+        Game.Execute("wait 5");
+        Assert.Null(Game.Find(Badge + "TimeLabel"));
+        // And the last seconds too.
+        PlayerPrefs.SetInt(SK.StarterSalePackTime, PlayerPrefs.GetInt(SK.StarterSalePackTime) - 6);
+        GameTests.StartLevel(keepPrefs: true);
+        Assert.Equal(-1, PlayerPrefs.GetInt(SK.StarterSalePackDone));
+        Assert.False(GameTests.IsOpen(WindowNames.SaleWindow));
+        Assert.Null(Game.Find(Badge + "TimeLabel"));
+
+        Start(500, ("LevelMaxReached", 41), (SK.CurVersionUpdate, 1), (SK.StarterSalePackDone, 1));
+        Assert.True(Eprefs.GetBool(SK.SkillsSalePackIn), "the skills sale opened past level 40");
+        WindowManager.instance.OpenWindow("SkillsSale");
+        var sale = Popups + "WINDOW SkillsSale Group 7/";
+        Assert.Equal("122", GameTests.Text(sale + "SalePrice"));
+        Assert.NotNull(Game.Find(Badge + "ViewSaleSkills"));
+        Game.Execute("click " + sale + "ButtonBuy");
+        Assert.Equal(500 - 122, Money);
+        Assert.Equal(10, PlayerPrefs.GetInt("Skill_SLopata"));
+        Assert.Null(Game.Find(Badge + "TimeLabel"));
+    }
+
+    [Fact]
+    public void RestoreAnswersWithNothingRestored()
+    {
+        Start(30);
+        BuySkill(global::Skills.SKozel);
+        var restored = 0;
+        Messenger.AddListener(BuyEvents.OnTransactionsRestored.ToString(), () => restored++);
+        // The button hides itself on this (Android) build; an iOS build shows it.
+        Game.Find(Shop.TrimEnd('/')).transform.Find("ButtonRestore").gameObject.SetActive(true);
+
+        Game.Execute("click " + Shop + "ButtonRestore");
+
+        Assert.Equal(1, restored);
+        Assert.Equal(30, Money);
+        Assert.False(IsOpen("PaymentSuccess"));
+    }
+}
