@@ -204,6 +204,7 @@ namespace Player
             Player.Build.Button(exit.transform, "ButtonStay", typeof(UIEcButtonCloseParentWindow));
 
             OptionsWindows.Build(popups.transform);
+            PromoWindows.Build(popups.transform);
             Scenes.LoadingWindows(popups.transform);
             return popups;
         }

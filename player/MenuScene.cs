@@ -186,6 +186,7 @@ namespace Player
 
             var badge = ShopWindows.Build(popups);
             OptionsWindows.Build(popups);
+            PromoWindows.Build(popups);
             Scenes.LoadingWindows(popups);
             return badge;
         }

@@ -34,6 +34,7 @@ namespace Player
             Toggle<UIEcButtonHelpers>(options.transform, "ButtonHelpers", "helpers");
             Small<UIEcButtonOpenUrl>(options.transform, "ButtonOpenUrl").Url = config.GetAppUrl();
             Small<UIEcButtonSendEmail>(options.transform, "ButtonSendEmail").AddToTitle = "[" + config.ProjectName + "]";
+            Small<UIEcButtonOpenWindowMail>(options.transform, "ButtonMail").MailAddToTitle = "[" + config.ProjectName + "]";
             var rate = Small<UIEcButtonRateApp>(options.transform, "ButtonRateApp");
             rate.ButtonType = UIEcButtonRateApp.RateButtonType.RateNow;
             rate.LoadMenuAfter = false;

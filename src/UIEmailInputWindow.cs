@@ -72,36 +72,36 @@ public class UIEmailInputWindow : SimpleWindow
                     CurrencyController.Instance.Hp += v;
                     break;
                 case "BBlini":
-                    Eprefs.UpdateInt(SK.BusterInventory+Busters.BBlini, v);
+                    Eprefs.UpdateInt(SK.BusterCountPrefix+Busters.BBlini, v);
                     break;
 
                 case "BBum":
-                    Eprefs.UpdateInt(SK.BusterInventory + Busters.BBum, v);
+                    Eprefs.UpdateInt(SK.BusterCountPrefix + Busters.BBum, v);
                     break;
 
                 case "BMulticolor":
-                    Eprefs.UpdateInt(SK.BusterInventory + Busters.BMulticolor, v);
+                    Eprefs.UpdateInt(SK.BusterCountPrefix + Busters.BMulticolor, v);
                     break;
 
                 case "SKozel":
-                    Eprefs.UpdateInt(SK.SkillInventory + Skills.SKozel, v);
+                    Eprefs.UpdateInt(SK.SkillCountPrefix + Skills.SKozel, v);
                     break;
                    
                 case "SSvin":
-                    Eprefs.UpdateInt(SK.SkillInventory + Skills.SSvin, v);
+                    Eprefs.UpdateInt(SK.SkillCountPrefix + Skills.SSvin, v);
                     break;
 
                 case "SKistochka":
-                    Eprefs.UpdateInt(SK.SkillInventory + Skills.SKistochka, v);
+                    Eprefs.UpdateInt(SK.SkillCountPrefix + Skills.SKistochka, v);
                     break;
 
                 case "SMagicWand":
-                    Eprefs.UpdateInt(SK.SkillInventory + Skills.SMagicWand, v);
+                    Eprefs.UpdateInt(SK.SkillCountPrefix + Skills.SMagicWand, v);
                     break;
 
                 // The "SZayac" key credits Skills.SLopata.
                 case "SZayac":
-                    Eprefs.UpdateInt(SK.SkillInventory + Skills.SLopata, v);
+                    Eprefs.UpdateInt(SK.SkillCountPrefix + Skills.SLopata, v);
                     break;
 
             }

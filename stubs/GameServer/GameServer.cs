@@ -1,10 +1,12 @@
-// Stand-in for the game's own servers (Halloween odds, admin device list, time): one HTTP server on loopback
-// that answers the requests the client code makes, with its state kept in memory.
+// Stand-in for the game's own servers (Halloween odds, admin device list, time, promo codes): one HTTP server on
+// loopback that answers the requests the client code makes, with its state kept in memory.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -20,6 +22,15 @@ namespace GameServerStandIn
         public int Chance = 30;
         /// <summary>The devices approved for the admin tools: always none.</summary>
         public readonly List<string> AdminDevices = new List<string>();
+        /// <summary>The valid promo codes and what each grants (a key the client knows, e.g. "Money" or
+        /// "BBum", and an amount). Each user can use a code once. Lock it to change it while running.</summary>
+        public readonly Dictionary<string, Dictionary<string, int>> PromoCodes = new Dictionary<string, Dictionary<string, int>>
+        {
+            { "welcome-gift-00001", new Dictionary<string, int> { { "Money", 100 }, { "BBum", 2 } } }
+        };
+        /// <summary>The answer to a code that is not in the table or that the user has used.</summary>
+        public const string PromoWrongAnswer = "{\"WrongCode\":1}";
+        private readonly HashSet<string> usedPromoCodes = new HashSet<string>();
 
         /// <summary>The server listening at the base address (started once per process).</summary>
         public static GameServer Start(string baseUrl)
@@ -65,6 +76,9 @@ namespace GameServerStandIn
                 case "/admins/ids.txt":
                     body = JsonConvert.SerializeObject(AdminDevices);
                     break;
+                case "/promo":
+                    body = Promo(HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd()));
+                    break;
                 case "/time":
                     body = ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds).ToString();
                     break;
@@ -76,6 +90,20 @@ namespace GameServerStandIn
             var bytes = Encoding.UTF8.GetBytes(body);
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>A promo code sent as a form (code, user, sign): what the code grants, as a JSON object,
+        /// the first time the user sends it; PromoWrongAnswer otherwise.</summary>
+        private string Promo(System.Collections.Specialized.NameValueCollection form)
+        {
+            var code = form["code"] ?? string.Empty;
+            lock (PromoCodes)
+            {
+                Dictionary<string, int> grants;
+                if (!PromoCodes.TryGetValue(code, out grants) || !usedPromoCodes.Add(code + "\n" + form["user"]))
+                    return PromoWrongAnswer;
+                return JsonConvert.SerializeObject(grants);
+            }
         }
     }
 }
