@@ -12,8 +12,20 @@ using UnityEngine;
 
 namespace GameServerStandIn
 {
-    public class GameServer
+    public partial class GameServer
     {
+        /// <summary>Further requests by path, each answering with the body for its request; the
+        /// server's other parts add theirs.</summary>
+        private readonly Dictionary<string, Func<HttpListenerRequest, string>> routes = new Dictionary<string, Func<HttpListenerRequest, string>>();
+        partial void AddSocialRoutes(Dictionary<string, Func<HttpListenerRequest, string>> table);
+        partial void AddRewardRoutes(Dictionary<string, Func<HttpListenerRequest, string>> table);
+
+        private GameServer()
+        {
+            AddSocialRoutes(routes);
+            AddRewardRoutes(routes);
+        }
+
         private static GameServer running;
         private readonly HttpListener listener = new HttpListener();
 
@@ -68,7 +80,9 @@ namespace GameServerStandIn
         private void Answer(HttpListenerContext context)
         {
             string body;
-            switch (context.Request.Url.AbsolutePath.TrimEnd('/'))
+            var path = context.Request.Url.AbsolutePath.TrimEnd('/');
+            Func<HttpListenerRequest, string> route;
+            switch (path)
             {
                 case "/halloween":
                     body = JsonConvert.SerializeObject(new { TurnsBetweenSpawn, Chance });
@@ -83,6 +97,11 @@ namespace GameServerStandIn
                     body = ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds).ToString();
                     break;
                 default:
+                    if (routes.TryGetValue(path, out route))
+                    {
+                        body = route(context.Request);
+                        break;
+                    }
                     context.Response.StatusCode = 404;
                     body = "not found";
                     break;
