@@ -27,6 +27,7 @@ namespace Player
             foreach (var skill in Skills)
                 BuySkillWindow(popups.transform, skill);
             ShopWindows.Build(popups.transform);
+            AdminWindows.Build(popups.transform);
             var board = Board(ui.transform, pools);
             var managers = Player.Build.Obj("Managers");
             Player.Build.Add<AIControllerV2>(managers, a =>
@@ -52,6 +53,7 @@ namespace Player
                     new ComboSound.ComboSoundItem { Player = Players.Player2, Name = SoundNames.CompCombo2, OnCombo = 3 }
                 };
             });
+            AdminWindows.Components(managers.transform);
             Player.Build.Add<AnimalCreator>(Player.Build.Obj("AnimalCreator", managers.transform));
             Player.Build.Add<HalloweenLoader>(Player.Build.Obj("HalloweenLoader", managers.transform),
                 h => h.UrlToHalloweenData = Scenes.ServerUrl("halloween"));
@@ -99,6 +101,7 @@ namespace Player
             Player.Build.Button(hud.transform, "ButtonHelp", typeof(UIEcButtonOpenWindow))
                 .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.TutorialWindow;
             OptionsWindows.Opener(hud.transform);
+            AdminWindows.Hud(hud.transform);
             return new HudParts { SkillButtons = hud.transform.Find("Skills").gameObject };
         }
 

@@ -1329,15 +1329,14 @@ namespace Assets.Scripts.Match3
 				}
 
 				yield return StartCoroutine(FindBestSingle(gcn, countTryes, false, p));
-				// _bestMp is only set through SaveLastBestMove, while FindBestSingle writes
-				// _betsMove, so this check depends on someone else setting _bestMp.
-				if (_bestMp == null)
+				// FindBestSingle leaves its choice in _betsMove.
+				if (_betsMove == null)
 				{
-					Debug.LogWarning("_bestMp is null");
+					Debug.LogWarning("_betsMove is null");
 					gcn.PrintCurLevel();
 					throw new Exception("_bestMp is null");
 				}
-				gcn.SwapByMove(_bestMp);
+				gcn.SwapByMove(_betsMove);
 
 				if (RecipeHelper.RecipeIsDone(gcn.FirstRecipe))
 				{
@@ -1363,7 +1362,7 @@ namespace Assets.Scripts.Match3
 
 		private void WriteResult(string fileName, string r)
 		{
-			string pathDir = Application.persistentDataPath + "/simulatedRsim1/";
+			string pathDir = Application.persistentDataPath + "/simulated/";
 			if (!Directory.Exists(pathDir))
 			{
 				Directory.CreateDirectory(pathDir);

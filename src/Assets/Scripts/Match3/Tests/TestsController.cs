@@ -270,14 +270,14 @@ namespace Assets.Scripts.Match3.Tests
             // is compared against this one value.
             int winTurnCount = AIControllerV2.CheckForUserWin(session.LvlSettings);
 
-            // Each line holds one run's turn count. Peek returns -1 at end of stream, which stops
-            // the loop.
+            // Each line holds one run's turn count first ("turns;scorePreWin;score", as the AI
+            // writes it). Peek returns -1 at end of stream, which stops the loop.
             while (reader.Peek() >= 0)
             {
                 int ovalue;
                 // A line that does not parse leaves ovalue at 0, and 0 never exceeds a
                 // non-negative threshold, so a blank or garbled line is counted as a win.
-                int.TryParse(reader.ReadLine(), out ovalue);
+                int.TryParse(reader.ReadLine().Split(';')[0], out ovalue);
                 // The value -1 marks a run that never finished and is always a loss, whatever the
                 // threshold.
                 if (ovalue == -1)

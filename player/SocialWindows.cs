@@ -1,0 +1,92 @@
+using System.Linq;
+using SelriRex;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// The social side: the persistent social singletons (the social server client with its shipped config
+    /// from Resources "SocialServerConfig", the friends' levels cache, the VK part of MixSocial), the Facebook
+    /// login window, the friends window that asks lives, the players' top and the mailbox's collect button,
+    /// with the buttons on the UI root that open them.
+    /// </summary>
+    public static class SocialWindows
+    {
+        /// <summary>Names of the windows that WindowNames has no member for.</summary>
+        public const string FbLogin = "FbLogin";
+        public const string AskFriends = "AskFriends";
+
+        public static void Build(Transform popups)
+        {
+            Singletons();
+            var ui = popups.parent;
+
+            var login = Player.Build.Window<UIWindowFbLogin>(popups, WindowNames.None, 3, w => w.WindowNameString = FbLogin);
+            login.LoginTrue.SetActive(false);
+            login.LoginFalse.SetActive(false);
+            Player.Build.Button(login.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            Opener(ui, "ButtonFbLogin", login);
+
+            var friends = Player.Build.Window<UIWindowAskFriendsFb>(popups, WindowNames.None, 2, w =>
+            {
+                w.WindowNameString = AskFriends;
+                w.ViewType = VkWindowViewType.Request;
+                // The list and its buttons show while logged in; the friend rows as many as there are friends.
+                w.IsLogin = Player.Build.Obj("IsLogin", w.transform);
+                w.NotLogin = Player.Build.Obj("NotLogin", w.transform);
+                w.WrapContent = Player.Build.Child<UIWrapContent>(w.IsLogin.transform, "Friends");
+                for (int row = 0; row < 3; row++)
+                {
+                    var line = Player.Build.Obj("Row" + row, w.WrapContent.transform);
+                    for (int i = 0; i < w.CountPlaceHolders; i++)
+                        Player.Build.Button(line.transform, "Friend" + i, typeof(FriendItem)).SetActive(false);
+                }
+            });
+            Player.Build.Button(friends.IsLogin.transform, "ButtonCheckAll", friends, "CheckAll");
+            Player.Build.Button(friends.IsLogin.transform, "ButtonSend", friends, "SendRequestToChecked");
+            Player.Build.Button(friends.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            Opener(friends.NotLogin.transform, "ButtonFbLogin", login);
+            Opener(ui, "ButtonFriends", friends);
+
+            var top = Player.Build.Window<UIWindowTop>(popups, WindowNames.TopWindow, 2, w =>
+            {
+                w.WrapContent = Player.Build.Child<UIWrapContent>(w.transform, "Users");
+                Player.Build.Many<UserTopController>(w.WrapContent.transform, "User", 5);
+            });
+            Player.Build.Button(top.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            Player.Build.Button(ui, "ButtonTop", typeof(UIEcButtonOpenWindow))
+                .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.TopWindow;
+
+            // The mailbox (built with the menu) collects and sends the lives of its checked requests.
+            var mail = popups.GetComponentsInChildren<UIWindowMailBox>(true).FirstOrDefault();
+            if (mail != null)
+            {
+                Player.Build.Button(mail.transform, "ButtonCollect", mail, "Collect");
+                Player.Build.Button(mail.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+                var full = Player.Build.Window<SimpleWindow>(popups, WindowNames.MailBoxMaxLife, 3);
+                Player.Build.Button(full.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            }
+        }
+
+        /// <summary>
+        /// Roots kept across scene loads, woken at once: the social server client registers the device on
+        /// its first start. A later scene's copies go away by themselves.
+        /// </summary>
+        private static void Singletons()
+        {
+            var root = Player.Build.Obj("Social");
+            Player.Build.Add<SocialServer>(Player.Build.Obj("SocialServer", root.transform),
+                s => s.Config = Resources.Load<SocialServerConfig>("SocialServerConfig"));
+            Player.Build.Add<SocialCacheData>(Player.Build.Obj("SocialCacheData", root.transform), c => c.TimeBetweenChecks = 60 * 60);
+            Player.Build.Add<MixSocial>(Player.Build.Obj("MixSocial", root.transform));
+            root.SetActive(true);
+        }
+
+        /// <summary>A button on the UI root that opens the window.</summary>
+        private static void Opener(Transform ui, string name, SimpleWindow window)
+        {
+            var go = Player.Build.Button(ui, name, typeof(UIEventTriggerEc));
+            go.GetComponent<UIEventTriggerEc>().onClick.Add(new EventDelegate(window, "ActivateThis", true));
+        }
+    }
+}

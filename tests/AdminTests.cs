@@ -1,0 +1,393 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Match3;
+using Player;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The level editor, admin and debug tools. They sit behind ConfigGame.AdminIsApproved, which the
+/// shipped config and the server stand-in never open: one test shows them shut; the others begin
+/// behind the check, building the tools and calling them as their buttons and events do.
+/// </summary>
+public class AdminTests
+{
+    private const string Hud = "UI Root/WINDOW MainGameView Group 1/";
+    private const string Popups = GameTests.Popups;
+    private const string SaveLoad = Popups + "WINDOW AdminEditSaveLoad Group 5/";
+    private const string Tools = "AdminTools/AdminPanel/";
+
+    private static GameController Gc { get { return GameLoader.Instance.CurGC; } }
+
+    /// <summary>The editor panel as the HUD holds it, but without its check: the tools behind the check.</summary>
+    private static void BuildTools()
+    {
+        var root = Player.Build.Obj("AdminTools");
+        AdminWindows.Panel(root.transform, false);
+        Player.Build.Wake(root);
+        Game.Settle(0);
+    }
+
+    private static string Click(string path)
+    {
+        var result = Game.Execute("click " + path);
+        Assert.StartsWith("open:", result);
+        return result;
+    }
+
+    /// <summary>A finger pressed on the tile and lifted, on the widget that catches touches on the board.</summary>
+    private static void Press(int row, int col)
+    {
+        var catcher = Object.FindObjectOfType<UIBoardClickCatcher>();
+        UICamera.Press(catcher.gameObject, Game.TileCentre(catcher, row, col));
+        UICamera.Release();
+        Game.Settle(0);
+    }
+
+    /// <summary>Two taps within the debug button's second (the player's click runs 2 s of frames
+    /// after each tap, past the button's wait).</summary>
+    private static void DoubleTap(string path)
+    {
+        var go = Game.Find(path);
+        Assert.NotNull(go);
+        Assert.True(UICamera.Click(go));
+        Game.Wait(0.3f);
+        Assert.True(UICamera.Click(go));
+        Game.Settle();
+    }
+
+    private static string[] Colors(Gem[,] board)
+    {
+        return board.Cast<Gem>().Select(g => g.GType + " " + g.GColor).ToArray();
+    }
+
+    [Fact]
+    public void TheToolsStayShutFromTheStart()
+    {
+        GameTests.StartLevel();
+        var config = ConfigManager.GetConfig();
+        Assert.False(config.AdminIsApproved());
+        Assert.False(config.Adminka);
+        Assert.Empty(config.ApprovedDivices);
+
+        // The editor panel removed itself, and with it the edit-mode and fast-level buttons.
+        Assert.Null(Game.Find(Hud + "AdminPanel"));
+        Assert.Empty(Object.FindObjectsOfType<UIButtonFastLevelLoad>());
+        Assert.Empty(Object.FindObjectsOfType<UIButtonSelectPreset>());
+        // The debug opener checks the device and opens nothing.
+        Click(Hud + "ButtonDebug");
+        Assert.False(GameTests.IsOpen(WindowNames.DebugWindow));
+        // ShareAdminButtons and TestsController registered no tab in the debug window.
+        var debug = (UIWindowDebug)WindowManager.instance.GetWindowByName(WindowNames.DebugWindow);
+        Assert.Equal(0, debug.GridTabs.transform.childCount);
+        Assert.Empty(Object.FindObjectsOfType<UIWindowDebugTab>());
+        // The device check asks no server without the Adminka flag; the server's list approves none.
+        Assert.False(GameTests.IsOpen(WindowNames.AdminNotApproved));
+        var www = new WWW(config.ApiDevices);
+        while (!www.isDone) Game.Wait(0.1f);
+        Assert.Null(www.error);
+        Assert.Empty(SelriRex.SerializeProxy.DeserializeObject<System.Collections.Generic.List<string>>(www.text));
+        Assert.False(config.AdminIsApproved());
+    }
+
+    [Fact]
+    public void EditModePaintsPresetsAndTheGemEditorOnTheBoard()
+    {
+        GameTests.StartLevel();
+        BuildTools();
+        Click(Tools + "ButtonEditMode");
+        Assert.True(Gc.InEditMode);
+        Assert.NotNull(Game.Find(Tools + "Palette"));
+
+        // A gem preset painted where the finger presses.
+        var b = Gc.CurrentBoard;
+        var cell = Enumerable.Range(0, b.GetLength(0)).SelectMany(r => Enumerable.Range(0, b.GetLength(1)).Select(c => new[] { r, c }))
+            .First(p => b[p[0], p[1]].GType == GemTypes.Base && b[p[0], p[1]].GColor != GemColor.Color2);
+        Click(Tools + "Palette/PresetGemColor2");
+        Press(cell[0], cell[1]);
+        Assert.Equal(GemColor.Color2, Gc.CurrentBoard[cell[0], cell[1]].GColor);
+        // A tile preset.
+        Click(Tools + "Palette/PresetTileIce1");
+        Press(0, 0);
+        Assert.Equal(TileTypes.Ice1, Gc.CurTiles[0, 0].TileType);
+
+        // No preset: a tap opens the gem editor on that tile, and its toggles change gem and tile.
+        Click(Tools + "Palette/PresetTileIce1");
+        Assert.Null(UIButtonSelectPreset.CurPreset);
+        Press(1, 1);
+        Assert.True(GameTests.IsOpen(WindowNames.AdminEditGem));
+        var edit = Popups + "WINDOW AdminEditGem Group 5/";
+        Click(edit + "TabGem/ColorColor3");
+        Click(edit + "TileTab/GravityLeft");
+        Assert.Equal(GemColor.Color3, Gc.CurrentBoard[1, 1].GColor);
+        Assert.Equal(Direct.Left, Gc.CurTiles[1, 1].GravityDirection);
+        Click(edit + "TileTab2/TeleportIn2");
+        Assert.Equal(2, Gc.CurTiles[1, 1].TpIn);
+        Click(edit + "ButtonClose");
+        Assert.Equal(GemColor.Color3, Gc.CurrentBoard[1, 1].GColor);
+
+        // Leaving edit mode writes the painted board into the level's settings and plays it.
+        var painted = Gc;
+        Click(Tools + "ButtonEditMode");
+        Assert.False(Gc.InEditMode);
+        Assert.Equal(GemColor.Color2, painted.CurLevelSettings.BoardGems[cell[0], cell[1]].GColor);
+        Assert.Equal(GemColor.Color3, painted.CurLevelSettings.BoardGems[1, 1].GColor);
+        Assert.Equal(TileTypes.Ice1, painted.CurLevelSettings.Tiles[0, 0].TileType);
+        Assert.Equal(TileTypes.Ice1, Gc.CurTiles[0, 0].TileType);
+    }
+
+    [Fact]
+    public void ALevelSavedLocallyIsListedAndLoadsBack()
+    {
+        GameTests.StartLevel();
+        BuildTools();
+        Click(Tools + "ButtonEditMode");
+        Click(Tools + "Palette/PresetGemBlock");
+        Press(2, 2);
+        Click(Tools + "ButtonSaveLoad");
+        Click(SaveLoad + "ButtonSaveLevel");
+        var input = SaveLoad + "SaveName/Grid/InputSaveName(Clone)";
+        Game.Execute("type " + input + "/Input my level");
+        Click(input);
+        var file = Path.Combine(Application.persistentDataPath, "Levels", "my level.txt");
+        Assert.True(File.Exists(file));
+
+        Click(SaveLoad + "ButtonLoadLocalLevel");
+        Assert.Equal("my level", GameTests.Text(SaveLoad + "Files/Grid/Level my level/LabelId"));
+        Click(Tools + "ButtonEditMode");
+        Click(SaveLoad + "Files/Grid/Level my level");
+        Assert.Equal(GemTypes.Block, Gc.CurrentBoard[2, 2].GType);
+
+        // The game's own levels are listed from Resources.
+        Click(SaveLoad + "ButtonLoadGameLevels");
+        Click(SaveLoad + "Files/Grid/Level 2");
+        Assert.Equal(2, (int)Gc.CurLevelSettings.LevelNumber);
+    }
+
+    [Fact]
+    public void ASessionSavedLocallyReplaysTickByTick()
+    {
+        var config = ConfigManager.GetConfig();
+        config.SaveDebugInfo = true;
+        try
+        {
+            GameTests.StartLevel();
+            BuildTools();
+            var before0 = Colors(Gc.CurrentBoard);
+            GameTests.PlayAMove();
+            var before1 = Colors(Gc.CurrentBoard);
+            GameTests.PlayAMove();
+            Assert.Equal(2, Gc.Session.SessionsTurns.Count);
+
+            Click(Tools + "ButtonSaveLoad");
+            Click(SaveLoad + "ButtonShowSaveLocalSession");
+            var input = SaveLoad + "SaveName/Grid/InputSaveName(Clone)";
+            Game.Execute("type " + input + "/Input bug1");
+            Click(input);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Sessions", "bug1.txt")));
+
+            Click(SaveLoad + "ButtonLoadLocalSession");
+            Click(SaveLoad + "Files/Grid/Level bug1");
+            Assert.Equal(2, Gc.Session.SessionsTurns.Count);
+            Click(GameTests.Play);
+
+            Click(Tools + "ButtonSaveLoad");
+            Click(SaveLoad + "ButtonLoadCurSessionToView");
+            Click(Tools + "ButtonSession");
+            var ticks = Popups + "WINDOW Session Group 8/Ticks/Grid/";
+            Click(ticks + "Session Tick 000");
+            Assert.Equal(before0, Colors(Gc.CurrentBoard));
+            Assert.Equal(0, (int)Gc.CurrentTurn);
+            Click(ticks + "Session Tick 001");
+            Assert.Equal(before1, Colors(Gc.CurrentBoard));
+            Assert.Equal(1, (int)Gc.CurrentTurn);
+        }
+        finally
+        {
+            config.SaveDebugInfo = false;
+        }
+    }
+
+    [Fact]
+    public void LevelStatsCountTheElementsOfTheLevel()
+    {
+        GameTests.StartLevel();
+        BuildTools();
+        Click(Tools + "ButtonStats");
+        var grid = Game.Find(Popups + "WINDOW AdminEditLvlStats Group 5/Grid").transform;
+        var rows = grid.Cast<Transform>().Select(t => t.GetComponent<CountElement>()).ToList();
+        var cells = Gc.CurrentBoard.Length;
+        Assert.Equal(4 * cells, rows.Sum(r => int.Parse(r.CountLabel.text)));
+        var name = Gc.CurrentBoard[0, 0].GetViewName();
+        var gems = Gc.CurrentBoard.Cast<Gem>().Count(g => g.GetViewName() == name);
+        Assert.Equal(gems.ToString(), rows.Single(r => r.NameLabel.text == name).CountLabel.text);
+    }
+
+    [Fact]
+    public void TheDebugWindowRunsItsRegisteredButtons()
+    {
+        GameTests.StartLevel();
+        var debug = (UIWindowDebug)WindowManager.instance.GetWindowByName(WindowNames.DebugWindow);
+        // Registered as ShareAdminButtons registers them.
+        debug.RegisterNewButton("Game", "Money +100", "+100 леденцов", () => { CurrencyController.Instance.Money += 100; });
+        debug.RegisterNewButton("Game", "Dell All", "Удаляет все префсы", () =>
+        {
+            var s = Eprefs.GetString(SK.UserKey, string.Empty);
+            Eprefs.DeleteAll();
+            Eprefs.SetString(SK.UserKey, s);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        });
+        debug.RegisterNewButton("Other", "Edit Mode", "Switch to Edit Level Mode", () => Messenger.Broadcast(GameEvents.ToggleEditMode.ToString()));
+        WindowManager.instance.OpenWindow(WindowNames.DebugWindow);
+        Game.Settle(0);
+
+        var win = Popups + "WINDOW DebugWindow Group 6/";
+        Assert.Equal("Game", GameTests.Text(win + "GridTabs/Game/Label"));
+        Assert.True(GameTests.IsOpen(WindowNames.DebugWindow));
+        Click(win + "GridTabs/Other");
+        Click(Popups + "WINDOW Other Group 7/GridButtons/Edit Mode");
+        Assert.Equal("Switch to Edit Level Mode", GameTests.Text(Popups + "WINDOW Other Group 7/LabelDescriptionText"));
+        Assert.False(Gc.InEditMode);
+        DoubleTap(Popups + "WINDOW Other Group 7/GridButtons/Edit Mode");
+        Assert.True(Gc.InEditMode);
+
+        Click(win + "GridTabs/Game");
+        var tab = Popups + "WINDOW Game Group 7/";
+        var money = CurrencyController.Instance.Money;
+        DoubleTap(tab + "GridButtons/Money +100");
+        Assert.Equal(money + 100, (int)CurrencyController.Instance.Money);
+        // The tab shows the admin messages while it is open.
+        Messenger.Broadcast(GameEvents.AdminMessage.ToString(), 0, "Load level 7");
+        Assert.Equal("Load level 7", GameTests.Text(tab + "LabelOutMessageText"));
+
+        var user = Eprefs.GetString(SK.UserKey, string.Empty);
+        Assert.NotEqual(string.Empty, user);
+        DoubleTap(tab + "GridButtons/Dell All");
+        Assert.Equal(user, Eprefs.GetString(SK.UserKey, string.Empty));
+        Assert.False(PlayerPrefs.HasKey("LevelSelectToLoad"));
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void FastLevelLoadVariantsAndAddMoneyRunAsTheirButtons()
+    {
+        GameTests.StartLevel();
+        // Behind the check: the buttons are built and called without waking (awake, they remove
+        // themselves on an unapproved device).
+        var shelf = Player.Build.Obj("AdminButtons");
+        var next = shelf.AddComponent<UIButtonFastLevelLoad>();
+        next.Delta = 1;
+        next.DoLogic();
+        Assert.Equal(2, (int)GameLoader.Instance.Level);
+        Click(GameTests.Play);
+
+        var variation = shelf.AddComponent<UIButtonSelectLevelVariation>();
+        variation.Vars = new[] { Player.Build.Obj("Var0", shelf.transform) };
+        variation.VarsLabels = new[] { Player.Build.Child<UILabel>(shelf.transform, "Label0") };
+        variation.VarsLabels[0].text = "3";
+        variation.SelectVariation(variation.Vars[0]);
+        Assert.Equal(3, (int)GameLoader.Instance.Level);
+
+        var coins = PlayerPrefs.GetInt("MoneyCount");
+        var add = Player.Build.Obj("ButtonAddMoney");
+        add.AddComponent<BoxCollider>();
+        add.AddComponent<UIButtonAddMoney>();
+        add.SetActive(true);
+        Game.Execute("click ButtonAddMoney");
+        Assert.Equal(coins + 50, PlayerPrefs.GetInt("MoneyCount"));
+    }
+
+    [Fact]
+    public void GoalsTurnsTypeSkillsAndCharactersChangeTheLevelSettings()
+    {
+        GameTests.StartLevel();
+        BuildTools();
+        Click(Tools + "ButtonEditMode");
+        var edited = Gc;
+        var goal = (int)Gc.FirstRecipe[0].CountItem;
+
+        // A goal: its recipe catcher opens the editor on it.
+        Object.FindObjectsOfType<UIButtonRecipeEdit>().First(r => r.Index == 0).DoLogic();
+        Game.Settle(0);
+        var recipe = Popups + "WINDOW AdminEditRecipe Group 5/";
+        Assert.True(GameTests.IsOpen(WindowNames.AdminEditRecipe));
+        Click(recipe + "TypeBase");
+        Click(recipe + "ColorColor4");
+        Click(recipe + "ButtonCountPlus");
+        Click(recipe + "ButtonCountPlus");
+        Assert.Equal(GemColor.Color4, Gc.FirstRecipe[0].ParamItem.GColor);
+        Assert.Equal(goal + 2, (int)Gc.FirstRecipe[0].CountItem);
+        Click(recipe + "ButtonClose");
+
+        // Turns, stars, game type and turns in a row.
+        var turns = (int)Gc.CurLevelSettings.TurnToLoose;
+        Click(Hud + "TurnsCatcher");
+        var set = Popups + "WINDOW AdminEditLvlSet Group 5/";
+        Assert.True(GameTests.IsOpen(WindowNames.AdminEditLvlSet));
+        Click(set + "ButtonTurnsPlus");
+        Assert.Equal(turns + 1, (int)Gc.CurLevelSettings.TurnToLoose);
+        Assert.Equal((turns + 1).ToString(), GameTests.Text(set + "CurrentTurns"));
+        Game.Execute("type " + set + "InputStart3 9000");
+        Assert.Equal(9000, (int)Gc.CurLevelSettings.ScoreCountToStars[2]);
+        Click(set + "TypeByAIRecipeAI");
+        Assert.Equal(GameTypes.ByAIRecipeAI, Gc.CurLevelSettings.TypeGame);
+        Assert.NotNull(Gc.CurLevelSettings.RecipeSecond);
+        Game.Execute("type " + set + "TunrsInRow 3");
+        Assert.Equal(3, (int)Gc.CurLevelSettings.TurnsInRow);
+
+        // Skills and characters of the level.
+        Click(Tools + "ButtonSkills");
+        var skills = Popups + "WINDOW AdminEditLvlSkillBusters Group 5/";
+        Game.Find(skills + "Skill0/Label").GetComponent<UILabel>().text = "SPanda";
+        Click(skills + "Skill0");
+        Assert.Equal(Skills.SPanda, Gc.CurLevelSettings.SkillsOnLevel[0]);
+        Click(Tools + "ButtonCharacters");
+        Assert.Equal(Characters3D.Masha, Gc.CurLevelSettings.Char1);
+        Click(Popups + "WINDOW AdminEditLvlCharacters Group 5/RightEzik");
+        Assert.Equal(Characters3D.Ezik, Gc.CurLevelSettings.Char2);
+
+        // Leaving edit mode keeps them in the level's settings.
+        Click(Tools + "ButtonEditMode");
+        Assert.Equal(goal + 2, (int)edited.CurLevelSettings.Recipe[0].CountItem);
+        Assert.Equal(turns + 1, (int)Gc.CurLevelSettings.TurnToLoose);
+        Assert.Equal(GameTypes.ByAIRecipeAI, Gc.CurLevelSettings.TypeGame);
+    }
+
+    [Fact]
+    public void TheAiTesterPlaysALevelAndTheTestsControllerSumsItUp()
+    {
+        GameTests.StartLevel();
+        var ai = AIControllerV2.Instance;
+        // As the AI window's inputs set them: the search, games, iterations and the level list.
+        ai.CurrentAlgo = AIControllerV2.TypeMontecarlo.RecursiveBrutForce;
+        ai.SetCountGames("2");
+        ai.SetIterations("1");
+        ai.SetCustomLevel("1");
+        ai.TestAllCustomLevels();
+        var file = Path.Combine(Application.persistentDataPath, "simulated", "RecursiveBrutForce_1");
+        for (int i = 0; i < 600 && (!File.Exists(file) || File.ReadAllLines(file).Length < 2); i++) Game.Wait(1);
+        var lines = File.ReadAllLines(file);
+        Assert.Equal(2, lines.Length);
+        Assert.All(lines, l => Assert.Matches(@"^(-1;0;0|\d+;\d+;\d+)$", l));
+
+        // The tests controller's "AI Results" (its button's action) reads them from the same folder.
+        var tests = Object.FindObjectOfType<Assets.Scripts.Match3.Tests.TestsController>();
+        typeof(Assets.Scripts.Match3.Tests.TestsController).GetMethod("GenerateAiResults",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tests, null);
+        var summary = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "simulated", "allresluts"));
+        var fields = Assert.Single(summary).Split("; ");
+        Assert.Equal("1", fields[0]);
+        int limit = AIControllerV2.CheckForUserWin(LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings);
+        int wins = lines.Count(l => l != "-1;0;0" && int.Parse(l.Split(';')[0]) <= limit);
+        Assert.Equal(wins.ToString(), fields[3]);
+        Assert.Equal((2 - wins).ToString(), fields[4]);
+
+        // The game by goals: the simple search picks each move, and the result is the turn count.
+        ai.CheckDiffByRecipe(1, 1);
+        var dir = Path.Combine(Application.persistentDataPath, "simulated");
+        for (int i = 0; i < 600 && !Directory.GetFiles(dir, "1_*.txt").Any(); i++) Game.Wait(1);
+        Assert.Matches(@"^(-1|\d+)$", File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "1_*.txt"))).Single());
+    }
+}
