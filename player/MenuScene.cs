@@ -187,6 +187,8 @@ namespace Player
             var badge = ShopWindows.Build(popups);
             OptionsWindows.Build(popups);
             PromoWindows.Build(popups);
+            SocialWindows.Build(popups);
+            RewardWindows.Build(popups);
             Scenes.LoadingWindows(popups);
             return badge;
         }

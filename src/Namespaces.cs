@@ -18,3 +18,7 @@ namespace Match3.Debugging { }
 namespace Extensions { }
 namespace Airbrush { }
 namespace Assets.Scripts.UI.ShopScripts { }
+namespace Assets.Scripts.Core.Common { }
+namespace Assets.Scripts.Lib.ManagersView.Messages { }
+namespace Assets.Scripts.MapEditor { }
+namespace TinyGame { }

@@ -9,10 +9,10 @@ public class UIGeolocationWindow : SimpleWindow
     public void GetBonuses()
     {
         CurrencyController.Instance.Hp += 15;
-        Eprefs.UpdateInt(SK.SkillInventory + Skills.SLopata, 5);
-        Eprefs.UpdateInt(SK.BusterInventory + Busters.BBum, 3);
-        Eprefs.UpdateInt(SK.BusterInventory + Busters.BBlini, 3);
-        Eprefs.UpdateInt(SK.BusterInventory + Busters.BMulticolor, 3);
+        Eprefs.UpdateInt(SK.SkillCountPrefix + Skills.SLopata, 5);
+        Eprefs.UpdateInt(SK.BusterCountPrefix + Busters.BBum, 3);
+        Eprefs.UpdateInt(SK.BusterCountPrefix + Busters.BBlini, 3);
+        Eprefs.UpdateInt(SK.BusterCountPrefix + Busters.BMulticolor, 3);
         DeactivateThis();
     }
 }

@@ -72,7 +72,7 @@ public class UIWindowSearchTreasure : SimpleWindow
     {
         base.CutsomActivate();
         // The background catcher is hidden in the main menu scene and shown in every other scene.
-        NGUITools.SetActive(BgCatch,SceneManager.GetActiveScene().name != Assets.Scripts.Match3.SceneNames.MainMenu.ToString());
+        NGUITools.SetActive(BgCatch,SceneManager.GetActiveScene().name != SceneNames.MainMenu.ToString());
         Debug.Log("Activate treasure search");
         // Opening the window marks the player as travelling; it is cleared only after the third
         // chest of a chapter is collected.
@@ -200,7 +200,7 @@ public class UIWindowSearchTreasure : SimpleWindow
         Debug.Log("Level to select " + numLevel);
         Eprefs.SetInt("LevelSelectToLoad",numLevel);
         // Without lives the no-life window opens instead of the level preview.
-        WindowManager.instance.OpenWindow((int)CurrencyController.Instance.Hp > 0 ? WindowNames.LevelPreview2 : WindowNames.WindowNoLife);
+        WindowManager.instance.OpenWindow((int)CurrencyController.Instance.Hp > 0 ? WindowNames.LevelSelect : WindowNames.NeedHears);
         DeactivateThis();
     }
 
@@ -244,7 +244,7 @@ public class UIWindowSearchTreasure : SimpleWindow
                 Eprefs.UpdateInt("Skill_"+reward.Skill,reward.CountSkills);
             if(reward.CountHealth > 0)
             {
-                if(reward.Health == Healths.Heart)
+                if(reward.Health == Healths.Life)
                 {
                     CurrencyController.Instance.Hp += reward.CountHealth;
                 }
