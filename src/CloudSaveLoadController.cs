@@ -74,14 +74,14 @@ public class CloudSaveLoadController : MonoBehaviour
             Money = (int)CurrencyController.Instance.Money;
             Hp = (int)CurrencyController.Instance.Hp;
             BustersCount = new Dictionary<Busters, int>();
-            // Every integer from Swap to Bomb inclusive is read, so a buster outside that range is
+            // Every integer from BMulticolor to BPanda inclusive is read, so a buster outside that range is
             // left out of the snapshot.
-            for (int i = (int)Busters.Swap; i <= (int)Busters.Bomb; i++)
+            for (int i = (int)Busters.BMulticolor; i <= (int)Busters.BPanda; i++)
             {
                 BustersCount[(Busters)i] = Eprefs.GetInt("Buster_" + (Busters)i);
             }
             SkillsCount = new Dictionary<Skills, int>();
-            for (int i = (int)Skills.AddTime; i <= (int)Skills.DeleteAll; i++)
+            for (int i = (int)Skills.SLopata; i <= (int)Skills.SPanda; i++)
             {
                 SkillsCount[(Skills)i] = Eprefs.GetInt("Skill_" + (Skills)i);
             }
