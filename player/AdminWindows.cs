@@ -30,6 +30,10 @@ namespace Player
             LevelSettings(popups);
             LevelSkills(popups);
             LevelCharacters(popups);
+            Butterflies(popups);
+            Wolves(popups);
+            RandomGems(popups);
+            StickingBusters(popups);
         }
 
         /// <summary>The scene components: the debug buttons' registrars and the local files' listener.</summary>
@@ -68,6 +72,10 @@ namespace Player
             Opener(panel.transform, "ButtonSession", WindowNames.Session);
             Opener(panel.transform, "ButtonSkills", WindowNames.AdminEditLvlSkillBusters);
             Opener(panel.transform, "ButtonCharacters", WindowNames.AdminEditLvlCharacters);
+            Opener(panel.transform, "ButtonButterflies", WindowNames.AdminEditLvlButterFly);
+            Opener(panel.transform, "ButtonWolves", WindowNames.AdminEditLevelOther);
+            Opener(panel.transform, "ButtonRandomGems", WindowNames.AdminEditRandomGems);
+            Opener(panel.transform, "ButtonSticking", WindowNames.Tikva_Prilipala);
             Player.Build.Button(panel.transform, "ButtonAddMoney", typeof(UIButtonAddMoney));
             foreach (var delta in new[] { -1, 1 })
                 Player.Build.Button(panel.transform, "ButtonLevel" + (delta > 0 ? "Next" : "Prev"), typeof(UIButtonFastLevelLoad))
@@ -338,6 +346,98 @@ namespace Player
                     (left ? win.LeftChars : win.RightChars).Add(toggle);
                 }
             Player.Build.Button(win.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>A gem of a gem-list window's grid: a tap selects it by its number.</summary>
+        private static GameObject GemListEntry()
+        {
+            return Player.Build.Prefab("GemListEntry", p =>
+            {
+                p.AddComponent<BoxCollider>();
+                p.AddComponent<UIEcButtonBaseNgui>().IsCheckForClick = false;
+                Player.Build.Add<FirstGemAdmin>(p);
+            });
+        }
+
+        /// <summary>The buttons every gem-list window carries: edit the selected gem (in the gem
+        /// editor), delete it, add one, clear the list.</summary>
+        private static void GemListButtons(MonoBehaviour win)
+        {
+            foreach (var method in new[] { "EditSelected", "DeleteSelected", "AddNewGem", "DellAll" })
+                Player.Build.Button(win.transform, "Button" + method, win, method);
+        }
+
+        /// <summary>The butterflies of the level: first spawn turn, rate, count, the new logic
+        /// toggle, and the list of the first butterflies.</summary>
+        private static void Butterflies(Transform popups)
+        {
+            var entry = GemListEntry();
+            var win = Player.Build.Window<UIWindowLevelSettingsFly>(popups, WindowNames.AdminEditLvlButterFly, 5, w => w.PrefabOfGem = entry);
+            var t = win.transform;
+            foreach (var (name, method) in new[] { ("FirstSpawn", "ChangeFirstSpawnButterfly"), ("Rate", "ChangeSpawnRateButterfly"), ("Count", "ChangeCountSpawn") })
+            {
+                Call(t, "Button" + name + "Plus", win, method, 1);
+                Call(t, "Button" + name + "Minus", win, method, -1);
+            }
+            win.NewLogic.gameObject.AddComponent<BoxCollider>();
+            win.NewLogic.onChange.Add(new EventDelegate(win, "SetNewLogic", win.NewLogic));
+            GemListButtons(win);
+            Player.Build.Button(t, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>The wolves to spawn, each colour's share of the spawns, and the timer bombs.</summary>
+        private static void Wolves(Transform popups)
+        {
+            var win = Player.Build.Window<UIWindowLevelSettingsWolf>(popups, WindowNames.AdminEditLevelOther, 5);
+            var t = win.transform;
+            Call(t, "ButtonWolfsPlus", win, "ChangeWolfsCount", 1);
+            Call(t, "ButtonWolfsMinus", win, "ChangeWolfsCount", -1);
+            win.ColorInputs = Player.Build.Many<UIInput>(t, "InputColor", Assets.Scripts.Match3.LevelSettings.DefaultColorPercentage.Length);
+            foreach (var input in win.ColorInputs)
+                input.onSubmit.Add(new EventDelegate(win, "SetColor", input));
+            win.MinTimeBomb.onSubmit.Add(new EventDelegate(win, "SetMinTimer", win.MinTimeBomb));
+            win.MaxTimeBomb.onSubmit.Add(new EventDelegate(win, "SetMaxTimer", win.MaxTimeBomb));
+            win.PercentTimeBomb.onSubmit.Add(new EventDelegate(win, "SetPercentTimer", win.PercentTimeBomb));
+            Player.Build.Button(t, "ButtonSetEqualParts", win, "SetEqualParts");
+            Player.Build.Button(t, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>The level's first gems: the list, and a copy of the gems the running game created.</summary>
+        private static void RandomGems(Transform popups)
+        {
+            var entry = GemListEntry();
+            var win = Player.Build.Window<UIWindowRandomGemsSettings>(popups, WindowNames.AdminEditRandomGems, 5, w => w.PrefabOfGem = entry);
+            GemListButtons(win);
+            Player.Build.Button(win.transform, "ButtonLoadGemsFromCurGame", win, "LoadGemsFromCurGame");
+            Player.Build.Button(win.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>The level's sticking pumpkins: the list and how often they repeat (an input whose
+        /// text the window takes on submit).</summary>
+        private static void StickingBusters(Transform popups)
+        {
+            var entry = GemListEntry();
+            var win = Player.Build.Window<UIWindowRandomTikvaPrilipala>(popups, WindowNames.Tikva_Prilipala, 5, w => w.PrefabOfGem = entry);
+            GemListButtons(win);
+            Player.Build.Button(win.transform, "ButtonLoadGemsFromCurGame", win, "LoadGemsFromCurGame");
+            Player.Build.Add<InputText>(win.StickingRepeatInput.gameObject, b => { b.Target = win; b.Method = "SetStickingBustersRepeatability"; });
+            Player.Build.Button(win.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>
+        /// An input's string binding (in Unity, an onSubmit delegate whose parameter reads
+        /// UIInput.value): on submit, the target's method takes the input's text.
+        /// </summary>
+        public class InputText : MonoBehaviour
+        {
+            public MonoBehaviour Target;
+            public string Method;
+
+            private void Awake()
+            {
+                var input = GetComponent<UIInput>();
+                input.onSubmit.Add(new EventDelegate(() => new EventDelegate(Target, Method, input.value).Execute()));
+            }
         }
 
         /// <summary>

@@ -33,6 +33,161 @@ namespace Player
             Player.Build.Child<UILabel>(chest.transform, "Timer").gameObject.AddComponent<TimerLabel>().window = reward;
 
             Wheel(popups);
+            Treasure(popups);
+            var prefabs = StickerPrefabs();
+            Profile(popups, prefabs);
+            Stickers(popups, prefabs);
+            MetaGames(popups);
+
+            // The geolocation bonus (no code of the game opens it or reads a location).
+            var geo = Player.Build.Window<UIGeolocationWindow>(popups, WindowNames.GeolocationBonus, 2);
+            Player.Build.Button(geo.transform, "ButtonGetBonuses", geo, "GetBonuses");
+            Player.Build.Button(geo.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+
+            // The platform's achievements overlay, opened beside the map.
+            Player.Build.Button(popups, "ButtonAchievements", typeof(UIEcButtonOpenAchievments));
+        }
+
+        /// <summary>
+        /// The meta-game: a task a main-story chapter, unlocked by the chapter's last level (as the
+        /// map's tasks), told by a notice and sent to the mailbox as mail; the mailbox's rows.
+        /// </summary>
+        public static UIMetaGameWindow MetaGames(Transform popups)
+        {
+            var config = ConfigManager.GetConfig();
+            var mail = popups.GetComponentsInChildren<UIWindowMailBox>(true).First();
+            // The rows are the list that shows while the mailbox has mail.
+            var rows = mail.WrapContent;
+            rows.transform.SetParent(mail.HasRequests.transform, false);
+            for (int i = 0; i < 3; i++)
+            {
+                var row = Player.Build.Child<MetaGameMail>(rows.transform, "Mail" + i);
+                Player.Build.Button(row.transform, "ButtonCollect", row, "Collect");
+            }
+            var meta = Player.Build.Window<UIMetaGameWindow>(popups, WindowNames.MetaGameWindow, 2, w =>
+            {
+                w.Games = Enumerable.Range(0, config.CountMainStoryChaps())
+                    .Select(c => new MetaGame { MetaTaskNumber = c + 1, LevelUnlock = (c + 1) * config.LevelsInChap }).ToArray();
+                Player.Build.Button(w.transform, "ButtonClose", w, "CloseNotify");
+            });
+            return meta;
+        }
+
+        /// <summary>
+        /// The sticker collection (its stickers and the levels past which each unlocks in Resources
+        /// "StickerCollection", their rewards in "StickerRewards"), its opener beside the map, and
+        /// the pop-up that names a sticker found on the map.
+        /// </summary>
+        public static UIStickerCollectionWindow Stickers(Transform popups, StickerAnimatePrefab[] prefabs)
+        {
+            var collection = Player.Build.Window<UIStickerCollectionWindow>(popups, WindowNames.StickersCollection, 2, w =>
+            {
+                // First among the children: the window's own lookup of a sticker icon finds the big one.
+                w.StickerIcon = Player.Build.Child<UISprite>(w.transform, "StickerIcon");
+                w.StickerIconController = Icon(w.StickerIcon, prefabs);
+                JsonConvert.PopulateObject(Resources.Load<TextAsset>("StickerCollection").text, w);
+                w.RewardForSticker = Resources.Load<StickersRewards>("StickerRewards");
+                w.StickersViewGrid = Player.Build.Child<UIGrid>(w.transform, "StickersViewGrid");
+                w.StickersViewGrid.cellWidth = 300;
+                w.StickersViewGridCenter = w.StickersViewGrid.gameObject.AddComponent<UICenterOnChild>();
+                w.StickersInfoList = w.Stickers.Select(s => Player.Build.Add<StickerInfoView>(Player.Build.Obj(s.TypeOfSticker.ToString(), w.StickersViewGrid.transform), v =>
+                {
+                    v.StikerSprite = Icon(Player.Build.Child<UISprite>(v.transform, "StikerSprite"), prefabs);
+                    v.Enabled = Player.Build.Obj("Enabled", v.transform);
+                    v.Enabled.AddComponent<TweenScale>().enabled = false;
+                })).ToArray();
+                w.RewardGrid = Player.Build.Child<UIGrid>(w.transform, "RewardGrid");
+                w.RewardAreaItemsBig = Player.Build.Many<UIRewardChestItemPlus>(w.RewardGrid.transform, "Reward", 5);
+                w.LeftArrow = Player.Build.Button(w.transform, "LeftArrow", w, "Prev");
+                w.RightArrow = Player.Build.Button(w.transform, "RightArrow", w, "Next");
+                Player.Build.Button(w.transform, "ButtonClose", w, "CompleteAnimation");
+            });
+            Player.Build.Button(popups, "ButtonStickers", typeof(UIEcButtonOpenWindow))
+                .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.StickersCollection;
+
+            var popUp = Player.Build.Window<UIStickerPopUpWindow>(popups, WindowNames.StickerPopUpWindow, 2, w =>
+            {
+                w.Icon = Icon(Player.Build.Child<UISprite>(w.transform, "Icon"), prefabs);
+                Player.Build.Button(w.transform, "ButtonCollect", w, "Animate");
+            });
+            Player.Build.Button(popUp.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            return collection;
+        }
+
+        /// <summary>The animated stickers, one prefab a type: a sprite named after the type.</summary>
+        public static StickerAnimatePrefab[] StickerPrefabs()
+        {
+            return System.Enum.GetValues(typeof(StickerType)).Cast<StickerType>().Select(type => new StickerAnimatePrefab
+            {
+                type = type,
+                prefab = Player.Build.Prefab("Sticker_" + type, p => p.AddComponent<UISprite>().spriteName = type.ToString()),
+            }).ToArray();
+        }
+
+        private static StickerIconController Icon(UISprite sprite, StickerAnimatePrefab[] prefabs)
+        {
+            var icon = sprite.gameObject.AddComponent<StickerIconController>();
+            icon.Prefabs = prefabs;
+            icon.Scale = Vector3.one;
+            return icon;
+        }
+
+        /// <summary>
+        /// The profile: every sticker as an avatar in a centring grid, arrows between them, the
+        /// nickname's input and Save.
+        /// </summary>
+        public static UIProfileWindow Profile(Transform popups, StickerAnimatePrefab[] prefabs)
+        {
+            return Player.Build.Window<UIProfileWindow>(popups, WindowNames.ProfileWindow, 2, w =>
+            {
+                w.StickersViewGrid = Player.Build.Child<UIGrid>(w.transform, "StickersViewGrid");
+                w.StickersViewGrid.cellWidth = 300;
+                w.StickersViewGrid.gameObject.AddComponent<UICenterOnChild>();
+                foreach (StickerType type in System.Enum.GetValues(typeof(StickerType)))
+                {
+                    var info = Player.Build.Add<StickerInfoProfile>(Player.Build.Obj(type.ToString(), w.StickersViewGrid.transform), i => i.Type = type);
+                    Icon(info.StickerSprite, prefabs);
+                    Player.Build.Button(info.transform, "ButtonSetAvatar", info, "SetAvatar");
+                }
+                w.LeftArrow = Player.Build.Button(w.transform, "LeftArrow", w, "Prev");
+                w.RightArrow = Player.Build.Button(w.transform, "RightArrow", w, "Next");
+                w.Name = Player.Build.Child<UILabel>(w.transform, "Name");
+                w.NameInput = w.Name.gameObject.AddComponent<UIInput>();
+                w.NameInput.label = w.Name;
+                w.NameInput.onSubmit.Add(new EventDelegate(w, "SubmitName"));
+                Player.Build.Button(w.transform, "ButtonSave", w, "Save");
+            });
+        }
+
+        /// <summary>
+        /// The treasure search: the keys won on treasure levels open three chests a chapter. No
+        /// WindowNames member names it, so it goes by "SearchTreasure"; its chests' data is in
+        /// Resources "TreasureChests" (keys for each chest, rewards by treasure chapter).
+        /// </summary>
+        public static UIWindowSearchTreasure Treasure(Transform popups)
+        {
+            var t = Player.Build.Window<UIWindowSearchTreasure>(popups, WindowNames.None, 2, w =>
+            {
+                w.WindowNameString = "SearchTreasure";
+                JsonConvert.PopulateObject(Resources.Load<TextAsset>("TreasureChests").text, w);
+                var chests = Player.Build.Obj("Chests", w.transform).transform;
+                w.RecivedPrizes = Enumerable.Range(0, 3).Select(i => Player.Build.Obj("Recived" + i, chests)).ToArray();
+                w.NotRecivedPrizes = Enumerable.Range(0, 3).Select(i => Player.Build.Obj("NotRecived" + i, chests)).ToArray();
+                w.NotRecivedPrizesIcon = w.NotRecivedPrizes.Select(n => Player.Build.Obj("Icon", n.transform)).ToArray();
+                w.RewardArea = Enumerable.Range(0, 3).Select(i => Player.Build.Obj("RewardArea" + i, chests)).ToArray();
+                w.RewardAreaGrid = Player.Build.Child<UIGrid>(w.transform, "RewardAreaGrid");
+                w.RewardAreaItems = Player.Build.Many<UIRewardChestItem>(w.RewardAreaGrid.transform, "Reward", 4);
+                w.CollectRewardPopUp = Player.Build.Obj("CollectRewardPopUp", w.transform);
+                w.RewardAreaGridBig = Player.Build.Child<UIGrid>(w.CollectRewardPopUp.transform, "RewardAreaGridBig");
+                w.RewardAreaItemsBig = Player.Build.Many<UIRewardChestItem>(w.RewardAreaGridBig.transform, "Reward", 4);
+                w.AnimatedRewardPrefab = Player.Build.Prefab("AnimatedReward", p => Player.Build.Add<UIRewardChestItem>(p));
+                w.AnimateTargetPointForRewards = Player.Build.Obj("AnimateTarget", w.transform).transform;
+                w.PlayButton = Player.Build.Button(w.transform, "ButtonPlay", w, "PlayLevel");
+                w.OpenChestButton = Player.Build.Button(w.transform, "ButtonOpenChest", w, "OpenChest");
+                Player.Build.Button(w.CollectRewardPopUp.transform, "ButtonCollect", w, "CollectReward");
+            });
+            Player.Build.Button(t.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            return t;
         }
 
         /// <summary>The wheel table's loader: its settings from Resources "WheelLoader", the table from the server.</summary>

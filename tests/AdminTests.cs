@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Match3;
@@ -61,6 +62,26 @@ public class AdminTests
     private static string[] Colors(Gem[,] board)
     {
         return board.Cast<Gem>().Select(g => g.GType + " " + g.GColor).ToArray();
+    }
+
+    /// <summary>One OnGUI pass of the tool with its button of that text pressed (once); what it logged.</summary>
+    private static List<string> PressGui(MonoBehaviour tool, string text)
+    {
+        var logs = new List<string>();
+        Action<string, LogType> log = (m, t) => logs.Add(m);
+        GUI.PressedForTest.Add(text);
+        Debug.Logged += log;
+        try
+        {
+            tool.GetType().GetMethod("OnGUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(tool, null);
+        }
+        finally
+        {
+            Debug.Logged -= log;
+        }
+        // The pass drew a button of that text, and pressing it used the press up.
+        Assert.DoesNotContain(text, GUI.PressedForTest);
+        return logs;
     }
 
     [Fact]
@@ -353,6 +374,248 @@ public class AdminTests
         Assert.Equal(goal + 2, (int)edited.CurLevelSettings.Recipe[0].CountItem);
         Assert.Equal(turns + 1, (int)Gc.CurLevelSettings.TurnToLoose);
         Assert.Equal(GameTypes.ByAIRecipeAI, Gc.CurLevelSettings.TypeGame);
+    }
+
+    [Fact]
+    public void ButterfliesWolvesFirstGemsAndPumpkinsChangeTheLevelSettings()
+    {
+        GameTests.StartLevel();
+        BuildTools();
+        Click(Tools + "ButtonEditMode");
+        var edited = Gc;
+        var s = Gc.CurLevelSettings;
+
+        // Butterflies: spawn turn, rate (floor 1), count, the new logic, and the first butterflies.
+        Click(Tools + "ButtonButterflies");
+        var fly = Popups + "WINDOW AdminEditLvlButterFly Group 5/";
+        Assert.True(GameTests.IsOpen(WindowNames.AdminEditLvlButterFly));
+        var first = s.ButterflySpawnRate.SpawnFirstTurn;
+        Click(fly + "ButtonFirstSpawnPlus");
+        Assert.Equal(first + 1, s.ButterflySpawnRate.SpawnFirstTurn);
+        Assert.Equal((first + 1).ToString(), GameTests.Text(fly + "ButterflyFirstTurnSpawn"));
+        for (int i = 0; i < 5; i++) Click(fly + "ButtonRateMinus");
+        Assert.Equal(1, s.ButterflySpawnRate.SpawnRateTurns);
+        Click(fly + "ButtonCountPlus");
+        Assert.Equal(2, s.ButterflySpawnRate.SpawnCount);
+        var logic = s.ButterflySpawnRate.UseNewLogic;
+        Click(fly + "NewLogic");
+        Assert.Equal(!logic, s.ButterflySpawnRate.UseNewLogic);
+        Click(fly + "ButtonDellAll");
+        Assert.Empty(s.ListFirstButterflys);
+        Click(fly + "ButtonAddNewGem");
+        Click(fly + "ButtonAddNewGem");
+        Assert.Equal(2, s.ListFirstButterflys.Count);
+        Assert.All(s.ListFirstButterflys, g => Assert.Equal(GemTypes.Thief, g.GType));
+        var grid = Game.Find(fly + "GridOfGems").transform;
+        Assert.Equal(2, grid.childCount);
+        // A tap on the second gem selects it; the gem editor edits it and gives the list back.
+        Assert.True(UICamera.Click(grid.GetChild(1).gameObject));
+        Game.Settle(0);
+        Assert.Equal("1", GameTests.Text(fly + "CurrentSelectIdLabel"));
+        Click(fly + "ButtonEditSelected");
+        Assert.True(GameTests.IsOpen(WindowNames.AdminEditGem));
+        Click(Popups + "WINDOW AdminEditGem Group 5/TabGem/ColorColor3");
+        Assert.Equal(GemColor.Color3, s.ListFirstButterflys[1].GColor);
+        Click(Popups + "WINDOW AdminEditGem Group 5/ButtonClose");
+        Assert.True(GameTests.IsOpen(WindowNames.AdminEditLvlButterFly));
+        Click(fly + "ButtonDeleteSelected");
+        Assert.Equal(GemColor.Color1, Assert.Single(s.ListFirstButterflys).GColor);
+
+        // Wolves, colour shares and timer bombs (clamped to 0..25 and 0..100).
+        Click(Tools + "ButtonWolves");
+        var wolf = Popups + "WINDOW AdminEditLevelOther Group 5/";
+        var wolves = s.CountWoolfsToSwapn;
+        Click(wolf + "ButtonWolfsPlus");
+        Assert.Equal(wolves + 1, s.CountWoolfsToSwapn);
+        Assert.Equal((wolves + 1).ToString(), GameTests.Text(wolf + "WolfsSpawnCount"));
+        var shares = s.ColorPercents.ToArray();
+        Game.Execute("type " + wolf + "InputColor0 " + (shares[0] + 20));
+        Assert.Equal(shares[0] + 20, s.ColorPercents[0]);
+        Assert.Equal((shares.Sum() + 20).ToString(), GameTests.Text(wolf + "SumOfColorSpawn"));
+        Click(wolf + "ButtonSetEqualParts");
+        var positive = shares.Count(p => p > 0);
+        Assert.All(s.ColorPercents.Where((p, i) => shares[i] > 0), p => Assert.Equal(120 / positive, p));
+        Game.Execute("type " + wolf + "MinTimeBomb 30");
+        Game.Execute("type " + wolf + "MaxTimeBomb 7");
+        Game.Execute("type " + wolf + "PercentTimeBomb 150");
+        Assert.Equal(25, s.TimerBombMin);
+        Assert.Equal(7, s.TimerBombMax);
+        Assert.Equal(100, s.TimerBombPercent);
+        Assert.Equal("25", Game.Find(wolf + "MinTimeBomb").GetComponent<UIInput>().value);
+
+        // The first gems: cleared, copied from the gems the running game created, added to.
+        Click(Tools + "ButtonRandomGems");
+        var gems = Popups + "WINDOW AdminEditRandomGems Group 5/";
+        Click(gems + "ButtonDellAll");
+        Assert.Empty(s.ListFirstGems);
+        var created = new Gem { GType = GemTypes.Block, GColor = GemColor.NoColor };
+        GameController.CreatedGems.Add(created);
+        try { Click(gems + "ButtonLoadGemsFromCurGame"); }
+        finally { GameController.CreatedGems.Remove(created); }
+        Assert.Same(created, Assert.Single(s.ListFirstGems));
+        Click(gems + "ButtonAddNewGem");
+        Assert.Equal(GemTypes.Base, s.ListFirstGems[1].GType);
+
+        // The sticking pumpkins: their repeat and list.
+        Click(Tools + "ButtonSticking");
+        var sticking = Popups + "WINDOW Tikva_Prilipala Group 5/";
+        Assert.Equal(s.StickingBustersRepeatability.ToString(), Game.Find(sticking + "StickingRepeatInput").GetComponent<UIInput>().value);
+        Game.Execute("type " + sticking + "StickingRepeatInput 4");
+        Assert.Equal(4, s.StickingBustersRepeatability);
+        var count = s.ListStickingBusters.Count;
+        Click(sticking + "ButtonAddNewGem");
+        Assert.Equal(count + 1, s.ListStickingBusters.Count);
+
+        // Leaving edit mode keeps them in the level's settings.
+        Click(Tools + "ButtonEditMode");
+        Assert.Same(s, edited.CurLevelSettings);
+        Assert.Equal(wolves + 1, (int)Gc.CurLevelSettings.CountWoolfsToSwapn);
+        Assert.Equal(4, (int)Gc.CurLevelSettings.StickingBustersRepeatability);
+        Assert.Equal(2, Gc.CurLevelSettings.ListFirstGems.Count);
+    }
+
+    [Fact]
+    public void TheTestToolsAndExportersRunFromTheirButtons()
+    {
+        GameTests.StartLevel();
+        var root = Player.Build.Obj("TestTools");
+        T Tool<T>(string name) where T : Component => Player.Build.Obj(name, root.transform).AddComponent<T>();
+
+        // The JSON checks: round trips, a level's settings (not among the resources: an error), a
+        // full session, the request reply's ids.
+        var json = Tool<TestJSON>("TestJSON");
+        var list = Tool<TestList>("TestList");
+        list.CountElemnts = 10;
+        list.CountElemntsTestIn = 5;
+        var webgl = Tool<TestLoadLevelWebgl>("TestLoadLevelWebgl");
+        var random = Tool<TestRandomGeneration>("TestRandomGeneration");
+        var sprite = Tool<WriteNGUISpname>("WriteNGUISpname");
+        sprite.SomeSp = Player.Build.Child<UISprite>(sprite.transform, "Sprite");
+        sprite.SomeSp.spriteName = "gem_1";
+        sprite.Loc = Player.Build.Child<I2.Loc.Localize>(sprite.transform, "Loc");
+        var groups = Enumerable.Range(0, 2).Select(i => Player.Build.Obj("Group" + i, root.transform)).ToArray();
+        var toggles = Tool<OnGUIToggleObjects>("OnGUIToggleObjects");
+        toggles.ToggleObjectsGroups = groups.Select(g => new OnGUIToggleObjects.ToggleGroup { Objects = new List<GameObject> { g } }).ToList();
+        var platform = Player.Build.Obj("Platform", root.transform);
+        var platforms = new[] { "Android", "Ios", "Default" }.Select(n => Player.Build.Obj(n, platform.transform)).ToArray();
+        Player.Build.Add<PlatformToggle>(platform, p =>
+        {
+            p.AndroidObject = platforms[0];
+            p.IosObject = platforms[1];
+            p.DefaultObject = platforms[2];
+            p.RunOnAwake = true;
+        });
+        var prefab = Player.Build.Prefab("Cube", p => { });
+        var create = Tool<CreateObjects>("CreateObjects");
+        create.Prefab = prefab;
+        create.Count = 3;
+        var points = Enumerable.Range(0, 2).Select(i => Player.Build.Obj("Point" + i, root.transform)).ToArray();
+        var masha = Tool<CreateMashaPos>("CreateMashaPos");
+        masha.SetPoints = points;
+        masha.Pref = prefab;
+        var gem = Player.Build.Obj("Gem", root.transform);
+        gem.transform.position = new Vector3(0, 0.9f, 0);
+        var bolt = Tool<ParticleBoltCalc>("ParticleBoltCalc");
+        bolt.GemTrans = gem.transform;
+        bolt.ps = Player.Build.Child<ParticleSystem>(bolt.transform, "Bolt");
+        var effect = Player.Build.Prefab("Effect", p => Player.Build.Add<ParticlesFromPool>(p));
+        var particles = Player.Build.Obj("Particles", root.transform);
+        var markers = Player.Build.Obj("Positions", particles.transform);
+        for (int i = 0; i < 4; i++) Player.Build.Obj("Pos" + i, markers.transform);
+        var particleTest = Player.Build.Add<ParticleTestLogic>(particles, p =>
+        {
+            p.PositionsObject = markers.transform;
+            p.ParticlesList = new[] { effect, Player.Build.Prefab("Effect2", e => Player.Build.Add<ParticlesFromPool>(e)) };
+        });
+        Player.Build.Wake(root);
+        Game.Settle(0);
+
+        var logs = PressGui(json, "Serialize 1");
+        Assert.Equal(new[] { "SomeTestClass1 A 123 B True C ASDfasdfasdfasdf", "{\"A\":123,\"B\":true,\"C\":\"ASDfasdfasdfasdf\"}", "SomeTestClass1 A 123 B True C ASDfasdfasdfasdf" }, logs);
+        Assert.Equal("SomeTestClass2 A 123 B True C ASDfasdfasdfasdf", PressGui(json, "Serialize 2").Last());
+        Assert.Equal(new[] { "Not found on path 1_menu" }, PressGui(json, "DeSerialize M3"));
+        Assert.Equal(2, PressGui(json, "Man S").Count);
+        // The full session reads the level by an untyped Resources.Load, deserializes and prints it.
+        json.Level = "LevelsBase/1";
+        Assert.Contains(PressGui(json, "Full session"), line => line.StartsWith("{\"LvlSettings\""));
+        Assert.EndsWith("ids 100000000000001\n100000000000002", Assert.Single(PressGui(json, "Responce")));
+
+        // The list check counts the marked picks; the level loads from the webgl check.
+        Assert.Equal("contains 5", PressGui(list, "TestContains")[0]);
+        Assert.Single(PressGui(webgl, "Load LS"));
+        var cells = LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings.BoardGems.Length;
+        Assert.Equal(1 + cells, PressGui(webgl, "Load ses").Count);
+
+        // The random checks: the seeded sequence, the two generators, the colour shares.
+        var seeded = new System.Random(12345);
+        Assert.Equal(Enumerable.Range(0, 4).Select(i => seeded.Next(0, 10).ToString()), PressGui(random, "random print").Take(4));
+        Assert.Collection(PressGui(random, "random print2"), l => Assert.StartsWith("RU ", l), l => Assert.StartsWith("RS ", l));
+        var shares = Assert.Single(PressGui(random, "Test color RAndom"));
+        for (int i = 0; i < Assets.Scripts.Match3.LevelSettings.DefaultColorPercentage.Length; i++) Assert.Contains(i.ToString(), shares);
+
+        // The sprite's name on its button; the toggles show one group a press, in turn.
+        Assert.Empty(PressGui(sprite, "Name gem_1 \n" + sprite.Loc));
+        PressGui(toggles, "Next Group 0");
+        Assert.True(groups[0].activeSelf);
+        Assert.False(groups[1].activeSelf);
+        PressGui(toggles, "Next Group 1");
+        Assert.False(groups[0].activeSelf);
+        Assert.True(groups[1].activeSelf);
+        PressGui(toggles, "Next Group 2");
+        Assert.True(groups[0].activeSelf);
+        // The platform toggle shows the Android variant on waking.
+        Assert.Equal(new[] { true, false, false }, platforms.Select(p => p.activeSelf));
+
+        // The inspector ticks: objects created under the tool and under each point, removed, and the bolt aimed.
+        create.Now = true;
+        masha.SetNow = true;
+        bolt.RunNow = true;
+        Game.Settle(0);
+        Assert.False(create.Now);
+        Assert.Equal(new[] { "Cube_0", "Cube_1", "Cube_2" }, create.transform.Cast<Transform>().Select(t => t.name));
+        Assert.All(points, p => Assert.Equal("DebugPos " + prefab, Assert.Single(p.transform.Cast<Transform>()).name));
+        Assert.Equal(0.9f / 0.45f, bolt.ps.startSize, 3);
+        masha.DelNow = true;
+        Game.Settle(0);
+        Assert.All(points, p => Assert.Equal(0, p.transform.childCount));
+
+        // The particle test's buttons: the count, the next and previous effect, the model, the play.
+        Assert.Equal("ParticleName: Effect", particleTest.CurrentParticleLabel.text);
+        particleTest.PrevParticle();
+        Assert.Equal("ParticleName: Effect2", particleTest.CurrentParticleLabel.text);
+        particleTest.NextParticle();
+        Assert.Same(effect, particleTest.CurrentParticleObject);
+        particleTest.ChangeCountParticles(new GameObject("4"));
+        particleTest.ChangeCountParticles(new GameObject("-10"));
+        Assert.Equal("Particles: 0", particleTest.ParticlesCount.text);
+        particleTest.ChangeCountParticles(new GameObject("4"));
+        Assert.Equal("Particles: 4", particleTest.ParticlesCount.text);
+        particleTest.PlayParticles();
+        Assert.All(Enumerable.Range(1, 3), i => Assert.Equal(1, markers.transform.GetChild(i - 1).childCount));
+        particleTest.DespawnAllParticles();
+        var model = particleTest.MashaModel.activeSelf;
+        particleTest.EnableDisableMashaModel();
+        Assert.Equal(!model, particleTest.MashaModel.activeSelf);
+
+        // The exporter: every level of the chapters to a CSV, one line a level variant.
+        var dir = Path.Combine(Application.persistentDataPath, "export") + Path.DirectorySeparatorChar;
+        var admin = ScriptableObject.CreateInstance<ConfigAdmin>();
+        admin.PathToStoreServerLevels = dir;
+        admin.FileExportCSV = "levels.csv";
+        Tool<MassEditMonobehPart>("MassEdit").StartLogc(admin);
+        for (int i = 0; i < 100 && !File.Exists(dir + "levels.csv"); i++) Game.Wait(0.5f);
+        var csv = File.ReadAllLines(dir + "levels.csv").Where(l => l != "").ToArray();
+        Assert.Equal("lvl;id;loose;turns;s1;s2;s3;abgroup", csv[0]);
+        Assert.Equal(ConfigManager.GetConfig().LevelsMainStoryCount + 1, csv.Length);
+        Assert.StartsWith("1;0;0;" + LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings.TurnToLoose + ";", csv[1]);
+
+        // The scene opener loads by name and by index.
+        Tool<OpenScene>("OpenScene").Open(0);
+        Game.Settle(0);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Player.Build.Obj("OpenScene").AddComponent<OpenScene>().Open("MainMenu");
+        Game.Settle(0);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     [Fact]

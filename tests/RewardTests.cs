@@ -82,4 +82,123 @@ public class RewardTests
         Assert.Equal(3, table.WheelItems.Length);
         Assert.All(table.WheelItems, w => Assert.Equal(10000, System.Linq.Enumerable.Sum(w.Chance)));
     }
+
+    [Fact]
+    public void TreasureKeysOpenTheNextChestOfTheChapter()
+    {
+        StartMenu(("Tkeys", 5));
+        WindowManager.instance.OpenWindow("SearchTreasure");
+        Game.Settle();
+        const string T = "UI Root/Popups/WINDOW SearchTreasure Group 2/";
+        Assert.Equal("5/15", GameTests.Text(T + "KeyCount"));
+        Assert.Null(Game.Find(T + "ButtonPlay"));
+        int money = PlayerPrefs.GetInt("MoneyCount"), bum = PlayerPrefs.GetInt("Buster_BBum");
+
+        Game.Execute("click " + T + "ButtonOpenChest");
+        Assert.Equal("50", GameTests.Text(T + "CollectRewardPopUp/RewardAreaGridBig/Reward0/CountItem"));
+        Game.Execute("click " + T + "CollectRewardPopUp/ButtonCollect");
+
+        Assert.Equal(money + 50, PlayerPrefs.GetInt("MoneyCount"));
+        Assert.Equal(bum + 1, PlayerPrefs.GetInt("Buster_BBum"));
+        Assert.Equal(1, PlayerPrefs.GetInt("TPRecive"));
+        Assert.NotNull(Game.Find(T + "ButtonPlay"));
+        Assert.Null(Game.Find(T + "ButtonOpenChest"));
+    }
+
+    [Fact]
+    public void TheProfileOpensOnceAndSavesTheAvatarAndNickname()
+    {
+        StartMenu(("LevelMaxViewed", 2));
+        const string P = "UI Root/Popups/WINDOW ProfileWindow Group 2/";
+        Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.ProfileWindow)).IsActive);
+        Assert.Null(Game.Find(P + "LeftArrow"));
+
+        Game.Execute("click " + P + "RightArrow");
+        Game.Execute("type " + P + "Name Bob");
+        Game.Execute("click " + P + "ButtonSave");
+
+        Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.ProfileWindow)).IsActive);
+        Assert.Equal((int)StickerType.klubnika, PlayerPrefs.GetInt("CurrentChoosedStickerinProfile"));
+        Assert.Equal("Bob", PlayerPrefs.GetString("UserNameForTop"));
+        PlayerPrefs.Save();
+        Game.Start();
+        Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.ProfileWindow)).IsActive);
+    }
+
+    [Fact]
+    public void TheStickerCollectionShowsWhatIsUnlockedAndEachStickersRewards()
+    {
+        StartMenu(("LevelMaxReached", 6));
+        const string S = "UI Root/Popups/WINDOW StickersCollection Group 2/";
+
+        Game.Execute("click UI Root/Popups/ButtonStickers");
+        Assert.Equal("Stickers 1/3", GameTests.Text(S + "StikersUnlockCountLabel"));
+        Assert.Equal("kartoshka", Game.Find(S + "StickerIcon").GetComponent<UISprite>().spriteName);
+        Assert.Null(Game.Find(S + "LeftArrow"));
+        Assert.Equal("50", GameTests.Text(S + "RewardGrid/Reward0/CountItem"));
+
+        Game.Execute("click " + S + "RightArrow");
+        Assert.Equal("klubnika", Game.Find(S + "StickerIcon").GetComponent<UISprite>().spriteName);
+        Assert.Equal(Color.gray, Game.Find(S + "StickerIcon/Sticker_klubnika(Clone)").GetComponent<UISprite>().color);
+        Assert.NotNull(Game.Find(S + "StickersViewGrid/klubnika/Disable"));
+
+        Game.Execute("click " + S + "ButtonClose");
+        Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.StickersCollection)).IsActive);
+    }
+
+    [Fact]
+    public void AMetaGameTaskUnlockedByALevelComesAsMailAndCollectingCompletesIt()
+    {
+        StartMenu(("LevelMaxReached", 15));
+        const string M = "UI Root/Popups/WINDOW MailBox Group 2/HasRequests/WrapContent/Mail0/";
+        Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.MetaGameWindow)).IsActive);
+        Assert.Equal("1", GameTests.Text("UI Root/WINDOW ChapterSelect Group 0/Mail/Mails"));
+
+        Game.Execute("click UI Root/Popups/WINDOW MetaGameWindow Group 2/ButtonClose");
+        Assert.NotNull(Game.Find(M + "Description"));
+        Game.Execute("click " + M + "ButtonCollect");
+        Game.Execute("wait 4");
+
+        Assert.Equal(1, PlayerPrefs.GetInt("MetaGameCompletePrefix_1"));
+        Assert.Null(Game.Find(M));
+        Assert.Equal("0", GameTests.Text("UI Root/WINDOW ChapterSelect Group 0/Mail/Mails"));
+        PlayerPrefs.Save();
+        Game.Start();
+        Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.MetaGameWindow)).IsActive);
+        Assert.Empty(((UIWindowMailBox)WindowManager.instance.GetWindowByName(WindowNames.MailBox))._curGames);
+    }
+
+    [Fact]
+    public void TheGeolocationBonusGrantsItsBundleAndCloses()
+    {
+        StartMenu();
+        WindowManager.instance.OpenWindow(WindowNames.GeolocationBonus);
+        Game.Settle();
+        int hp = CurrencyController.Instance.Hp, shovel = PlayerPrefs.GetInt("Skill_SLopata"), blini = PlayerPrefs.GetInt("Buster_BBlini");
+
+        Game.Execute("click UI Root/Popups/WINDOW GeolocationBonus Group 2/ButtonGetBonuses");
+
+        Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.GeolocationBonus)).IsActive);
+        Assert.Equal(hp + 15, (int)CurrencyController.Instance.Hp);
+        Assert.Equal(shovel + 5, PlayerPrefs.GetInt("Skill_SLopata"));
+        Assert.Equal(blini + 3, PlayerPrefs.GetInt("Buster_BBlini"));
+    }
+
+    [Fact]
+    public void TheAchievementsButtonAsksThePlatformOverlay()
+    {
+        StartMenu();
+        var lines = new System.Collections.Generic.List<string>();
+        System.Action<string, LogType> log = (m, t) => lines.Add(m);
+        Debug.Logged += log;
+        try
+        {
+            Game.Execute("click UI Root/Popups/ButtonAchievements");
+        }
+        finally
+        {
+            Debug.Logged -= log;
+        }
+        Assert.Contains("Open Native Overlay for Achiev", lines);
+    }
 }

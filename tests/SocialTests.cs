@@ -13,7 +13,7 @@ using Xunit;
 
 /// <summary>
 /// The social side through the MainMenu scene as player/ builds it, over the sign-in and server stand-ins:
-/// registration, Facebook login, lives asked and sent between two users, and the level tops.
+/// registration, Facebook login, the friends window, lives asked and sent between two users, and the level tops.
 /// </summary>
 public class SocialTests
 {
@@ -138,6 +138,26 @@ public class SocialTests
         Thread.Sleep(200);
         Game.Wait(1);
         Assert.Equal(4, (int)CurrencyController.Instance.Hp);
+    }
+
+    [Fact]
+    public void TheFriendsWindowKeepsItsListOffEvenWhenLoggedInAsTheShippedCodeHasIt()
+    {
+        StartMenu();
+        Until(() => !string.IsNullOrEmpty(Token()));
+        FacebookStandIn.LogInAs(NewFbId(), "Ann Lee", NewFbId() + ":Bob Ray");
+        Game.Execute("click UI Root/ButtonFbLogin");
+        Game.Execute("click " + Login + "ButtonClose");
+        Until(() => FbController.Instance.CurAppUsers.Count == 1);
+
+        // ToggleByLoginState's login state is a constant false (as in the VK window and SocialCacheData.IsLogin).
+        var friends = Popups + "WINDOW AskFriends Group 2/";
+        Game.Execute("click UI Root/ButtonFriends");
+        Assert.NotNull(Game.Find(friends + "NotLogin"));
+        Assert.Null(Game.Find(friends + "IsLogin"));
+        Game.Execute("click " + friends + "NotLogin/ButtonFbLogin");
+        Assert.NotNull(Game.Find(Login + "LoginTrue"));
+        Assert.Null(Game.Find(friends + "IsLogin"));
     }
 
     [Fact]

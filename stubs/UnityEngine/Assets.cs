@@ -14,6 +14,7 @@ namespace UnityEngine
         public TextAsset(byte[] bytes) { data = bytes; }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
         public byte[] bytes { get { return data; } }
+        public override string ToString() { return text; }
     }
 
     public class Texture : Object
@@ -319,9 +320,13 @@ namespace UnityEngine
     }
 
 
-    /// <summary>The immediate-mode GUI: nothing is drawn, so no button is ever pressed.</summary>
+    /// <summary>The immediate-mode GUI: nothing is drawn, so no button is pressed, except by a test.</summary>
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        /// <summary>Test-only hook (nothing in the game uses it): a button whose text is in the set is
+        /// pressed once, in the next OnGUI pass that draws it.</summary>
+        public static readonly HashSet<string> PressedForTest = new HashSet<string>();
+
+        public static bool Button(Rect position, string text) { return PressedForTest.Remove(text); }
     }
 }

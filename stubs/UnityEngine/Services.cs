@@ -244,9 +244,10 @@ namespace UnityEngine
             {
                 var file = FindFile(path, ".json", ".asset");
                 if (file == null) return null;
+                // An untyped load of a text file gives its TextAsset, as Unity's does.
+                if (!typeof(ScriptableObject).IsAssignableFrom(type)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
                 var json = File.ReadAllText(file);
                 var actual = type;
-                if (!typeof(ScriptableObject).IsAssignableFrom(type)) return null;
                 var so = ScriptableObject.CreateInstance(actual);
                 JsonConvert.PopulateObject(json, so, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
                 so.name = Path.GetFileName(path);
