@@ -24,16 +24,6 @@ public class MenuTests
         get { return (MenuChapterLoader)WindowManager.instance.GetWindowByName(WindowNames.ChapterSelect); }
     }
 
-    /// <summary>A start of the game with fresh prefs, those given set first.</summary>
-    private static void StartMenu(params (string key, int value)[] prefs)
-    {
-        TestSetup.FreshPrefs();
-        PlayerPrefs.SetInt("TutorComplite_1", 1);
-        foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
-        PlayerPrefs.Save();
-        Game.Start();
-    }
-
     private static bool Shown(string path)
     {
         return Game.Find(path) != null;
@@ -51,7 +41,7 @@ public class MenuTests
     [Fact]
     public void AFirstRunOpensTheMapWithLevel1Open()
     {
-        StartMenu();
+        TestSetup.StartMenu();
 
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.Equal(5, PlayerPrefs.GetInt("HpCount"));
@@ -68,7 +58,7 @@ public class MenuTests
     [Fact]
     public void AnOpenLevelOpensLevelSelectALockedOneDoesNot()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         Game.Execute("click " + Icon(2));
         Assert.False(GameTests.IsOpen(WindowNames.LevelSelect));
 
@@ -80,7 +70,7 @@ public class MenuTests
         Assert.Equal("Collect the goals", GameTests.Text(Select + "DescriptionLabel").Trim());
         Assert.Equal("3", GameTests.Text(Select + "Boosters/Booster0/CountBusters"));
 
-        StartMenu(("HpCount", 0));
+        TestSetup.StartMenu(("HpCount", 0));
         Game.Execute("click " + Icon(1));
         Assert.True(GameTests.IsOpen(WindowNames.NeedHears));
         Assert.False(GameTests.IsOpen(WindowNames.LevelSelect));
@@ -89,7 +79,7 @@ public class MenuTests
     [Fact]
     public void ASelectedBoosterGoesIntoTheLevelAndIsSpent()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         var progress = new List<float>();
         Messenger.AddListener<float>(TormenexEvents.LoadingSceneProgress.ToString(), progress.Add);
         Game.Execute("click " + Icon(1));
@@ -112,7 +102,7 @@ public class MenuTests
     [Fact]
     public void WinningOrLeavingALevelReturnsToTheMap()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         PlayLevel1();
         for (int i = 0; i < 25 && GameTests.Gc.CurGameState == GameState.CanMove; i++) GameTests.PlayAMove();
         Assert.True(GameTests.IsOpen(WindowNames.Win));
@@ -136,7 +126,7 @@ public class MenuTests
     [Fact]
     public void ALostLevelTakesALifeThatComesBackWithTime()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         PlayLevel1();
         GameTests.Gc.CurLevelSettings.TurnToLoose = 1;
         GameTests.PlayAMove();
@@ -150,7 +140,7 @@ public class MenuTests
         Assert.Equal("5", GameTests.Text(Map + "Hearts/CountHeals"));
         Assert.False(Shown(Map + "Hearts/HpTimer"));
 
-        StartMenu(("HpUnlimEnd", (int)TormenexStatic.GetCurTime() + 300));
+        TestSetup.StartMenu(("HpUnlimEnd", (int)TormenexStatic.GetCurTime() + 300));
         Assert.True(Shown(Map + "Hearts/InfinityOn"));
         Assert.False(Shown(Map + "Hearts/CountHeals"));
         Assert.Matches("^0[45]:[0-5][0-9]$", GameTests.Text(Map + "Hearts/HpTimer/HpTamerLabel"));
@@ -159,7 +149,7 @@ public class MenuTests
     [Fact]
     public void TheMapShowsTheCurrentLevelAndLeadsToTheChapterWindows()
     {
-        StartMenu(("LevelMaxReached", 12), ("LevelSelectToLoad", 12));
+        TestSetup.StartMenu(("LevelMaxReached", 12), ("LevelSelectToLoad", 12));
 
         Assert.Equal(0, Loader.CurChap);
         Assert.Equal(12, Loader.ChaptersCenterChild.centeredObject.GetComponent<LevelIcon>().LevelNumber);
@@ -185,7 +175,7 @@ public class MenuTests
         config.UpdateString = "{\"1\": 2, \"2\": 3}";
         try
         {
-            StartMenu(("LevelMaxReached", 2), ("LevelStars_1", 3), ("LevelHightScore_1", 900));
+            TestSetup.StartMenu(("LevelMaxReached", 2), ("LevelStars_1", 3), ("LevelHightScore_1", 900));
 
             Assert.Equal(3, PlayerPrefs.GetInt("LevelMaxReached"));
             Assert.Equal(3, PlayerPrefs.GetInt("LevelStars_2"));

@@ -17,14 +17,6 @@ public class PromoTests
     private const string Options = "UI Root/Popups/WINDOW Options Group 2/";
     private const string MapOptions = "UI Root/WINDOW ChapterSelect Group 0/ButtonOptions";
 
-    private static void StartMenu()
-    {
-        TestSetup.FreshPrefs();
-        PlayerPrefs.SetInt("TutorComplite_1", 1);
-        PlayerPrefs.Save();
-        Game.Start();
-    }
-
     /// <summary>A new code in the running server's table, of the 18 characters the support form takes for a code.</summary>
     private static string AddCode(Dictionary<string, int> grants)
     {
@@ -37,7 +29,7 @@ public class PromoTests
     [Fact]
     public void AValidCodeGrantsWhatTheServerAnswersOnceAndThenShowsTheFailureText()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         var code = AddCode(new Dictionary<string, int> { { "Money", 150 }, { "BBum", 2 } });
         int bombs = Eprefs.GetInt(SK.BusterCountPrefix + Busters.BBum);
 
@@ -78,7 +70,7 @@ public class PromoTests
     [Fact]
     public void TheMailButtonOpensTheSupportFormWhichSendsAMail()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         Application.OpenedUrls.Clear();
         OpenFormAndType("The game freezes");
 
@@ -93,7 +85,7 @@ public class PromoTests
     [Fact]
     public void ACodeTypedIntoTheSupportFormIsSentAsAPromoCode()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         Application.OpenedUrls.Clear();
         var code = AddCode(new Dictionary<string, int> { { "SKozel", 3 } });
         OpenFormAndType(code.ToUpperInvariant());

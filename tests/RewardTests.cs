@@ -10,15 +10,6 @@ public class RewardTests
     private const string Reward = "UI Root/Popups/WINDOW RewardWindow Group 2/";
     private const string Timer = "UI Root/Popups/DailyChest/Timer";
 
-    private static void StartMenu(params (string key, int value)[] prefs)
-    {
-        TestSetup.FreshPrefs();
-        PlayerPrefs.SetInt("TutorComplite_1", 1);
-        foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
-        PlayerPrefs.Save();
-        Game.Start();
-    }
-
     private static bool RewardOpen()
     {
         return ((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.RewardWindow)).IsActive;
@@ -32,7 +23,7 @@ public class RewardTests
     [Fact]
     public void DailyChestShowsTheTimeLeftBeforeItIsDue()
     {
-        StartMenu();
+        TestSetup.StartMenu();
 
         Assert.False(RewardOpen());
         Assert.InRange(PlayerPrefs.GetInt("DailyBonusRewardTime"), Now() - 60, Now());
@@ -42,7 +33,7 @@ public class RewardTests
     [Fact]
     public void DailyChestWhenDueGrantsItsRewardsAndRestartsTheWait()
     {
-        StartMenu(("DailyBonusRewardTime", Now() - 8 * 3600 - 5));
+        TestSetup.StartMenu(("DailyBonusRewardTime", Now() - 8 * 3600 - 5));
         Assert.True(RewardOpen());
         Assert.Equal("50", GameTests.Text(Reward + "Grid4/Reward0/CountItem"));
         int money = PlayerPrefs.GetInt("MoneyCount"), bum = PlayerPrefs.GetInt("Buster_BBum"), shovel = PlayerPrefs.GetInt("Skill_SLopata");
@@ -60,7 +51,7 @@ public class RewardTests
     [Fact]
     public void ReachingLevel10OffersTheLocationChestOnce()
     {
-        StartMenu(("LevelMaxReached", 10));
+        TestSetup.StartMenu(("LevelMaxReached", 10));
         Assert.True(RewardOpen());
         int money = PlayerPrefs.GetInt("MoneyCount");
 
@@ -75,7 +66,7 @@ public class RewardTests
     [Fact]
     public void TheWheelTableComesFromTheServerSigned()
     {
-        StartMenu();
+        TestSetup.StartMenu();
 
         var loader = Object.FindObjectOfType<Assets.Scipts.SelriRex.UI.WheelLoader>();
         var table = loader.GetCurrentWheel();
@@ -86,7 +77,7 @@ public class RewardTests
     [Fact]
     public void TreasureKeysOpenTheNextChestOfTheChapter()
     {
-        StartMenu(("Tkeys", 5));
+        TestSetup.StartMenu(("Tkeys", 5));
         WindowManager.instance.OpenWindow("SearchTreasure");
         Game.Settle();
         const string T = "UI Root/Popups/WINDOW SearchTreasure Group 2/";
@@ -108,7 +99,7 @@ public class RewardTests
     [Fact]
     public void TheProfileOpensOnceAndSavesTheAvatarAndNickname()
     {
-        StartMenu(("LevelMaxViewed", 2));
+        TestSetup.StartMenu(("LevelMaxViewed", 2));
         const string P = "UI Root/Popups/WINDOW ProfileWindow Group 2/";
         Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.ProfileWindow)).IsActive);
         Assert.Null(Game.Find(P + "LeftArrow"));
@@ -128,7 +119,7 @@ public class RewardTests
     [Fact]
     public void TheStickerCollectionShowsWhatIsUnlockedAndEachStickersRewards()
     {
-        StartMenu(("LevelMaxReached", 6));
+        TestSetup.StartMenu(("LevelMaxReached", 6));
         const string S = "UI Root/Popups/WINDOW StickersCollection Group 2/";
 
         Game.Execute("click UI Root/Popups/ButtonStickers");
@@ -149,7 +140,7 @@ public class RewardTests
     [Fact]
     public void AMetaGameTaskUnlockedByALevelComesAsMailAndCollectingCompletesIt()
     {
-        StartMenu(("LevelMaxReached", 15));
+        TestSetup.StartMenu(("LevelMaxReached", 15));
         const string M = "UI Root/Popups/WINDOW MailBox Group 2/HasRequests/WrapContent/Mail0/";
         Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.MetaGameWindow)).IsActive);
         Assert.Equal("1", GameTests.Text("UI Root/WINDOW ChapterSelect Group 0/Mail/Mails"));
@@ -171,7 +162,7 @@ public class RewardTests
     [Fact]
     public void TheGeolocationBonusGrantsItsBundleAndCloses()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         WindowManager.instance.OpenWindow(WindowNames.GeolocationBonus);
         Game.Settle();
         int hp = CurrencyController.Instance.Hp, shovel = PlayerPrefs.GetInt("Skill_SLopata"), blini = PlayerPrefs.GetInt("Buster_BBlini");
@@ -187,7 +178,7 @@ public class RewardTests
     [Fact]
     public void TheAchievementsButtonAsksThePlatformOverlay()
     {
-        StartMenu();
+        TestSetup.StartMenu();
         var lines = new System.Collections.Generic.List<string>();
         System.Action<string, LogType> log = (m, t) => lines.Add(m);
         Debug.Logged += log;

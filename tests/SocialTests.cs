@@ -25,11 +25,7 @@ public class SocialTests
     private static GameServer StartMenu(int hp = 5)
     {
         FacebookStandIn.Reset();
-        TestSetup.FreshPrefs();
-        PlayerPrefs.SetInt("TutorComplite_1", 1);
-        PlayerPrefs.SetInt("HpCount", hp);
-        PlayerPrefs.Save();
-        Game.Start();
+        TestSetup.StartMenu(("HpCount", hp));
         return GameServer.Start(ConfigManager.GetConfig().UrlForCheckConf);
     }
 

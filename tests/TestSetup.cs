@@ -22,4 +22,14 @@ static class TestSetup
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(dir, "data"));
         UnityEngine.PlayerPrefs.Reload();
     }
+
+    /// <summary>A start of the game with fresh prefs, level 1's tutorial done and the given prefs set first.</summary>
+    public static void StartMenu(params (string key, int value)[] prefs)
+    {
+        FreshPrefs();
+        UnityEngine.PlayerPrefs.SetInt("TutorComplite_1", 1);
+        foreach (var p in prefs) UnityEngine.PlayerPrefs.SetInt(p.key, p.value);
+        UnityEngine.PlayerPrefs.Save();
+        Player.Game.Start();
+    }
 }
