@@ -40,12 +40,12 @@ namespace Player
             return SceneNames.MainMenu.ToString();
         }
 
-        /// <summary>Frames until nothing animates: at least MinSettle, at most MaxSettle of game time.</summary>
+        /// <summary>Frames until nothing animates: one, and at least atLeast, at most MaxSettle of game time.</summary>
         public static void Settle(float atLeast = MinSettle)
         {
             float start = Time.time;
-            while (Time.time - start < atLeast || (Engine.Busy && Time.time - start < MaxSettle))
-                Engine.Frame();
+            do Engine.Frame();
+            while (Time.time - start < atLeast || (Engine.Busy && Time.time - start < MaxSettle));
         }
 
         /// <summary>Frames for the given game time, whatever happens.</summary>
@@ -258,7 +258,7 @@ namespace Player
         private static string Type(string args)
         {
             var words = args.Split(' ');
-            for (int i = 1; i < words.Length; i++)
+            for (int i = 1; i <= words.Length; i++)
             {
                 var go = Find(string.Join(" ", words.Take(i)));
                 var input = go == null ? null : go.GetComponent<UIInput>();
@@ -266,6 +266,8 @@ namespace Player
                 UICamera.Click(go);
                 input.value = string.Join(" ", words.Skip(i));
                 input.Submit();
+                // Done typing: the keyboard closes and the input loses the focus.
+                input.isSelected = false;
                 Settle();
                 return Show(PathOf(go.transform.root.gameObject == go ? go : go));
             }

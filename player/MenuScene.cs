@@ -66,6 +66,7 @@ namespace Player
                 w.MailAnimator = mail.AddComponent<Animator>();
             });
             Player.Build.Button(map.transform, "ButtonPlay", typeof(UIEcButtonLevelIcon));
+            RewardWindows.WheelButtons(map, ui.GetComponentInChildren<Assets.Scipts.SelriRex.UI.UIWindowOfflineReward>(true));
             OptionsWindows.Opener(map.transform);
         }
 

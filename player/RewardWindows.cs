@@ -32,7 +32,7 @@ namespace Player
             var chest = Player.Build.Obj("DailyChest", popups);
             Player.Build.Child<UILabel>(chest.transform, "Timer").gameObject.AddComponent<TimerLabel>().window = reward;
 
-            Wheel(popups);
+            Offline(popups, Wheel(popups));
             Treasure(popups);
             var prefabs = StickerPrefabs();
             Profile(popups, prefabs);
@@ -202,9 +202,7 @@ namespace Player
 
         /// <summary>
         /// The offline reward window that counts the wheel turns earned while away by the server's
-        /// time, and the time server's client. Not in the menu yet: the window's endless one-second
-        /// timer keeps the player settling every command for its longest, and the server's time
-        /// reaches the rate window too.
+        /// time, and the time server's client.
         /// </summary>
         public static void Offline(Transform popups, WheelLoader loader)
         {
@@ -222,9 +220,20 @@ namespace Player
                 w.WoodAndStone_obj = Player.Build.Obj("WoodAndStone", w.transform);
                 w.WoodOnly_lbl_2 = Player.Build.Child<UILabel>(w.WoodAndStone_obj.transform, "WoodCount");
                 w.StoneOnly_lbl_2 = Player.Build.Child<UILabel>(w.WoodAndStone_obj.transform, "StoneCount");
+                w.AvailableTurnsLabel = Player.Build.Child<UILabel>(w.transform, "AvailableTurns");
             });
             Player.Build.Button(offline.transform, "ButtonCollect", offline, "GetOffLineRewards");
             Player.Build.Add<TimeServer>(Player.Build.Obj("TimeServer", popups));
+        }
+
+        /// <summary>The wheels on the map, one button a wheel, named after its type: a click spins it.</summary>
+        public static void WheelButtons(MenuChapterLoader map, UIWindowOfflineReward offline)
+        {
+            foreach (var type in new[] { WheelType.Wood, WheelType.Stone, WheelType.Gold })
+            {
+                var button = Player.Build.Button(map.WheelObject.transform, type.ToString(), offline, "SwitchWheelTypeShowWheel");
+                button.GetComponent<UIEventTriggerEc>().onClick[0].parameters = new object[] { button };
+            }
         }
     }
 }

@@ -137,7 +137,8 @@ public class EconomyTests
         Start(0);
         Assert.True(Eprefs.GetBool(SK.StarterSalePackIn), "the starter pack opened for a player with few coins");
         var left = Seconds(GameTests.Text(Badge + "TimeLabel")) + Time.time;
-        Assert.InRange(left, 43190, 43201);
+        // Twelve hours from the offer's start, a few seconds into the start's settling.
+        Assert.InRange(left, 43190, 43215);
         Assert.NotNull(Game.Find(Badge + "ViewSaleStarter"));
         Game.Execute("wait 60");
         // The badge counts down in a float of some 43000 s, which rounds each frame's step by a few percent.

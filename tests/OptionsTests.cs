@@ -159,10 +159,9 @@ public class OptionsTests
         PlayerPrefs.Save();
         Game.Start();
         Application.OpenedUrls.Clear();
-        int start = 1000000, hour = 60;
-        // The time server's answers.
-        Messenger.Broadcast(TormenexEvents.AnswerFromTimeServer.ToString(), start);
-        Assert.Equal(start, Eprefs.GetInt(SK.FirstRunGameTime));
+        // The time server's first answer is the start of play; later answers are broadcast here.
+        int start = Eprefs.GetInt(SK.FirstRunGameTime, -1), hour = 60;
+        Assert.InRange(start, 1, int.MaxValue);
         Assert.False(GameTests.IsOpen(WindowNames.RateApp));
 
         Messenger.Broadcast(TormenexEvents.AnswerFromTimeServer.ToString(), start + 72 * hour);

@@ -1,3 +1,4 @@
+using FlurrySDK;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -64,14 +65,31 @@ public class RewardTests
     }
 
     [Fact]
-    public void TheWheelTableComesFromTheServerSigned()
+    public void DaysAwayGiveAFreeStoneTurnAndASpinGrantsItsSlotThenCostsCoins()
     {
-        TestSetup.StartMenu();
-
-        var loader = Object.FindObjectOfType<Assets.Scipts.SelriRex.UI.WheelLoader>();
-        var table = loader.GetCurrentWheel();
-        Assert.Equal(3, table.WheelItems.Length);
+        // Back after an hour, on the fourth day of a run by the server's time: a stone wheel's turn.
+        TestSetup.StartMenu(("LastServTime", Now() - 3600), ("DaysInRowStartTime", Now() - 4 * 86400));
+        var table = Object.FindObjectOfType<Assets.Scipts.SelriRex.UI.WheelLoader>().GetCurrentWheel();
         Assert.All(table.WheelItems, w => Assert.Equal(10000, System.Linq.Enumerable.Sum(w.Chance)));
+        const string Offline = "UI Root/Popups/Offline/", Wheels = "UI Root/WINDOW ChapterSelect Group 0/";
+        Assert.Equal("1", GameTests.Text(Offline + "StoneOnly/Count"));
+        Game.Execute("click " + Offline + "ButtonCollect");
+        Assert.Equal("1", GameTests.Text(Wheels + "WheelTurnsCount"));
+        int money = PlayerPrefs.GetInt("MoneyCount"), hp = PlayerPrefs.GetInt("HpCount"), multi = PlayerPrefs.GetInt("Buster_BMulticolor"), wand = PlayerPrefs.GetInt("Skill_SMagicWand");
+
+        Game.Execute("click " + Wheels + "WheelObject/Stone");
+
+        var slot = int.Parse(Flurry.Events.FindLast(e => e.Key == "WheelReward").Value["slot"]);
+        Assert.Equal(slot == 0 ? money + 50 : money, PlayerPrefs.GetInt("MoneyCount"));
+        Assert.Equal(slot == 2 ? hp + 2 : hp, PlayerPrefs.GetInt("HpCount"));
+        Assert.Equal(slot == 1 ? multi + 1 : multi, PlayerPrefs.GetInt("Buster_BMulticolor"));
+        Assert.Equal(slot == 3 ? wand + 1 : wand, PlayerPrefs.GetInt("Skill_SMagicWand"));
+        Assert.Equal(0, PlayerPrefs.GetInt("WheelOfFortune_Turns_2"));
+        // No turn left: a paid one, for the wheel's price in coins.
+        CurrencyController.Instance.Money = 100;
+        Game.Execute("click " + Wheels + "WheelObject/Stone");
+        slot = int.Parse(Flurry.Events.FindLast(e => e.Key == "WheelReward").Value["slot"]);
+        Assert.Equal(100 - 19 + (slot == 0 ? 50 : 0), PlayerPrefs.GetInt("MoneyCount"));
     }
 
     [Fact]
@@ -110,6 +128,12 @@ public class RewardTests
 
         Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.ProfileWindow)).IsActive);
         Assert.Equal((int)StickerType.klubnika, PlayerPrefs.GetInt("CurrentChoosedStickerinProfile"));
+        Assert.Equal("Bob", PlayerPrefs.GetString("UserNameForTop"));
+        // An emptied nickname is refused: the saved one comes back.
+        WindowManager.instance.OpenWindow("ProfileWindow");
+        Game.Execute("type " + P + "Name ");
+        Assert.Equal("Bob", GameTests.Text(P + "Name"));
+        Game.Execute("click " + P + "ButtonSave");
         Assert.Equal("Bob", PlayerPrefs.GetString("UserNameForTop"));
         PlayerPrefs.Save();
         Game.Start();

@@ -167,7 +167,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            var c = new Coroutine(owner, routine);
+            var c = new Coroutine(owner, routine) { started = Time.time };
             if (owner.destroyed || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -219,8 +219,18 @@ namespace UnityEngine
             Time.unscaledTime += FrameTime;
         }
 
-        /// <summary>True while a coroutine, an Invoke or another hook still has work queued.</summary>
-        public static bool Busy { get { return coroutines.Any(c => !c.done) || invokes.Any(i => i.repeat < 0) || pendingSceneLoad != null || BusyCheck?.Invoke() == true; } }
+        /// <summary>How long a coroutine counts as work under way: one still running after that is a
+        /// timer that loops for the object's whole life. One that another waits for counts as that one.</summary>
+        public const float CoroutineHorizon = 10f;
+
+        private static bool UnderWay(Coroutine c)
+        {
+            while (c.waitedBy != null && !c.waitedBy.done) c = c.waitedBy;
+            return Time.time - c.started < CoroutineHorizon;
+        }
+
+        /// <summary>True while a coroutine under way, an Invoke or another hook still has work queued.</summary>
+        public static bool Busy { get { return coroutines.Any(c => !c.done && UnderWay(c)) || invokes.Any(i => i.repeat < 0) || pendingSceneLoad != null || BusyCheck?.Invoke() == true; } }
         public static Func<bool> BusyCheck;
 
         internal static Object Clone(Object original, Transform parent)
@@ -320,6 +330,8 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, stopped, endOfFrame;
         internal string methodName;
+        internal float started;
+        internal Coroutine waitedBy;
         private float waitUntil = -1;
         private Coroutine waitFor;
         private AsyncOperation waitOp;
@@ -347,7 +359,7 @@ namespace UnityEngine
                 if (y is WaitForSeconds w) { waitUntil = Time.time + w.seconds; return; }
                 if (y is WaitForEndOfFrame) { endOfFrame = true; return; }
                 if (y is WaitForFixedUpdate) return;
-                if (y is Coroutine c) { if (!c.done) { waitFor = c; return; } continue; }
+                if (y is Coroutine c) { if (!c.done) { waitFor = c; c.waitedBy = this; return; } continue; }
                 if (y is AsyncOperation op) { if (!op.isDone) { waitOp = op; return; } continue; }
                 if (y is IEnumerator nested)
                 {

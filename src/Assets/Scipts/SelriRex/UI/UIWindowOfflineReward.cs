@@ -64,6 +64,9 @@ namespace Assets.Scipts.SelriRex.UI
 
         public ObscuredInt checkServTime = 0;
 
+        RewardItem[] _slotItems = new RewardItem[0];
+        int _targetItem;
+
         Dictionary<string, WheelType> _strToType = new Dictionary<string, WheelType>
         {
             {"Wood",  WheelType.Wood},
@@ -298,11 +301,13 @@ namespace Assets.Scipts.SelriRex.UI
             
             if ((int)Eprefs.GetInt("DailyBonusToGrab", 0) >= 1 || (int)Eprefs.GetInt("RowDailyBonusToGrab", 0) >= 1)
             {
+                // Pending wood turns go to the wood wheel, the chain bonus to the stone wheel.
+                Eprefs.UpdateInt(SK.WheelOfFortunePreix + (int)WheelType.Wood, Eprefs.GetInt("DailyBonusToGrab", 0));
+                Eprefs.UpdateInt(SK.WheelOfFortunePreix + (int)WheelType.Stone, Eprefs.GetInt("RowDailyBonusToGrab", 0));
                 RefreshTurnsCount();
             }
 
-            // Pending counts are cleared right after being set, so callers never see
-            // DailyBonusToGrab or RowDailyBonusToGrab above 0 after this returns.
+            // Pending counts are cleared once moved to the wheels.
             Eprefs.SetInt("DailyBonusToGrab", 0);
             Eprefs.SetInt("RowDailyBonusToGrab", 0);
             // Blocks OnGetTimeFromServer from restarting the day chain while this flag is 1.
@@ -375,10 +380,15 @@ namespace Assets.Scipts.SelriRex.UI
 
         public void CalculateTargetItem(int item, Action callback)
         {
+            _targetItem = item;
+            callback();
         }
 
         public void SetSpecificSprite(int itemNumber, RewardItem specificName)
         {
+            if (_slotItems.Length <= itemNumber)
+                Array.Resize(ref _slotItems, itemNumber + 1);
+            _slotItems[itemNumber] = specificName;
         }
 
         public void SetWheelType(WheelType wT)
@@ -440,7 +450,9 @@ namespace Assets.Scipts.SelriRex.UI
 
         public void ActivateWheelAnimation()
         {
-
+            // No wheel is drawn turning: a turn taken stops at once on the slot drawn.
+            if (WithDrawTurnsOrCandy())
+                FinalTakeItem();
         }
 
         public bool WithDrawTurnsOrCandy()
@@ -507,7 +519,7 @@ namespace Assets.Scipts.SelriRex.UI
 
         public void FinalTakeItem()
         {
-           
+            Collect(_slotItems[_targetItem]);
         }
 
         public void PlayAnimClick()
@@ -532,9 +544,14 @@ namespace Assets.Scipts.SelriRex.UI
                 Eprefs.UpdateInt("Skill_" + item.Skill, item.CountSkills);
             }
 
-            if (item.CountHealth > 0)
+            if (item.CountHealth > 0 && item.Health == Healths.Life)
             {
                 CurrencyController.Instance.Hp += item.CountHealth;
+            }
+
+            if (item.CountHealth > 0 && item.Health == Healths.Money)
+            {
+                CurrencyController.Instance.Money += item.CountHealth;
             }
         }
 
