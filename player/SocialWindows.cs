@@ -7,14 +7,15 @@ namespace Player
     /// <summary>
     /// The social side: the persistent social singletons (the social server client with its shipped config
     /// from Resources "SocialServerConfig", the friends' levels cache, the VK part of MixSocial), the Facebook
-    /// login window, the friends window that asks lives, the players' top and the mailbox's collect button,
-    /// with the buttons on the UI root that open them.
+    /// login window with the first login's bonus, the logout toggle, the friends window that asks lives and
+    /// invites, the players' top and the mailbox's collect button, with the buttons on the UI root that open them.
     /// </summary>
     public static class SocialWindows
     {
         /// <summary>Names of the windows that WindowNames has no member for.</summary>
         public const string FbLogin = "FbLogin";
         public const string AskFriends = "AskFriends";
+        public const string FirstSocialLogin = "FirstSocialLogin";
 
         public static void Build(Transform popups)
         {
@@ -26,6 +27,13 @@ namespace Player
             login.LoginFalse.SetActive(false);
             Player.Build.Button(login.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
             Opener(ui, "ButtonFbLogin", login);
+            // A login that went through offers the first login's bonus, paid once when its window closes.
+            var first = Player.Build.Window<UIWindowFirstSocialLogin>(popups, WindowNames.None, 3, w => w.WindowNameString = FirstSocialLogin);
+            Player.Build.Button(first.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            Opener(login.LoginTrue.transform, "ButtonOk", first);
+            // The logout button shows while logged in to Facebook.
+            var toggle = Player.Build.Child<UIFbToggle>(ui, "FbToggle");
+            Player.Build.Button(toggle.ObjectOnLogIn.transform, "ButtonFbLogout", typeof(SelriRex.UI.UIButtonFbLogout));
 
             var friends = Player.Build.Window<UIWindowAskFriendsFb>(popups, WindowNames.None, 2, w =>
             {
@@ -44,6 +52,7 @@ namespace Player
             });
             Player.Build.Button(friends.IsLogin.transform, "ButtonCheckAll", friends, "CheckAll");
             Player.Build.Button(friends.IsLogin.transform, "ButtonSend", friends, "SendRequestToChecked");
+            Player.Build.Button(friends.transform, "ButtonInvite", friends, "SendInviteToChecked");
             Player.Build.Button(friends.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
             Opener(friends.NotLogin.transform, "ButtonFbLogin", login);
             Opener(ui, "ButtonFriends", friends);

@@ -39,5 +39,12 @@ public class UIFbToggle : MonoBehaviour {
 
 	void UpdateView()
 	{
+		bool state = Facebook.Unity.FB.IsLoggedIn;
+		NGUITools.SetActive(ObjectOnLogIn, state);
+		NGUITools.SetActive(ObjectOnLogOff, !state);
+		if(state)
+		{
+			NGUITools.SetActive(DisabledOnLogin, false);
+		}
 	}	
 }

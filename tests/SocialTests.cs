@@ -94,6 +94,20 @@ public class SocialTests
         Until(() => user.SocialIds.ContainsKey((int)SocialTypes.Fb) && user.Friends.ContainsKey((int)SocialTypes.Fb));
         Assert.Equal(me, user.SocialIds[(int)SocialTypes.Fb]);
         Assert.Equal(new[] { friend }, user.Friends[(int)SocialTypes.Fb]);
+
+        // The first login's bonus is paid once; the toggle shows the logout button until it is pressed.
+        const string First = Popups + "WINDOW FirstSocialLogin Group 3/";
+        int money = PlayerPrefs.GetInt("MoneyCount");
+        for (int i = 0; i < 2; i++)
+        {
+            Game.Execute("click " + Login + "LoginTrue/ButtonOk");
+            Game.Execute("click " + First + "ButtonClose");
+        }
+        Assert.Equal(money + 30, PlayerPrefs.GetInt("MoneyCount"));
+        Game.Execute("click UI Root/FbToggle/ObjectOnLogIn/ButtonFbLogout");
+        Assert.False(FB.IsLoggedIn);
+        Assert.Null(Game.Find("UI Root/FbToggle/ObjectOnLogIn"));
+        Assert.NotNull(Game.Find("UI Root/FbToggle/ObjectOnLogOff"));
     }
 
     [Fact]
@@ -154,6 +168,15 @@ public class SocialTests
         Game.Execute("click " + friends + "NotLogin/ButtonFbLogin");
         Assert.NotNull(Game.Find(Login + "LoginTrue"));
         Assert.Null(Game.Find(friends + "IsLogin"));
+
+        // Invites go through Facebook's request dialog, to the friends who do not play yet.
+        string invited = NewFbId();
+        FacebookStandIn.SetInvitableFriends(invited + ":Cid Moe");
+        Game.Execute("click " + Login + "ButtonClose");
+        Game.Execute("click " + friends + "ButtonInvite");
+        var sent = FacebookStandIn.SentRequests.Last();
+        Assert.Equal("Invite", sent.Data);
+        Assert.Equal(new[] { invited }, sent.To);
     }
 
     [Fact]
