@@ -75,6 +75,12 @@ namespace Player
                 var full = Player.Build.Window<SimpleWindow>(popups, WindowNames.MailBoxMaxLife, 3);
                 Player.Build.Button(full.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
             }
+
+            // The cloud save window, opened by the admin buttons; its save and load are the controller's.
+            var cloud = Player.Build.Window<UIWindowCloud>(popups, WindowNames.CloudSave, 3);
+            Player.Build.Button(cloud.transform, "ButtonSave", cloud, "Save");
+            Player.Build.Button(cloud.transform, "ButtonLoad", cloud, "Load");
+            Player.Build.Button(cloud.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
         }
 
         /// <summary>
@@ -88,6 +94,7 @@ namespace Player
                 s => s.Config = Resources.Load<SocialServerConfig>("SocialServerConfig"));
             Player.Build.Add<SocialCacheData>(Player.Build.Obj("SocialCacheData", root.transform), c => c.TimeBetweenChecks = 60 * 60);
             Player.Build.Add<MixSocial>(Player.Build.Obj("MixSocial", root.transform));
+            Player.Build.Add<CloudSaveLoadController>(Player.Build.Obj("CloudSaveLoadController", root.transform));
             root.SetActive(true);
         }
 

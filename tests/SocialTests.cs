@@ -180,6 +180,23 @@ public class SocialTests
     }
 
     [Fact]
+    public void TheCloudWindowsSaveAndLoadRunAsTheControllerHasThem()
+    {
+        StartMenu();
+        // As the admin buttons open it; the shipped controller's cloud calls are empty.
+        WindowManager.instance.OpenWindow(WindowNames.CloudSave, false);
+        Game.Settle();
+        const string Cloud = Popups + "WINDOW CloudSave Group 3/";
+        var thrown = new List<string>();
+        Action<string, LogType> log = (m, t) => { if (t == LogType.Exception) thrown.Add(m); };
+        UnityEngine.Debug.Logged += log;
+        Game.Execute("click " + Cloud + "ButtonSave");
+        Game.Execute("click " + Cloud + "ButtonLoad");
+        UnityEngine.Debug.Logged -= log;
+        Assert.Empty(thrown);
+    }
+
+    [Fact]
     public void TheTopsShowTheScoresSentToTheServer()
     {
         var server = StartMenu();
