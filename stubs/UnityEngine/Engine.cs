@@ -167,7 +167,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            var c = new Coroutine(owner, routine) { started = Time.time };
+            var c = new Coroutine(owner, routine);
             if (owner.destroyed || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -330,7 +330,7 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, stopped, endOfFrame;
         internal string methodName;
-        internal float started;
+        internal readonly float started = Time.time;
         internal Coroutine waitedBy;
         private float waitUntil = -1;
         private Coroutine waitFor;

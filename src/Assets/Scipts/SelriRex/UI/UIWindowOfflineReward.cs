@@ -64,7 +64,6 @@ namespace Assets.Scipts.SelriRex.UI
 
         public ObscuredInt checkServTime = 0;
 
-        RewardItem[] _slotItems = new RewardItem[0];
         int _targetItem;
 
         Dictionary<string, WheelType> _strToType = new Dictionary<string, WheelType>
@@ -386,9 +385,6 @@ namespace Assets.Scipts.SelriRex.UI
 
         public void SetSpecificSprite(int itemNumber, RewardItem specificName)
         {
-            if (_slotItems.Length <= itemNumber)
-                Array.Resize(ref _slotItems, itemNumber + 1);
-            _slotItems[itemNumber] = specificName;
         }
 
         public void SetWheelType(WheelType wT)
@@ -519,7 +515,8 @@ namespace Assets.Scipts.SelriRex.UI
 
         public void FinalTakeItem()
         {
-            Collect(_slotItems[_targetItem]);
+            // The selected wheel's slot that the last draw stopped on.
+            Collect(Array.FindLast(TestDaTable.WheelItems, w => w.Type == SelectedWheelType).Items[_targetItem]);
         }
 
         public void PlayAnimClick()
@@ -544,14 +541,16 @@ namespace Assets.Scipts.SelriRex.UI
                 Eprefs.UpdateInt("Skill_" + item.Skill, item.CountSkills);
             }
 
-            if (item.CountHealth > 0 && item.Health == Healths.Life)
+            if (item.CountHealth > 0)
             {
-                CurrencyController.Instance.Hp += item.CountHealth;
-            }
-
-            if (item.CountHealth > 0 && item.Health == Healths.Money)
-            {
-                CurrencyController.Instance.Money += item.CountHealth;
+                if (item.Health == Healths.Life)
+                {
+                    CurrencyController.Instance.Hp += item.CountHealth;
+                }
+                if (item.Health == Healths.Money)
+                {
+                    CurrencyController.Instance.Money += item.CountHealth;
+                }
             }
         }
 
