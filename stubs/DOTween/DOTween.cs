@@ -54,12 +54,6 @@ namespace DG.Tweening
                 if (t.active && t.sequenceParent == null && Matches(t, targetOrId)) { t.KillInternal(complete); n++; }
             return n;
         }
-        public static int KillAll(bool complete = false)
-        {
-            var all = TweenManager.tweens.Where(t => t.sequenceParent == null).ToArray();
-            foreach (var t in all) t.KillInternal(complete);
-            return all.Length;
-        }
         public static int Complete(object targetOrId, bool withCallbacks = false)
         {
             int n = 0;
@@ -67,20 +61,8 @@ namespace DG.Tweening
                 if (t.active && t.sequenceParent == null && Matches(t, targetOrId) && !t.isComplete) { t.Complete(); n++; }
             return n;
         }
-        public static int CompleteAll(bool withCallbacks = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.tweens.ToArray())
-                if (t.active && t.sequenceParent == null && !t.isComplete) { t.Complete(); n++; }
-            return n;
-        }
         public static int Pause(object targetOrId) { return Each(targetOrId, t => t.Pause()); }
         public static int Play(object targetOrId) { return Each(targetOrId, t => t.Play()); }
-        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
-        {
-            return TweenManager.tweens.Any(t => t.active && t.sequenceParent == null && Matches(t, targetOrId) && (!alsoCheckIfIsPlaying || t.isPlaying));
-        }
-        public static int TotalPlayingTweens() { TweenManager.CheckReset(); return TweenManager.tweens.Count(t => t.active && t.isPlaying && t.sequenceParent == null); }
         /// <summary>Drops every tween without callbacks (a fresh player).</summary>
         public static void Clear(bool destroy = false)
         {
@@ -119,15 +101,6 @@ namespace DG.Tweening
             var t = DOTween.To(() => value, x => { value = x; onVirtualUpdate?.Invoke(x); }, to, duration);
             return t;
         }
-        /// <summary>Calls the callback after the delay (by default regardless of Time.timeScale).</summary>
-        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
-        {
-            var s = DOTween.Sequence();
-            s.DoAppendInterval(delay);
-            s.onStepComplete = callback;
-            s.isIndependentUpdate = ignoreTimeScale;
-            return s;
-        }
     }
 
     public static class TweenSettingsExtensions
@@ -159,12 +132,7 @@ namespace DG.Tweening
         public static Sequence Append(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoAppend(t); return s; }
         public static Sequence Join(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoJoin(t); return s; }
         public static Sequence Insert(this Sequence s, float atPosition, Tween t) { if (s != null && s.CanAdd(t)) s.DoInsert(atPosition, t); return s; }
-        public static Sequence Prepend(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoPrepend(t); return s; }
         public static Sequence AppendInterval(this Sequence s, float interval) { if (s != null && !s.started) s.DoAppendInterval(interval); return s; }
-        public static Sequence PrependInterval(this Sequence s, float interval) { if (s != null && !s.started) s.DoPrependInterval(interval); return s; }
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { if (s != null && !s.started) s.AddCallback(callback, s.Duration); return s; }
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) { if (s != null && !s.started) s.AddCallback(callback, atPosition); return s; }
-        public static Sequence PrependCallback(this Sequence s, TweenCallback callback) { if (s != null && !s.started) s.AddCallback(callback, 0); return s; }
     }
 
     public static class TweenExtensions
@@ -196,7 +164,6 @@ namespace DG.Tweening
             if (t.isPlaying) { t.isPlaying = false; t.onPause?.Invoke(); }
             return t;
         }
-        public static void TogglePause(this Tween t) { if (t != null && t.isPlaying) t.Pause(); else t.Play(); }
         /// <summary>Back to the start (values included) and playing again.</summary>
         public static void Restart(this Tween t, bool includeDelay = true)
         {
@@ -218,7 +185,6 @@ namespace DG.Tweening
         }
         public static bool IsActive(this Tween t) { return t != null && t.active; }
         public static bool IsPlaying(this Tween t) { return t != null && t.active && t.isPlaying; }
-        public static bool IsComplete(this Tween t) { return t != null && t.active && t.isComplete; }
         public static float Duration(this Tween t, bool includeLoops = true) { return t == null ? 0 : includeLoops ? t.FullDuration : t.Duration; }
         public static float Elapsed(this Tween t, bool includeLoops = true) { return t == null ? 0 : t.elapsed; }
     }

@@ -124,7 +124,7 @@ namespace DG.Tweening
     /// <summary>A group of tweens placed on one time line.</summary>
     public sealed class Sequence : Tween
     {
-        private class Item { public Tween tween; public float position; public TweenCallback callback; public int order; }
+        private class Item { public Tween tween; public float position; public int order; }
         private readonly List<Item> items = new List<Item>();
         private float length, lastAppendStart, position = -1;
 
@@ -160,18 +160,10 @@ namespace DG.Tweening
             if (t.loops < 0) t.loops = 1;
             items.Add(new Item { tween = t, position = pos, order = items.Count });
         }
-        internal void AddCallback(TweenCallback cb, float pos) { items.Add(new Item { callback = cb, position = pos, order = items.Count }); }
         internal void DoAppend(Tween t) { lastAppendStart = Duration; Add(t, lastAppendStart); length = Duration; }
         internal void DoJoin(Tween t) { Add(t, lastAppendStart); length = Math.Max(length, Duration); }
         internal void DoInsert(float pos, Tween t) { Add(t, pos); length = Math.Max(length, Duration); }
         internal void DoAppendInterval(float d) { lastAppendStart = Duration; length = lastAppendStart + d; }
-        internal void Shift(float d)
-        {
-            foreach (var i in items) { i.position += d; if (i.tween != null) i.tween.insertTime += d; }
-            length += d; lastAppendStart += d;
-        }
-        internal void DoPrepend(Tween t) { float d = t.delay + t.FullDuration; Shift(d); Add(t, 0); lastAppendStart = 0; }
-        internal void DoPrependInterval(float d) { Shift(d); lastAppendStart = 0; }
 
         internal override void ApplyLoopTime(float local, int loopIndex, bool rewinding)
         {
@@ -194,12 +186,6 @@ namespace DG.Tweening
                     if (c.started && Math.Abs(ctc - c.lastApplied) < 1e-7f) continue;
                     if (rewinding) { if (c.started) { c.Goto(ctc, true); c.lastApplied = ctc; } }
                     else c.Goto(ctc);
-                }
-                else if (!rewinding)
-                {
-                    float p = it.position;
-                    bool crossed = forward ? (p > position || (position < 0 && p >= 0)) && p <= local : p < position && p >= local;
-                    if (crossed) it.callback?.Invoke();
                 }
             }
             position = rewinding ? -1 : local;

@@ -28,7 +28,6 @@ namespace I2.Loc
         }
 
         public int GetLanguageIndex(string language) { return Languages.FindIndex(l => string.Equals(l, language, StringComparison.OrdinalIgnoreCase)); }
-        public bool ContainsTerm(string term) { return term != null && Terms.ContainsKey(term); }
 
         /// <summary>The term's text in the language; null when the term or its text for that language is missing.</summary>
         public string GetTranslation(string term, string language)

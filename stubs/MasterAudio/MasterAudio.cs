@@ -51,8 +51,6 @@ namespace DarkTonic.MasterAudio
             Stop(v => v.name == sType && v.source == sourceTrans, "stop " + sType + " of " + (sourceTrans == null ? "null" : sourceTrans.name));
         }
 
-        /// <summary>Names of the sounds playing now.</summary>
-        public static IEnumerable<string> Playing { get { Prune(); return voices.Select(v => v.name).ToList(); } }
         /// <summary>Forgets what was played and what is playing (tests call it between runs).</summary>
         public static void ClearPlayed() { Played.Clear(); voices.Clear(); }
 

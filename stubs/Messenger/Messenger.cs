@@ -47,9 +47,6 @@ public static class Messenger
     /// <summary>Empties the listener table.</summary>
     public static void Cleanup() { eventTable.Clear(); }
 
-    /// <summary>How many listeners the event has (for tests).</summary>
-    public static int ListenerCount(string eventType) { return eventTable.TryGetValue(eventType, out var l) ? l.Count : 0; }
-
     private static void Add(string eventType, Delegate handler)
     {
         if (handler == null) return;

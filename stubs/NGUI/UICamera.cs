@@ -53,9 +53,6 @@ public class UICamera : MonoBehaviour
         }
     }
 
-    /// <summary>True while a simulated finger is down.</summary>
-    public static bool isPressed { get { return touch != null; } }
-
     /// <summary>The camera that maps screen pixels to the UI: the one carrying an active UICamera, else the main camera.</summary>
     public static Camera eventCamera
     {

@@ -20,9 +20,6 @@ public abstract class UITweener : MonoBehaviour
     private float factor;
     private int direction = 1;
 
-    /// <summary>How far along the tween is, 0 to 1; setting it applies that point.</summary>
-    public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); Sample(factor); } }
-
     public void ResetToBeginning()
     {
         direction = 1;

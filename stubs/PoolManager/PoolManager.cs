@@ -94,7 +94,6 @@ namespace PathologicalGames
         public Transform group { get { return transform; } }
         /// <summary>The known prefabs by name (what Spawn(string) looks up).</summary>
         public Dictionary<string, Transform> prefabs { get { return prefabPools.Where(p => p.prefab != null).GroupBy(p => p.prefab.name).ToDictionary(g => g.Key, g => g.First().prefab); } }
-        public List<PrefabPool> prefabPoolsList { get { return prefabPools.ToList(); } }
         public int Count { get { return prefabPools.Sum(p => p.spawnedList.Count); } }
 
         private void Awake()

@@ -38,8 +38,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; internal set; }
         public bool availableToPurchase { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
-        public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
     }
 
@@ -50,7 +48,6 @@ namespace UnityEngine.Purchasing
         public Product[] all { get { return products.ToArray(); } }
         public HashSet<Product> set { get { return new HashSet<Product>(products); } }
         public Product WithID(string id) { return products.FirstOrDefault(p => p.definition.id == id); }
-        public Product WithStoreSpecificID(string id) { return products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
     }
 
     public class PurchaseEventArgs
@@ -244,7 +241,6 @@ namespace UnityEngine.Purchasing
             private void Deliver(Product product)
             {
                 product.transactionID = "test-transaction-" + (++transactions);
-                product.receipt = "{\"Store\":\"TestStore\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
                 if (product.definition.type != ProductType.Consumable) owned.Add(product.definition.id);
                 if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
                     awaitingConfirm.Add(product);

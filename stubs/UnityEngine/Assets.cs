@@ -21,11 +21,7 @@ namespace UnityEngine
     {
         public int width { get; protected set; }
         public int height { get; protected set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
 
     /// <summary>A blank placeholder texture.</summary>
@@ -34,10 +30,7 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public void Apply() { }
         public byte[] EncodeToPNG() { return new byte[0]; }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public void SetPixel(int x, int y, Color c) { }
     }
 
     public class Sprite : Object
@@ -60,13 +53,10 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; }
         private readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public void SetColor(string name, Color value) { props[name] = value; }
-        public Color GetColor(string name) { return props.TryGetValue(name, out var v) ? (Color)v : Color.white; }
         public void SetFloat(string name, float value) { props[name] = value; }
         public float GetFloat(string name) { return props.TryGetValue(name, out var v) ? (float)v : 0; }
-        public void SetTexture(string name, Texture value) { props[name] = value; }
     }
 
     public class AudioClip : Object { public float length { get; set; } }
@@ -77,12 +67,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         private Material material_;
         public Material material { get { return material_ ?? (material_ = new Material((Shader)null)); } set { material_ = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
@@ -91,8 +76,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
     public class MeshFilter : Component { public Mesh mesh { get; set; } public Mesh sharedMesh { get; set; } }
 
@@ -101,27 +84,14 @@ namespace UnityEngine
     public class Collider2D : Behaviour { }
     public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>() ?? Object.FindObjectOfType<Camera>(); } }
         public static Camera current { get { return main; } }
-        public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
         public float orthographicSize { get; set; } = 1f;
         public bool orthographic { get; set; } = true;
-        public float fieldOfView { get; set; } = 60f;
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public RenderTexture targetTexture { get; set; }
         // An orthographic camera: one world unit is Screen.height / (2 * orthographicSize) pixels, centred on the screen.
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
@@ -133,17 +103,6 @@ namespace UnityEngine
             var s = Screen.height / (2f * orthographicSize); var c = transform.position;
             return new Vector3((p.x - Screen.width / 2f) / s + c.x, (p.y - Screen.height / 2f) / s + c.y, p.z + c.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward); }
-        public void Render() { }
-    }
-    public class RenderTexture : Texture { public RenderTexture(int w, int h, int depth) { width = w; height = h; } }
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
     }
 
     public class Light : Behaviour { public float intensity { get; set; } public Color color { get; set; } }
@@ -153,32 +112,16 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public string CurrentState { get; private set; }
         public void SetTrigger(string name) { parameters[name] = true; CurrentState = name; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0; }
         public void Play(string stateName) { CurrentState = stateName; }
         public void Play(string stateName, int layer) { CurrentState = stateName; }
         public void Play(string stateName, int layer, float normalizedTime) { CurrentState = stateName; }
-        public void CrossFade(string stateName, float duration) { CurrentState = stateName; }
-        public void Rebind() { parameters.Clear(); }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(CurrentState); }
     }
-    public struct AnimatorStateInfo
-    {
-        private readonly string state;
-        internal AnimatorStateInfo(string state) { this.state = state; }
-        public bool IsName(string name) { return state == name; }
-        public float normalizedTime { get { return 1f; } }
-        public float length { get { return 0f; } }
-    }
-    public class RuntimeAnimatorController : Object { }
 
     public class AnimationState { public float speed = 1f; public float time; public float length; public string name; }
     public class Animation : Behaviour
@@ -197,18 +140,11 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying; } }
-        public bool isEmitting { get { return isPlaying; } }
-        public int particleCount { get { return 0; } }
         public float duration { get; set; } = 1f;
         public bool loop { get; set; }
-        public float startDelay { get; set; }
         public float startLifetime { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public float startSize { get; set; } = 1f;
-        public float startSpeed { get; set; } = 1f;
-        public float playbackSpeed { get; set; } = 1f;
-        public float emissionRate { get; set; }
         public MainModule main { get { return new MainModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
         internal float shapeRadius = 1f;
@@ -219,10 +155,8 @@ namespace UnityEngine
         public void Pause() { isPlaying = false; }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
         public bool IsAlive() { return isPlaying; }
         public bool IsAlive(bool withChildren) { return isPlaying; }
-        public void Simulate(float t) { }
         public struct MainModule
         {
             private readonly ParticleSystem ps;
@@ -232,7 +166,6 @@ namespace UnityEngine
             public MinMaxGradient startColor { get { return new MinMaxGradient(ps.startColor); } set { ps.startColor = value.color; } }
             public MinMaxCurve startLifetime { get { return ps.startLifetime; } set { ps.startLifetime = value.constant; } }
             public MinMaxCurve startSize { get { return ps.startSize; } set { ps.startSize = value.constant; } }
-            public float simulationSpeed { get { return ps.playbackSpeed; } set { ps.playbackSpeed = value; } }
         }
         public struct ShapeModule
         {
@@ -263,8 +196,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
@@ -275,38 +206,16 @@ namespace UnityEngine
     public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; public static bool pause { get; set; } }
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, LeftShift = 304, LeftControl = 306, Mouse0 = 323, Mouse1, Mouse2 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
-        public int tapCount;
-    }
 
     /// <summary>No device: no key is held and no touch is down; the player drives NGUI's camera directly.</summary>
     public static class Input
     {
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static bool multiTouchEnabled { get; set; }
-        public static bool anyKeyDown { get { return false; } }
-        public static bool anyKey { get { return false; } }
-        public static string inputString { get { return ""; } }
-        public static Touch GetTouch(int index) { return new Touch(); }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetKey(string key) { return false; }
         public static bool GetKeyDown(string key) { return false; }
         public static bool GetKeyUp(string key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static float GetAxis(string name) { return 0; }
-        public static bool GetButtonDown(string name) { return false; }
     }
 
     public struct LayerMask
@@ -314,9 +223,6 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-        public static int NameToLayer(string name) { return 0; }
-        public static string LayerToName(int layer) { return "Default"; }
-        public static int GetMask(params string[] names) { return 0; }
     }
 
 

@@ -9,7 +9,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
         public bool IsValid() { return name != null; }
     }
 
@@ -20,10 +19,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>The scenes in build order, each with the builder that creates its objects.</summary>
         public static readonly List<KeyValuePair<string, Action>> Scenes = new List<KeyValuePair<string, Action>>();
         private static Scene active;
-        internal static float loadTime;
         public static event Action<Scene, Scene> activeSceneChanged;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings { get { return Scenes.Count; } }
 
         public static void Register(string name, Action builder) { Scenes.RemoveAll(s => s.Key == name); Scenes.Add(new KeyValuePair<string, Action>(name, builder)); }
         public static Scene GetActiveScene() { return active; }
@@ -53,7 +50,6 @@ namespace UnityEngine.SceneManagement
                 if (!root.dontDestroy) Object.DestroyImmediate(root);
             var old = active;
             active = new Scene { name = name, buildIndex = index };
-            loadTime = Time.time;
             Scenes[index].Value();
             if (op != null) { op.isDone = true; op.progress = 1; }
             foreach (var root in Engine.RootObjects().ToArray())

@@ -15,10 +15,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - SceneManagement.SceneManager.loadTime; } }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -35,13 +32,10 @@ namespace UnityEngine
         }
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception e) { Write(LogType.Exception, e); }
         public static void LogException(Exception e, Object context) { Write(LogType.Exception, e); }
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
@@ -98,25 +92,13 @@ namespace UnityEngine
 
     public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
     public enum SystemLanguage { English, Russian, German, French, Spanish, Italian, Portuguese, Chinese, Japanese, Korean, Turkish, Arabic, Unknown }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.match3.game";
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get; set; } = "Match3";
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         /// <summary>UNITY_PERSISTENT_DATA names the folder, else ~/.match3/data.</summary>
         public static string persistentDataPath
         {
@@ -135,10 +117,7 @@ namespace UnityEngine
         public static event Action quitting;
         public static void Quit() { QuitRequested = true; quitting?.Invoke(); PlayerPrefs.Save(); }
         public static void ExternalEval(string script) { }
-        public static void ExternalCall(string functionName, params object[] args) { }
         public static void CaptureScreenshot(string filename) { }
-        public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
-        public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
     }
@@ -162,19 +141,8 @@ namespace UnityEngine
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static int sleepTimeout { get; set; }
-        public static float dpi { get { return 96; } }
-        public static bool fullScreen { get; set; }
     }
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-
-    public static class QualitySettings
-    {
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-        private static int level;
-        public static string[] names { get { return new[] { "Low", "Medium", "High" }; } }
-    }
 
     /// <summary>Assets by path under the Resources folder next to the program: ScriptableObjects and TextAssets from
     /// JSON and text files, prefabs from the builders the player registers, blank textures and sprites.</summary>
@@ -207,9 +175,6 @@ namespace UnityEngine
                 .Distinct().Select(p => Load<T>(p)).Where(o => o != null).ToArray();
         }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
-        public static void UnloadAsset(Object asset) { }
-        /// <summary>Forgets loaded assets, so the next Load reads the files again.</summary>
-        public static void ClearCache() { cache.Clear(); }
 
         private static string FindFile(string path, params string[] exts)
         {
