@@ -37,7 +37,7 @@ public class UIWindowLevelSettingsFly : UIWindowAdmins
 	
 	private void EditDone(AdminGemEdit editType)
 	{
-		// EditGemDone reaches every gem-list panel. Only the butterfly edit reopens this one.
+		// EditGemDone reaches every gem-list panel. Only the butterfly edit closes this one.
 		if (editType == AdminGemEdit.EditGemInButterFlys)
 		{
 			ActivateThis(false);

@@ -36,7 +36,7 @@ public class UIWindowRandomGemsSettings : UIWindowAdmins
 
 	private void EditDone(AdminGemEdit editType)
 	{
-		// Only edits started from this panel reopen it.
+		// Only edits started from this panel close it.
 		if (editType == AdminGemEdit.EditGemInFirst)
 		{
 			ActivateThis(false);

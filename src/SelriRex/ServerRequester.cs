@@ -16,7 +16,6 @@ namespace SelriRex
 	public class ServerRequester
 	{
 		public const int ErrorNetwork = -1;
-		public const int ErrorUnknownUser = 3;
 
 		public Action<string> OnComplete;
 		public Action<string, int> OnError;

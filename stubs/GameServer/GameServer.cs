@@ -1,5 +1,7 @@
 // Stand-in for the game's own servers (Halloween odds, admin device list, time, promo codes): one HTTP server on
 // loopback that answers the requests the client code makes, with its state kept in memory.
+// RewardRoutes.cs adds the wheel of fortune's table (/wheel).
+// SocialRoutes.cs adds the social server (/social: users, friends, life requests, scores and tops) and the tops switch (/tops).
 using System;
 using System.Collections.Generic;
 using System.IO;
