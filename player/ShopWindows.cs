@@ -20,8 +20,6 @@ namespace Player
             CurrencyController.BuysEnum.CoinsPack4, CurrencyController.BuysEnum.CoinsPack5, CurrencyController.BuysEnum.CoinsPack6
         };
 
-        private static readonly Busters[] BuyableBusters = { Busters.BBum, Busters.BBlini, Busters.BMulticolor };
-
         /// <summary>Builds the economy's windows under popups and returns the offers' badge (the menu's
         /// chapter map takes it as its Bage). The badge comes before the offers, which show their time
         /// on it as they wake.</summary>
@@ -31,7 +29,7 @@ namespace Player
             var badge = SaleBage(popups);
             Shop(popups);
             Payment(popups);
-            foreach (var buster in BuyableBusters) BuyBuster(popups, buster);
+            BuyBuster(popups);
             TimerBomb(popups);
             StarterPack(popups);
             SkillsSale(popups);
@@ -138,12 +136,24 @@ namespace Player
             Player.Build.Button(success.transform, "ButtonOk", typeof(UIEcButtonCloseParentWindow));
         }
 
-        private static void BuyBuster(Transform popups, Busters buster)
+        /// <summary>The booster buy window that the level select opens for a slot with no stock: it buys
+        /// the booster that the slot's SelectBuster broadcast names.</summary>
+        private static void BuyBuster(Transform popups)
         {
-            var window = Player.Build.Window<UIWindowBuyBuster>(popups, WindowNames.None, 4, w => w.BusterToBuy = buster);
-            window.WindowNameString = "BuyBuster" + buster;
+            var window = Player.Build.Window<UIWindowBuyBuster>(popups, WindowNames.BoosterPopUp, 4);
+            window.gameObject.AddComponent<SelectedBuster>().Window = window;
             Player.Build.Button(window.transform, "ButtonBuy", window, "BuyBuster");
             Player.Build.Button(window.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>The scene's binding of the buy window to the level select's SelectBuster broadcast.</summary>
+        public class SelectedBuster : MonoBehaviour
+        {
+            public UIWindowBuyBuster Window;
+
+            private void Awake() { Messenger.AddListener<Busters>(GameEvents.SelectBuster.ToString(), Select); }
+            private void OnDestroy() { Messenger.RemoveListener<Busters>(GameEvents.SelectBuster.ToString(), Select); }
+            private void Select(Busters buster) { Window.BusterToBuy = buster; }
         }
 
         private static void TimerBomb(Transform popups)
@@ -157,6 +167,10 @@ namespace Player
             });
             window.WindowNameString = "TimerBomb";
             Player.Build.Button(window.transform, "ButtonBuy", window, "BuyRecharge");
+            // Giving up: the loss window in place of this one.
+            var giveUp = Player.Build.Obj("ButtonGiveUp", window.transform);
+            giveUp.AddComponent<BoxCollider>();
+            giveUp.AddComponent<UIButtonWindowActivate>().WindowToActivate = WindowNames.Loose;
         }
 
         /// <summary>The starter pack: a real-money pack of the CoinsPack2 size, shown beside that pack's

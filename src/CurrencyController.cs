@@ -393,13 +393,12 @@ public class CurrencyController : MonoBehaviour
         Eprefs.UpdateInt("Buster_" + buster, countToBuy * 3);
         Messenger.Broadcast(GameEvents.ChangeBusterCount.ToString(), buster);
         
-        // The level here comes from "LevelSelectToLoad", while the spend event uses GameLoader's
-        // level.
+        // Boosters are bought before a level, so both events take the level from "LevelSelectToLoad".
         AnalyticController.Instance.LogEvent(AnalyticEvents.BuyBuster.ToString(),   new Dictionary<string, string>()
             {{"lvl",Eprefs.GetInt("LevelSelectToLoad", 1).ToString()},{"buster",buster.ToString()},{"count",(countToBuy*3).ToString()},{"price",PriceForBuster[buster].ToString()}});
         
         AnalyticController.Instance.LogEvent(AnalyticEvents.CandySpend.ToString(),   new Dictionary<string, string>()
-            {{"lvl",GameLoader.Instance.Level.ToString()},{"source","buster"},{"money",Money.ToString()},{"life",Hp.ToString()}});
+            {{"lvl",Eprefs.GetInt("LevelSelectToLoad", 1).ToString()},{"source","buster"},{"money",Money.ToString()},{"life",Hp.ToString()}});
 
 
         return true;

@@ -65,27 +65,44 @@ public class EconomyTests
     }
 
     [Fact]
-    public void CoinsBuyABoosterATimerRechargeAndAContinueOrOpenTheShop()
+    public void ATapOnABoosterSlotWithNoStockOpensItsBuyWindowWhichBuysThatBooster()
     {
-        Start(70);
-        var prices = CurrencyController.Instance;
+        TestStore.Reset();
+        GameLoader.Instance = null; // a run that has played no level yet
+        TestSetup.StartMenu(("MoneyCount", 70), ("Buster_BBlini", 0));
+        const string select = Popups + "WINDOW LevelSelect Group 2/";
+        const string buy = Popups + "WINDOW BoosterPopUp Group 4/";
+        Game.Execute("click UI Root/WINDOW ChapterSelect Group 0/Map/ChaptersGrid/Chapter0/Path/LevelPos0/LevelIcon(Clone)");
+        Assert.Equal("BBlini", Game.Find(select + "Boosters/Booster1/BonusIcon").GetComponent<UISprite>().spriteName);
 
-        WindowManager.instance.OpenWindow("BuyBusterBBum");
-        Assert.Equal(prices.PriceForBuster[Busters.BBum].ToString(), GameTests.Text(Popups + "WINDOW BuyBusterBBum Group 4/PriceLabel"));
-        var boosters = PlayerPrefs.GetInt("Buster_BBum");
-        Game.Execute("click " + Popups + "WINDOW BuyBusterBBum Group 4/ButtonBuy");
-        Assert.Equal(70 - 40, Money);
-        Assert.Equal(boosters + 3, PlayerPrefs.GetInt("Buster_BBum"));
-        Assert.False(IsOpen("BuyBusterBBum"));
+        Game.Execute("click " + select + "Boosters/Booster1/BonusBgUnLock");
+        Assert.True(GameTests.IsOpen(WindowNames.BoosterPopUp));
+        Assert.Equal("BBlini_buy", Game.Find(buy + "IconOfBuster").GetComponent<UISprite>().spriteName);
+        Assert.Equal(CurrencyController.Instance.PriceForBuster[Busters.BBlini].ToString(), GameTests.Text(buy + "PriceLabel"));
+        Game.Execute("click " + buy + "ButtonBuy");
+
+        Assert.Equal(70 - CurrencyController.Instance.PriceForBuster[Busters.BBlini], Money);
+        Assert.Equal(3, PlayerPrefs.GetInt("Buster_BBlini"));
+        Assert.False(GameTests.IsOpen(WindowNames.BoosterPopUp));
+        Assert.True(GameTests.IsOpen(WindowNames.LevelSelect));
+        Assert.Equal("3", GameTests.Text(select + "Boosters/Booster1/CountBusters"));
+    }
+
+    [Fact]
+    public void ATimerBombLossOpensTheRechargeWindowAndCoinsBuyARechargeOrAContinue()
+    {
+        Start(40);
+        var prices = CurrencyController.Instance;
 
         // Bombs whose timers run out on the next move.
         foreach (var gem in Gc.CurrentBoard) gem.Timer = 1;
         Gc.CurLevelSettings.TimerBombMax = 5;
         GameTests.PlayAMove();
         Assert.Equal(LoosesTypes.TimerBomb, Gc.Ltype);
-        WindowManager.instance.OpenWindow("TimerBomb");
+        Assert.True(IsOpen("TimerBomb"));
+        Assert.False(GameTests.IsOpen(WindowNames.EndTurns));
         Game.Execute("click " + Popups + "WINDOW TimerBomb Group 2/ButtonBuy");
-        Assert.Equal(30 - prices.RechargeTimerBombs, Money);
+        Assert.Equal(40 - prices.RechargeTimerBombs, Money);
         Assert.Equal(5, Gc.CurrentBoard.Cast<Gem>().Max(g => g.Timer));
         Assert.Equal(GameState.CanMove, Gc.CurGameState);
 
@@ -95,8 +112,8 @@ public class EconomyTests
         Assert.True(GameTests.IsOpen(WindowNames.EndTurns));
         Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy");
 
-        Assert.True(IsOpen("BuyMoney"), "a continue costs " + prices.GetPriceContinueGame() + " and no coins are left");
-        Assert.Equal(0, Money);
+        Assert.True(IsOpen("BuyMoney"), "a continue costs " + prices.GetPriceContinueGame() + " and 10 coins are left");
+        Assert.Equal(10, Money);
         Assert.Equal(GameState.Loose, Gc.CurGameState);
     }
 

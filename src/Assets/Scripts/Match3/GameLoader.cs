@@ -384,6 +384,9 @@ namespace Assets.Scripts.Match3
 						case LoosesTypes.ByButterfly:
 							WindowManager.instance.OpenWindow(WindowNames.Loose);
 							break;
+						case LoosesTypes.TimerBomb:
+							WindowManager.instance.OpenWindow("TimerBomb");
+							break;
 						default:
 							WindowManager.instance.OpenWindow(WindowNames.EndTurns);
 							break;
