@@ -60,7 +60,8 @@ namespace Player
                 w.HpTamerLabel = Player.Build.Child<UILabel>(w.HpTimerObj.transform, "HpTamerLabel");
                 w.AddSprite = Player.Build.Button(hearts.transform, "ButtonAddLives", typeof(UIEcButtonOpenWindow));
                 w.AddSprite.GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.NeedHears;
-                var mail = Player.Build.Obj("Mail", w.transform);
+                var mail = Player.Build.Button(w.transform, "Mail", typeof(UIEcButtonOpenWindow));
+                mail.GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.MailBox;
                 w.Mails = Player.Build.Child<UILabel>(mail.transform, "Mails");
                 w.MailsSprite = Player.Build.Obj("MailsSprite", mail.transform);
                 w.MailAnimator = mail.AddComponent<Animator>();

@@ -6,7 +6,7 @@ namespace Player
 {
     /// <summary>
     /// The options area's parts of both scenes: the options window (music, sound, helpers and 3D
-    /// quality, with the link, mail, rate and exit buttons), the rate window, the button that opens
+    /// quality, with the link, mail, promo-code, rate and exit buttons), the rate window, the button that opens
     /// the options, and the scene components of localization, A/B groups and statistics.
     /// </summary>
     public static class OptionsWindows
@@ -35,6 +35,7 @@ namespace Player
             Small<UIEcButtonOpenUrl>(options.transform, "ButtonOpenUrl").Url = config.GetAppUrl();
             Small<UIEcButtonSendEmail>(options.transform, "ButtonSendEmail").AddToTitle = "[" + config.ProjectName + "]";
             Small<UIEcButtonOpenWindowMail>(options.transform, "ButtonMail").MailAddToTitle = "[" + config.ProjectName + "]";
+            Small<UIEcButtonOpenWindow>(options.transform, "ButtonPromo").WindowToActivate = WindowNames.Promo;
             var rate = Small<UIEcButtonRateApp>(options.transform, "ButtonRateApp");
             rate.ButtonType = UIEcButtonRateApp.RateButtonType.RateNow;
             rate.LoadMenuAfter = false;

@@ -5,9 +5,9 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// The promo-code window and the support form (the e-mail input window), with the one promo server
-    /// client they share: a code sent from either comes back to both (the form grants what the answer
-    /// holds and reloads the menu; the promo window shows it).
+    /// The promo-code window and the support form (the e-mail input window), each with its own promo
+    /// server client: the form grants what the answer to its code holds and reloads the menu; the promo
+    /// window shows the answer to its code.
     /// </summary>
     public static class PromoWindows
     {
@@ -31,11 +31,9 @@ namespace Player
 
         public static void Build(Transform popups)
         {
-            var server = Player.Build.Add<ServerPromo>(Player.Build.Obj("ServerPromo", popups),
-                s => s.UrlPromoServer = Scenes.ServerUrl("promo"));
-
             var promo = Player.Build.Window<UIWindowPromo>(popups, WindowNames.Promo, 2, w =>
             {
+                var server = Server(popups, "PromoServer");
                 w.Server = server;
                 w.LinkToServerPromo = server;
                 w.Input = Player.Build.Obj("Input", w.transform);
@@ -63,7 +61,7 @@ namespace Player
 
             var mail = Player.Build.Window<UIEmailInputWindow>(popups, WindowNames.EmailInput, 2, w =>
             {
-                w.Server = server;
+                w.Server = Server(popups, "MailServer");
                 w.QuestionObject = Player.Build.Obj("Question", w.transform);
                 w.QuestionLabel = Player.Build.Child<UILabel>(w.QuestionObject.transform, "QuestionLabel");
                 w.AnswerLabelInput = Input(w.QuestionObject.transform, "AnswerInput", "00");
@@ -79,6 +77,12 @@ namespace Player
             });
             Label(mail.transform, "Title", LK.MailTitle);
             Player.Build.Button(mail.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+        }
+
+        /// <summary>A window's own promo server client, beside the windows (it answers while its window hides).</summary>
+        private static ServerPromo Server(Transform popups, string name)
+        {
+            return Player.Build.Add<ServerPromo>(Player.Build.Obj(name, popups), s => s.UrlPromoServer = Scenes.ServerUrl("promo"));
         }
 
         /// <summary>A text input that is tapped to type in: its label shows the hint until text is typed.</summary>

@@ -34,6 +34,8 @@ namespace Player
 
             Offline(popups, Wheel(popups));
             Treasure(popups);
+            Player.Build.Button(popups, "ButtonTreasure", typeof(UIEcButtonOpenWindow))
+                .GetComponent<UIEcButtonOpenWindow>().AlternativeStringName = "SearchTreasure";
             var prefabs = StickerPrefabs();
             Profile(popups, prefabs);
             Stickers(popups, prefabs);

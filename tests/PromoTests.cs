@@ -7,8 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Promo codes and the support form through the scenes as player/ builds them: codes go to the
-/// server stand-in, whose answer the support form grants (then the menu reloads) and the promo
-/// window shows; the options' mail button opens the form, which sends mail or a code.
+/// server stand-in, whose answer to the support form's code the form grants (then the menu reloads)
+/// and whose answer to the promo window's code that window shows; the options open both.
 /// </summary>
 public class PromoTests
 {
@@ -27,30 +27,32 @@ public class PromoTests
     }
 
     [Fact]
-    public void AValidCodeGrantsWhatTheServerAnswersOnceAndThenShowsTheFailureText()
+    public void ThePromoWindowFromTheOptionsShowsWhatACodeGivesAndThenThatItIsUsed()
     {
         TestSetup.StartMenu();
         var code = AddCode(new Dictionary<string, int> { { "Money", 150 }, { "BBum", 2 } });
-        int bombs = Eprefs.GetInt(SK.BusterCountPrefix + Busters.BBum);
+        const string grid = Promo + "OutoffGrid/Grid/";
+        Game.Execute("click " + MapOptions);
+        Game.Execute("click " + Options + "ButtonPromo");
+        Assert.True(GameTests.IsOpen(WindowNames.Promo));
 
-        WindowManager.instance.OpenWindow(WindowNames.Promo);
         Game.Execute("type " + Promo + "Input/InputField " + code);
         Game.Execute("click " + Promo + "SendButton");
 
-        Assert.Equal(150, (int)CurrencyController.Instance.Money);
-        Assert.Equal(bombs + 2, Eprefs.GetInt(SK.BusterCountPrefix + Busters.BBum));
-        Assert.False(GameTests.IsOpen(WindowNames.Promo)); // the answer reloads the menu
+        Assert.True(GameTests.IsOpen(WindowNames.Promo), "the answer is shown, no reload");
+        Assert.Equal("Coins", GameTests.Text(grid + "RewardMoney/Label"));
+        Assert.Equal("Bomb", GameTests.Text(grid + "RewardBBum/Label"));
+        Assert.Null(Game.Find(grid + "RewardWrongCode"));
+        Assert.Null(Game.Find(Promo + "Input"));
 
-        // The same code again: the server refuses it, and the promo window shows why as the answer comes.
-        string shown = null;
-        Messenger.AddListener<string>(TormenexEvents.AnswerFromPromoServer.ToString(),
-            answer => shown = GameTests.Text(Promo + "OutoffGrid/Grid/RewardWrongCode/Label"));
-        WindowManager.instance.OpenWindow(WindowNames.Promo);
+        // The same code again: the server refuses it, and the window says so.
+        Game.Execute("click " + Promo + "ButtonClose");
+        Game.Execute("click " + Options + "ButtonPromo");
         Game.Execute("type " + Promo + "Input/InputField " + code);
         Game.Execute("click " + Promo + "SendButton");
 
-        Assert.Equal("The code is wrong or already used", shown);
-        Assert.Equal(150, (int)CurrencyController.Instance.Money);
+        Assert.Equal("The code is wrong or already used", GameTests.Text(grid + "RewardWrongCode/Label"));
+        Assert.Null(Game.Find(grid + "RewardMoney"));
     }
 
     /// <summary>The options' mail button opens the form; the sum is answered and a text typed.</summary>

@@ -96,8 +96,7 @@ public class RewardTests
     public void TreasureKeysOpenTheNextChestOfTheChapter()
     {
         TestSetup.StartMenu(("Tkeys", 5));
-        WindowManager.instance.OpenWindow("SearchTreasure");
-        Game.Settle();
+        Game.Execute("click UI Root/Popups/ButtonTreasure");
         const string T = "UI Root/Popups/WINDOW SearchTreasure Group 2/";
         Assert.Equal("5/15", GameTests.Text(T + "KeyCount"));
         Assert.Null(Game.Find(T + "ButtonPlay"));
@@ -181,6 +180,8 @@ public class RewardTests
         Game.Start();
         Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.MetaGameWindow)).IsActive);
         Assert.Empty(((UIWindowMailBox)WindowManager.instance.GetWindowByName(WindowNames.MailBox))._curGames);
+        Game.Execute("click UI Root/WINDOW ChapterSelect Group 0/Mail");
+        Assert.True(GameTests.IsOpen(WindowNames.MailBox));
     }
 
     [Fact]
