@@ -30,6 +30,11 @@ public class EconomyTests
         GameTests.StartLevel(keepPrefs: true);
     }
 
+    private static string Price(CurrencyController.BuysEnum item)
+    {
+        return PurchaseControllerUnity.MController.products.WithID(CurrencyController.BuyList[item].StoreId).metadata.localizedPriceString;
+    }
+
     /// <summary>The seconds of a countdown shown as hh:mm:ss.</summary>
     private static int Seconds(string hms)
     {
@@ -123,8 +128,7 @@ public class EconomyTests
         Start(30);
         BuySkill(global::Skills.SKozel);
         var pack = Shop + "Grid/Shop Imte CoinsPack1/";
-        var product = PurchaseControllerUnity.MController.products.WithID(CurrencyController.BuyList[CurrencyController.BuysEnum.CoinsPack1].StoreId);
-        Assert.Equal(product.metadata.localizedPriceString, GameTests.Text(pack + "ButtonBuy/Price"));
+        Assert.Equal(Price(CurrencyController.BuysEnum.CoinsPack1), GameTests.Text(pack + "ButtonBuy/Price"));
         Assert.Equal("25", GameTests.Text(pack + "SaleView/SaleDefCount"));
         Assert.Equal("50", GameTests.Text(pack + "SaleView/SaleNewCount"));
 
@@ -153,6 +157,11 @@ public class EconomyTests
     {
         Start(0);
         Assert.True(Eprefs.GetBool(SK.StarterSalePackIn), "the starter pack opened for a player with few coins");
+        // The store's prices: the pack's own as the old price beside the sale's.
+        var starter = Popups + "WINDOW SaleWindow Group 7/";
+        Assert.Equal(Price(CurrencyController.BuysEnum.CoinsPack2), GameTests.Text(starter + "DefaultPrice"));
+        Assert.Equal(Price(CurrencyController.BuysEnum.StarterPack), GameTests.Text(starter + "SalePrice"));
+        Assert.NotEqual(GameTests.Text(starter + "DefaultPrice"), GameTests.Text(starter + "SalePrice"));
         var left = Seconds(GameTests.Text(Badge + "TimeLabel")) + Time.time;
         // Twelve hours from the offer's start, a few seconds into the start's settling.
         Assert.InRange(left, 43190, 43215);

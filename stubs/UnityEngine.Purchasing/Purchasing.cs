@@ -1,6 +1,6 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): a local store that initializes with the given products and answers every purchase unpaid.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a local store that initializes with the given products, prices them
+// from its own catalogue and answers every purchase unpaid.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Purchasing.Extension;
@@ -17,7 +17,6 @@ namespace UnityEngine.Purchasing
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
         public ProductType type { get; private set; }
-        public bool enabled { get { return true; } }
         public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId ?? id; this.type = type; }
         public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
         public override bool Equals(object obj) { return obj is ProductDefinition d && d.id == id; }
@@ -27,10 +26,6 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedPriceString { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
-        public string isoCurrencyCode { get; internal set; }
-        public decimal localizedPrice { get; internal set; }
     }
 
     public class Product
@@ -38,9 +33,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; internal set; }
         public bool availableToPurchase { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
-        public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
     }
 
     public class ProductCollection
@@ -48,9 +40,7 @@ namespace UnityEngine.Purchasing
         private readonly List<Product> products;
         internal ProductCollection(List<Product> products) { this.products = products; }
         public Product[] all { get { return products.ToArray(); } }
-        public HashSet<Product> set { get { return new HashSet<Product>(products); } }
         public Product WithID(string id) { return products.FirstOrDefault(p => p.definition.id == id); }
-        public Product WithStoreSpecificID(string id) { return products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
     }
 
     public class PurchaseEventArgs
@@ -70,39 +60,23 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product, string payload);
-        void InitiatePurchase(string productId, string payload);
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
     public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
     public interface IAppleExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
-    public interface IGooglePlayStoreExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
-
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
-    {
-        private readonly Dictionary<string, string> ids = new Dictionary<string, string>();
-        public void Add(string id, params string[] stores) { foreach (var s in stores) ids[s] = id; }
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return ids.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
-    }
 
     public class ConfigurationBuilder
     {
         private readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
         private ConfigurationBuilder() { }
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
-        public HashSet<ProductDefinition> products { get { return new HashSet<ProductDefinition>(definitions); } }
         internal List<ProductDefinition> Definitions { get { return definitions; } }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            var specific = storeIDs?.Select(p => p.Value).FirstOrDefault() ?? id;
             definitions.RemoveAll(d => d.id == id);
-            definitions.Add(new ProductDefinition(id, specific, type));
+            definitions.Add(new ProductDefinition(id, type));
             return this;
         }
     }
@@ -131,25 +105,30 @@ namespace UnityEngine.Purchasing
     /// <summary>
     /// The local store. Every purchase fails with PaymentDeclined, unless a test called PayNextPurchase(): then the next
     /// purchase is paid and goes to the listener's ProcessPurchase. A paid non-consumable is owned and comes back on
-    /// restore; restore finds nothing else. Prices come from Prices by product id, else DefaultPrice. Answers arrive on
-    /// the next frame.
+    /// restore; restore finds nothing else. Products are priced from the store's catalogue; one the catalogue does not
+    /// list is unavailable, as a real store answers. Answers arrive on the next frame.
     /// </summary>
     public static class TestStore
     {
-        public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
-        public static decimal DefaultPrice = 0.99m;
-        /// <summary>Every product id a purchase was asked for, in order.</summary>
-        public static readonly List<string> PurchaseRequests = new List<string>();
+        /// <summary>The catalogue: a price in dollars per product id, by the id's last part (after its last '_'),
+        /// since the game's ids share one prefix.</summary>
+        private static readonly Dictionary<string, decimal> Catalogue = new Dictionary<string, decimal>
+        {
+            { "candies25", 0.99m }, { "candies135", 4.99m }, { "candies275", 9.99m }, { "candies585", 19.99m },
+            { "candies1525", 49.99m }, { "candies3350", 99.99m }, { "starter", 1.99m },
+            { "life5", 0.99m }, { "life11", 1.99m }, { "life30", 4.99m }, { "lifeto7", 2.99m },
+            { "mashadress1", 0.99m }, { "mashadress2", 0.99m }, { "mashadress3", 0.99m }, { "mashadress4", 0.99m },
+            { "mashadress5", 0.99m }, { "mashadress6", 0.99m }, { "pack", 3.99m },
+        };
         private static int paidPurchases;
-        private static int transactions;
         private static readonly HashSet<string> owned = new HashSet<string>();
         private static readonly List<Action> pending = new List<Action>();
         private static bool hooked, busyChained;
 
         /// <summary>Test hook: the next purchase asked for is paid.</summary>
         public static void PayNextPurchase() { paidPurchases++; }
-        /// <summary>Forgets paid and owned purchases and requests (tests call it between runs).</summary>
-        public static void Reset() { paidPurchases = 0; owned.Clear(); PurchaseRequests.Clear(); pending.Clear(); }
+        /// <summary>Forgets paid and owned purchases (tests call it between runs).</summary>
+        public static void Reset() { paidPurchases = 0; owned.Clear(); pending.Clear(); }
 
         internal static void Log(string what) { Debug.Log("Store: " + what); }
 
@@ -179,44 +158,35 @@ namespace UnityEngine.Purchasing
             if (pending.Count == 0 && hooked) { Engine.AfterUpdate -= Run; hooked = false; }
         }
 
-        internal class Controller : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
+        internal class Controller : IStoreController, IExtensionProvider, IAppleExtensions
         {
             private readonly IStoreListener listener;
             private readonly ProductCollection collection;
             private Product inFlight;
-            private readonly List<Product> awaitingConfirm = new List<Product>();
 
             internal Controller(IStoreListener listener, List<ProductDefinition> definitions)
             {
                 this.listener = listener;
                 collection = new ProductCollection(definitions.Select(d =>
                 {
-                    var price = Prices.TryGetValue(d.id, out var p) ? p : DefaultPrice;
+                    var listed = Catalogue.TryGetValue(d.id.Substring(d.id.LastIndexOf('_') + 1), out var price);
                     return new Product
                     {
                         definition = d,
-                        availableToPurchase = true,
+                        availableToPurchase = listed,
                         metadata = new ProductMetadata
                         {
-                            localizedPrice = price,
-                            localizedPriceString = "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),
-                            localizedTitle = d.id,
-                            localizedDescription = "",
-                            isoCurrencyCode = "USD"
+                            localizedPriceString = listed ? "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : ""
                         }
                     };
                 }).ToList());
             }
 
             public ProductCollection products { get { return collection; } }
-            public void InitiatePurchase(Product product, string payload) { Purchase(product, product?.definition.id); }
-            public void InitiatePurchase(string productId, string payload) { Purchase(collection.WithID(productId), productId); }
-            public void InitiatePurchase(Product product) { InitiatePurchase(product, ""); }
-            public void InitiatePurchase(string productId) { InitiatePurchase(productId, ""); }
+            public void InitiatePurchase(Product product) { Purchase(product, product?.definition.id); }
 
             private void Purchase(Product product, string id)
             {
-                PurchaseRequests.Add(id);
                 if (product == null || !product.availableToPurchase)
                 {
                     Log("purchase " + id + ": unavailable");
@@ -243,14 +213,9 @@ namespace UnityEngine.Purchasing
 
             private void Deliver(Product product)
             {
-                product.transactionID = "test-transaction-" + (++transactions);
-                product.receipt = "{\"Store\":\"TestStore\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
                 if (product.definition.type != ProductType.Consumable) owned.Add(product.definition.id);
-                if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
-                    awaitingConfirm.Add(product);
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
-
-            public void ConfirmPendingPurchase(Product product) { awaitingConfirm.Remove(product); }
 
             public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
 
