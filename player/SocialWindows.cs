@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using SelriRex;
 using UnityEngine;
@@ -6,15 +7,14 @@ namespace Player
 {
     /// <summary>
     /// The social side: the persistent social singletons (the social server client with its shipped config
-    /// from Resources "SocialServerConfig", the friends' levels cache, the VK part of MixSocial), the Facebook
-    /// login window with the first login's bonus, the logout toggle, the friends window that asks lives and
-    /// invites, the players' top and the mailbox's collect button, with the buttons on the UI root that open them.
+    /// from Resources "SocialServerConfig", the Facebook controller, the friends' levels cache, the VK part of
+    /// MixSocial), the Facebook login window with the first login's bonus, the login toggles, the friends window
+    /// that asks lives and invites (also from the need-hearts window), the players' top and the mailbox's
+    /// request rows and collect button, with the buttons on the UI root that open them.
     /// </summary>
     public static class SocialWindows
     {
-        /// <summary>Names of the windows that WindowNames has no member for.</summary>
-        public const string FbLogin = "FbLogin";
-        public const string AskFriends = "AskFriends";
+        /// <summary>The name of the window that WindowNames has no member for.</summary>
         public const string FirstSocialLogin = "FirstSocialLogin";
 
         public static void Build(Transform popups)
@@ -22,7 +22,7 @@ namespace Player
             Singletons();
             var ui = popups.parent;
 
-            var login = Player.Build.Window<UIWindowFbLogin>(popups, WindowNames.None, 3, w => w.WindowNameString = FbLogin);
+            var login = Player.Build.Window<UIWindowFbLogin>(popups, WindowNames.FbLogin, 3);
             login.LoginTrue.SetActive(false);
             login.LoginFalse.SetActive(false);
             Player.Build.Button(login.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
@@ -31,13 +31,15 @@ namespace Player
             var first = Player.Build.Window<UIWindowFirstSocialLogin>(popups, WindowNames.None, 3, w => w.WindowNameString = FirstSocialLogin);
             Player.Build.Button(first.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
             Opener(login.LoginTrue.transform, "ButtonOk", first);
-            // The logout button shows while logged in to Facebook.
+            // The logout button shows while logged in to Facebook; the social toggle shows either side.
             var toggle = Player.Build.Child<UIFbToggle>(ui, "FbToggle");
             Player.Build.Button(toggle.ObjectOnLogIn.transform, "ButtonFbLogout", typeof(SelriRex.UI.UIButtonFbLogout));
+            var social = Player.Build.Child<UISocialLoginToggle>(ui, "SocialToggle");
+            Mark(social.ObjectOnLogIn);
+            Mark(social.ObjectOnLogOff);
 
-            var friends = Player.Build.Window<UIWindowAskFriendsFb>(popups, WindowNames.None, 2, w =>
+            var friends = Player.Build.Window<UIWindowAskFriendsFb>(popups, WindowNames.AskFriends, 2, w =>
             {
-                w.WindowNameString = AskFriends;
                 w.ViewType = VkWindowViewType.Request;
                 // The list and its buttons show while logged in; the friend rows as many as there are friends.
                 w.IsLogin = Player.Build.Obj("IsLogin", w.transform);
@@ -47,7 +49,7 @@ namespace Player
                 {
                     var line = Player.Build.Obj("Row" + row, w.WrapContent.transform);
                     for (int i = 0; i < w.CountPlaceHolders; i++)
-                        Player.Build.Button(line.transform, "Friend" + i, typeof(FriendItem)).SetActive(false);
+                        Mark(Player.Build.Button(line.transform, "Friend" + i, typeof(FriendItem)).GetComponent<FriendItem>().CheckIcon);
                 }
             });
             Player.Build.Button(friends.IsLogin.transform, "ButtonCheckAll", friends, "CheckAll");
@@ -55,7 +57,18 @@ namespace Player
             Player.Build.Button(friends.transform, "ButtonInvite", friends, "SendInviteToChecked");
             Player.Build.Button(friends.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
             Opener(friends.NotLogin.transform, "ButtonFbLogin", login);
-            Opener(ui, "ButtonFriends", friends);
+            // The map's friends button: the friends while logged in, else the login.
+            var open = Player.Build.Button(ui, "ButtonFriends", typeof(UIButtonOpenSocWindow)).GetComponent<UIButtonOpenSocWindow>();
+            open.WinIfFbLogin = WindowNames.AskFriends;
+            open.NotLogin = WindowNames.FbLogin;
+            // Out of lives: the friends are asked for some while logged in.
+            var hearts = popups.GetComponentsInChildren<UIWindowNeedHearts>(true).FirstOrDefault();
+            if (hearts != null)
+            {
+                hearts.FbWindowNameOpen = WindowNames.AskFriends;
+                Player.Build.Button(hearts.IsLogin.transform, "ButtonAskFriends", hearts, "AskFriendsForHp");
+                Opener(hearts.IsNotLogin.transform, "ButtonFbLogin", login);
+            }
 
             var top = Player.Build.Window<UIWindowTop>(popups, WindowNames.TopWindow, 2, w =>
             {
@@ -66,10 +79,22 @@ namespace Player
             Player.Build.Button(ui, "ButtonTop", typeof(UIEcButtonOpenWindow))
                 .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.TopWindow;
 
-            // The mailbox (built with the menu) collects and sends the lives of its checked requests.
+            // The mailbox (built with the menu) collects and sends the lives of its checked requests: a row a
+            // request, showing the friend and whether the life is to send (Approve) or to collect (Collect).
             var mail = popups.GetComponentsInChildren<UIWindowMailBox>(true).FirstOrDefault();
             if (mail != null)
             {
+                for (int i = 0; i < 3; i++)
+                {
+                    var row = Player.Build.Button(mail.WrapContent.transform, "Request" + i, typeof(UIRequestItem));
+                    var item = row.GetComponent<UIRequestItem>();
+                    Mark(item.CheckIcon);
+                    item.ViewByType = new List<GameObject>
+                    {
+                        Mark(Player.Build.Obj("Approve", row.transform)), Mark(Player.Build.Obj("Collect", row.transform))
+                    };
+                    row.SetActive(false);
+                }
                 Player.Build.Button(mail.transform, "ButtonCollect", mail, "Collect");
                 Player.Build.Button(mail.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
                 var full = Player.Build.Window<SimpleWindow>(popups, WindowNames.MailBoxMaxLife, 3);
@@ -85,17 +110,26 @@ namespace Player
 
         /// <summary>
         /// Roots kept across scene loads, woken at once: the social server client registers the device on
-        /// its first start. A later scene's copies go away by themselves.
+        /// its first start, the Facebook controller shows a kept login. A later scene's copies go away by themselves.
         /// </summary>
         private static void Singletons()
         {
             var root = Player.Build.Obj("Social");
             Player.Build.Add<SocialServer>(Player.Build.Obj("SocialServer", root.transform),
                 s => s.Config = Resources.Load<SocialServerConfig>("SocialServerConfig"));
+            // After the server client, whose saved token the kept login registers with.
+            Player.Build.Add<FbController>(Player.Build.Obj("FbController", root.transform));
             Player.Build.Add<SocialCacheData>(Player.Build.Obj("SocialCacheData", root.transform), c => c.TimeBetweenChecks = 60 * 60);
             Player.Build.Add<MixSocial>(Player.Build.Obj("MixSocial", root.transform));
             Player.Build.Add<CloudSaveLoadController>(Player.Build.Obj("CloudSaveLoadController", root.transform));
             root.SetActive(true);
+        }
+
+        /// <summary>A sprite named after the object, so that the console shows while it is on.</summary>
+        private static GameObject Mark(GameObject go)
+        {
+            go.AddComponent<UISprite>().spriteName = go.name;
+            return go;
         }
 
         /// <summary>A button on the UI root that opens the window.</summary>

@@ -225,6 +225,8 @@ public enum WindowNames {
 	AboutAs = 32,
 
 	Language,
+	// Facebook login and the friends picker, opened by the social buttons' windows
+	FbLogin, AskFriends,
 
 	MailBox = 43,
 	MailBoxMaxLife,

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using CloudOnce;
 using CodeStage.AntiCheat.ObscuredTypes;
+using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +12,10 @@ using UnityEngine;
 public class CloudSaveLoadController : MonoBehaviour
 {
     public static CloudSaveLoadController Instance;
+    /// <summary>
+    /// The cloud key of the progress snapshot, kept as Base64 of its JSON.
+    /// </summary>
+    private const string CloudKey = "AllNeededVars";
 
     private void Awake()
     {
@@ -26,12 +32,30 @@ public class CloudSaveLoadController : MonoBehaviour
     {
         Instance = this;
         DontDestroyOnLoad(gameObject);
-        return;
+        Cloud.OnCloudSaveComplete += OnCloudSaveComplete;
+        Cloud.OnCloudLoadComplete += OnCloudLoadComplete;
+    }
+
+    private void OnDestroy()
+    {
+        Cloud.OnCloudSaveComplete -= OnCloudSaveComplete;
+        Cloud.OnCloudLoadComplete -= OnCloudLoadComplete;
     }
 
     public void Save()
     {
+        var vars = new AllNeededVars();
+        vars.LoadFromGame();
+        CloudPrefs.SetString(CloudKey, Base64Encode(JsonConvert.SerializeObject(vars)));
+        Cloud.Storage.Save();
+    }
 
+    /// <summary>
+    /// The progress comes back in OnCloudLoadComplete.
+    /// </summary>
+    public void Load()
+    {
+        Cloud.Storage.Load();
     }
 
     private void CloudOnceInitializeComplete()
@@ -46,7 +70,13 @@ public class CloudSaveLoadController : MonoBehaviour
 
     private void OnCloudLoadComplete(bool arg0)
     {
-
+        Debug.Log("Load complite " + arg0);
+        var data = CloudPrefs.GetString(CloudKey);
+        if (!arg0 || string.IsNullOrEmpty(data))
+        {
+            return;
+        }
+        JsonConvert.DeserializeObject<AllNeededVars>(Base64Decode(data)).SaveToGame();
     }
 
     /// <summary>

@@ -63,13 +63,12 @@ public class SocialCacheData : MonoBehaviour {
     }
 
     bool IsLogin () {
-        return false;
+        return Facebook.Unity.FB.IsLoggedIn;
     }
 
     IEnumerator LoadFriendsMaxLevels () {
         // Waits five seconds after start or a scene change before checking.
         yield return new WaitForSeconds (5);
-        // IsLogin always returns false here, so the coroutine always stops at this point.
         if (!IsLogin ()) {
             yield break;
         }

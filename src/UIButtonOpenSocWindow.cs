@@ -19,5 +19,7 @@ public class UIButtonOpenSocWindow : MonoBehaviour, IDoLogic {
 		if(!enabled) {
 			return;
 		}
+		// No VK library is part of the game, so WinIfVkLogin is never chosen.
+		WindowManager.instance.OpenWindow(Facebook.Unity.FB.IsLoggedIn ? WinIfFbLogin : NotLogin);
 	}
 }

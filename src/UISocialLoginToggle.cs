@@ -31,7 +31,13 @@ public class UISocialLoginToggle : MonoBehaviour {
 		Messenger.RemoveListener(VkEvents.VKLogOut.ToString(), UpdateView);
 	}
 	
+	/// <summary>
+	/// No VK library is part of the game, so only the Facebook login counts.
+	/// </summary>
 	void UpdateView()
 	{
+		bool state = Facebook.Unity.FB.IsLoggedIn;
+		NGUITools.SetActive(ObjectOnLogIn, state);
+		NGUITools.SetActive(ObjectOnLogOff, !state);
 	}	
 }

@@ -74,7 +74,7 @@ public class UIWindowAskFriendsFb : SimpleWindow
         {
             return;
         }
-        bool isLogin = false;
+        bool isLogin = Facebook.Unity.FB.IsLoggedIn;
         if (IsLogin != null)
         {
             NGUITools.SetActive(IsLogin, isLogin);

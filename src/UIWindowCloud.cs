@@ -1,6 +1,6 @@
 /// <summary>
-/// Cloud save window. Save hands the work to CloudSaveLoadController, and the window keeps no
-/// state.
+/// Cloud save window. Save and Load hand the work to CloudSaveLoadController, and the window keeps
+/// no state.
 /// </summary>
 public class UIWindowCloud : SimpleWindow
 {
@@ -13,6 +13,7 @@ public class UIWindowCloud : SimpleWindow
 
     public void Load()
     {
+        CloudSaveLoadController.Instance.Load();
     }
 
     #endregion

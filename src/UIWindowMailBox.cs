@@ -27,6 +27,7 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
     public List<MetaGame> _curGames;
 
     public MetaGameMail[] _requestsPlaceHolders = null;
+    private UIRequestItem[] _requestItems;
 
     public UIPanel ScrollPanel;
     private Vector3 _defaultPosWrapper;
@@ -54,6 +55,16 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
             IsChecked = false;
             UserSocId = sr.user_socid;
 		    SocId = sr.social_id;
+            // A Facebook friend's name and picture come from FbController's lists.
+            if (SocId == SocialTypes.Fb)
+            {
+                string[] nameAndPhoto = FbController.Instance.NameAndPhotoByID(UserSocId);
+                if (nameAndPhoto != null)
+                {
+                    Name = nameAndPhoto[0];
+                    Url = nameAndPhoto[1];
+                }
+            }
 		}
 
 		public override string ToString()
@@ -77,6 +88,7 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
         // The scroll panel's starting position is used to reset scrolling when the list is short.
         _defaultPosWrapper = ScrollPanel.transform.localPosition;
         _requestsPlaceHolders = WrapContent.gameObject.GetComponentsInChildren<MetaGameMail>();
+        _requestItems = WrapContent.gameObject.GetComponentsInChildren<UIRequestItem>(true);
 
         // Listeners are bound in Init and removed in Destroyed, so they stay active while the
         // window is hidden.
@@ -110,6 +122,9 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
     protected override void CutsomActivate()
     {
         SetViewRequest();
+        // The server's answers bring the requests to the rows through UpdateRequests.
+        SocialServer.Instance.GetAllReqToMe();
+        SocialServer.Instance.GetAllMyApprovedReq();
     }
 
     void UpdateRequests()
@@ -126,8 +141,7 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
             foreach (SocialRequests sr in SocialServer.Instance.AllReqToCollect)
             {
                 SocialRequestsView view = new SocialRequestsView(sr, SocialRequestTypes.Collect);
-                // Views never set Name in their constructor, so this check skips every request and
-                // the list stays empty.
+                // A request from no known friend has no name and is skipped.
                 if (string.IsNullOrEmpty(view.Name))
                 {
                     continue;
@@ -147,17 +161,10 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
                 _curReqs.Add(view);
             }
         }
-        if (_curReqs.Count > 0)
-        {
-            NGUITools.SetActive(HasRequests, true);
-            NGUITools.SetActive(NothingRequests, false);
-            UpdateView();
-        }
-        else
-        {
-            NGUITools.SetActive(HasRequests, false);
-            NGUITools.SetActive(NothingRequests, true);
-        }
+        // The meta-game mails share the list, so it stays while either has entries.
+        NGUITools.SetActive(HasRequests, _curReqs.Count > 0 || _curGames.Count > 0);
+        NGUITools.SetActive(NothingRequests, _curReqs.Count == 0 && _curGames.Count == 0);
+        UpdateView();
     }
 
     private void UpdateView()
@@ -180,11 +187,16 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
             // content.
             ScrollPanel.clipOffset = new Vector2(-_defaultPosWrapper.x, -_defaultPosWrapper.y);
         }
-        for (int index = 0; index < _requestsPlaceHolders.Length; index++)
+        for (int index = 0; index < _requestItems.Length; index++)
         {
-            MetaGameMail item = _requestsPlaceHolders[index];
-            // Placeholder i is shown only when request i exists.
+            UIRequestItem item = _requestItems[index];
+            // Placeholder i is shown only when request i exists, and then shows it.
             NGUITools.SetActive(item.gameObject, _curReqs.Count > index);
+            if (_curReqs.Count > index)
+            {
+                item.Reciver = this;
+                item.SetView(_curReqs[index]);
+            }
             UIDragScrollView scroll = item.GetComponent<UIDragScrollView>();
             if (scroll != null)
             {
@@ -196,8 +208,8 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
     #region new
     private void SetViewRequest()
     {
-        NGUITools.SetActive(HasRequests, _curGames.Count > 0);
-        NGUITools.SetActive(NothingRequests, _curGames.Count <= 0);
+        NGUITools.SetActive(HasRequests, _curGames.Count > 0 || _curReqs.Count > 0);
+        NGUITools.SetActive(NothingRequests, _curGames.Count <= 0 && _curReqs.Count == 0);
 
         if(_curGames.Count == 0)
         {

@@ -27,8 +27,7 @@ public class UIWindowNeedHearts : SimpleWindow
     protected override void CutsomActivate()
     {
         base.CutsomActivate();
-        // The logged-in view is always shown on activation.
-        SetView( true );
+        SetView( Facebook.Unity.FB.IsLoggedIn );
     }
 
     void SetView(bool state)
@@ -41,6 +40,7 @@ public class UIWindowNeedHearts : SimpleWindow
     {
         if ( !IsActive )
             return;
-
+        if ( Facebook.Unity.FB.IsLoggedIn )
+            WindowManager.instance.OpenWindow( FbWindowNameOpen );
     }
 }

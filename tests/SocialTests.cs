@@ -110,90 +110,162 @@ public class SocialTests
         Assert.NotNull(Game.Find("UI Root/FbToggle/ObjectOnLogOff"));
     }
 
-    [Fact]
-    public void ALifeAskedFromAFriendIsSentByHimAndCollectedInTheMailbox()
+    private const string Friends = Popups + "WINDOW AskFriends Group 2/";
+    private const string Mail = Popups + "WINDOW MailBox Group 2/";
+
+    /// <summary>Another device: this one's prefs kept, the game started anew with fresh prefs.</summary>
+    private static (string prefs, string data) OtherDevice()
     {
-        var server = StartMenu(hp: 3);
-        Until(() => !string.IsNullOrEmpty(Token()));
-        string me = NewFbId(), friend = NewFbId();
-        var friendToken = OtherPlayer(server, friend);
-        FacebookStandIn.LogInAs(me, "Ann Lee", friend + ":Bob Ray");
-        Game.Execute("click UI Root/ButtonFbLogin");
-        Until(() => server.UserByToken(Token()).SocialIds.ContainsKey((int)SocialTypes.Fb));
+        PlayerPrefs.Save();
+        var device = (Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS"), Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA"));
+        TestSetup.StartMenu();
+        return device;
+    }
 
-        // The player asks the friend for a life, as the friends window's Send does.
-        FbController.Instance.AskForLife("Life", "Send me a life", new List<string> { friend });
-        Until(() => SocialServer.Instance.CacheSended.Any(r => r.user_socid == friend));
+    /// <summary>A later start of the game on the device, with what its prefs kept.</summary>
+    private static void Restart((string prefs, string data) device)
+    {
+        PlayerPrefs.Save();
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", device.prefs);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", device.data);
+        Game.Start();
+    }
 
-        // The friend, on his device, finds the request and sends the life.
-        SocialServer.Instance.GetAllReqToMe(friendToken);
-        Until(() => SocialServer.Instance.AllReqToMe != null && SocialServer.Instance.AllReqToMe.Count == 1);
-        var asked = SocialServer.Instance.AllReqToMe[0];
-        Assert.Equal(me, asked.user_socid);
-        Assert.Equal(SocialRequest.Request, asked.request_type);
-        SocialServer.Instance.ApproveDisapproveRequest(asked.id, true, friendToken);
-        Until(() => server.SocialRequests.Single(r => r.Id == asked.id).State == GameServer.RequestApproved);
-
-        // The player's device gets the life to collect, and the mailbox adds it.
-        SocialServer.Instance.GetAllMyApprovedReq();
-        Until(() => SocialServer.Instance.AllReqToCollect != null && SocialServer.Instance.AllReqToCollect.Count == 1);
-        Assert.Equal(friend, SocialServer.Instance.AllReqToCollect[0].user_socid);
-        SocialServer.Instance.MassApprove(new List<int> { asked.id });
-        Until(() => (int)CurrencyController.Instance.Hp == 4);
-        Assert.Equal(GameServer.RequestCollected, server.SocialRequests.Single(r => r.Id == asked.id).State);
-
-        // A life is collected once.
-        SocialServer.Instance.CollectRequest(asked.id);
-        Game.Wait(1);
-        Thread.Sleep(200);
-        Game.Wait(1);
-        Assert.Equal(4, (int)CurrencyController.Instance.Hp);
+    private static int Calls(GameServer server, string type)
+    {
+        lock (server.SocialUsers) return server.SocialCalls.Count(c => c == type);
     }
 
     [Fact]
-    public void TheFriendsWindowKeepsItsListOffEvenWhenLoggedInAsTheShippedCodeHasIt()
+    public void LoggedInTheNeedHeartsWindowAsksTheFriendsWhoPlayAndTheTogglesShowTheLogin()
     {
-        StartMenu();
+        StartMenu(hp: 0);
         Until(() => !string.IsNullOrEmpty(Token()));
-        FacebookStandIn.LogInAs(NewFbId(), "Ann Lee", NewFbId() + ":Bob Ray");
-        Game.Execute("click UI Root/ButtonFbLogin");
-        Game.Execute("click " + Login + "ButtonClose");
-        Until(() => FbController.Instance.CurAppUsers.Count == 1);
+        const string Hearts = Popups + "WINDOW NeedHears Group 2/";
+        const string Icon = "UI Root/WINDOW ChapterSelect Group 0/Map/ChaptersGrid/Chapter0/Path/LevelPos0/LevelIcon(Clone)";
+        Assert.NotNull(Game.Find("UI Root/SocialToggle/ObjectOnLogOff"));
+        Game.Execute("click " + Icon);
+        Assert.Null(Game.Find(Hearts + "IsLogin"));
 
-        // ToggleByLoginState's login state is a constant false (as in the VK window and SocialCacheData.IsLogin).
-        var friends = Popups + "WINDOW AskFriends Group 2/";
-        Game.Execute("click UI Root/ButtonFriends");
-        Assert.NotNull(Game.Find(friends + "NotLogin"));
-        Assert.Null(Game.Find(friends + "IsLogin"));
-        Game.Execute("click " + friends + "NotLogin/ButtonFbLogin");
-        Assert.NotNull(Game.Find(Login + "LoginTrue"));
-        Assert.Null(Game.Find(friends + "IsLogin"));
+        FacebookStandIn.LogInAs(NewFbId(), "Ann Lee", NewFbId() + ":Bob Ray");
+        Game.Execute("click " + Hearts + "IsNotLogin/ButtonFbLogin");
+        Game.Execute("click " + Login + "ButtonClose");
+        Assert.NotNull(Game.Find("UI Root/SocialToggle/ObjectOnLogIn"));
+        Assert.Null(Game.Find("UI Root/SocialToggle/ObjectOnLogOff"));
+        Game.Execute("click " + Hearts + "ButtonClose");
+        Game.Execute("click " + Icon);
+        Game.Execute("click " + Hearts + "IsLogin/ButtonAskFriends");
+        Assert.Equal("Bob Ray", GameTests.Text(Friends + "IsLogin/Friends/Row0/Friend0/FriendName"));
+        Assert.Null(Game.Find(Friends + "IsLogin/Friends/Row0/Friend1"));
+        Assert.Null(Game.Find(Friends + "NotLogin"));
 
         // Invites go through Facebook's request dialog, to the friends who do not play yet.
         string invited = NewFbId();
         FacebookStandIn.SetInvitableFriends(invited + ":Cid Moe");
-        Game.Execute("click " + Login + "ButtonClose");
-        Game.Execute("click " + friends + "ButtonInvite");
+        Game.Execute("click " + Friends + "ButtonInvite");
         var sent = FacebookStandIn.SentRequests.Last();
         Assert.Equal("Invite", sent.Data);
         Assert.Equal(new[] { invited }, sent.To);
     }
 
     [Fact]
-    public void TheCloudWindowsSaveAndLoadRunAsTheControllerHasThem()
+    public void ALifeAskedInTheFriendsWindowIsSentFromTheFriendsMailboxAndCollectedInOurs()
+    {
+        var server = StartMenu(hp: 3);
+        Until(() => !string.IsNullOrEmpty(Token()));
+        string me = NewFbId(), friend = NewFbId();
+        FacebookStandIn.LogInAs(me, "Ann Lee", friend + ":Bob Ray");
+        Game.Execute("click UI Root/ButtonFbLogin");
+        Game.Execute("click " + Login + "ButtonClose");
+        Game.Execute("click UI Root/ButtonFriends");
+        Game.Execute("click " + Friends + "IsLogin/Friends/Row0/Friend0");
+        Game.Execute("click " + Friends + "IsLogin/ButtonSend");
+        var myId = server.UserByToken(Token()).Id;
+        Until(() => server.SocialRequests.Any(r => r.FromUser == myId && r.ToSocialId == friend));
+        Assert.Null(Game.Find(Friends + "IsLogin/Friends/Row0/Friend0"));
+
+        // The friend, on his device, finds the request in his mailbox and sends the life.
+        var mine = OtherDevice();
+        Until(() => !string.IsNullOrEmpty(Token()));
+        FacebookStandIn.LogInAs(friend, "Bob Ray", me + ":Ann Lee");
+        Game.Execute("click UI Root/ButtonFbLogin");
+        Game.Execute("click " + Login + "ButtonClose");
+        Until(() => server.UserByToken(Token()).SocialIds.ContainsKey((int)SocialTypes.Fb));
+        WindowManager.instance.OpenWindow(WindowNames.MailBox, false);
+        Until(() => Game.Find(Mail + "HasRequests/WrapContent/Request0/Approve") != null);
+        Assert.Equal("Ann Lee", GameTests.Text(Mail + "HasRequests/WrapContent/Request0/FriendName"));
+        Game.Execute("click " + Mail + "HasRequests/WrapContent/Request0");
+        Game.Execute("click " + Mail + "ButtonCollect");
+        Until(() => server.SocialRequests.Single(r => r.FromUser == myId).State == GameServer.RequestApproved);
+        Assert.Equal(new[] { me }, FacebookStandIn.SentRequests.Last().To);
+
+        // Back on the player's device the life waits in the mailbox, and collecting it adds one.
+        FacebookStandIn.LogInAs(me, "Ann Lee", friend + ":Bob Ray");
+        Restart(mine);
+        WindowManager.instance.OpenWindow(WindowNames.MailBox, false);
+        Until(() => Game.Find(Mail + "HasRequests/WrapContent/Request0/Collect") != null);
+        Assert.Equal("Bob Ray", GameTests.Text(Mail + "HasRequests/WrapContent/Request0/FriendName"));
+        Game.Execute("click " + Mail + "HasRequests/WrapContent/Request0");
+        Game.Execute("click " + Mail + "ButtonCollect");
+        Until(() => (int)CurrencyController.Instance.Hp == 4);
+        Assert.Equal(GameServer.RequestCollected, server.SocialRequests.Single(r => r.FromUser == myId).State);
+    }
+
+    [Fact]
+    public void ALoginRegistersOnceAndALaterStartKeepsItAndFetchesTheFriendsLevels()
+    {
+        var server = StartMenu();
+        Until(() => !string.IsNullOrEmpty(Token()));
+        string me = NewFbId(), friend = NewFbId();
+        var other = OtherPlayer(server, friend);
+        SocialServer.Instance.SendLevelHighScore(s => { }, (s, e) => { }, 3, 5000, other);
+        Until(() => server.UserByToken(other).Scores.ContainsKey(3));
+
+        int registered = Calls(server, "Register"), friendsSent = Calls(server, "UpdateFriends");
+        FacebookStandIn.LogInAs(me, "Ann Lee", friend + ":Bob Ray");
+        Game.Execute("click UI Root/ButtonFbLogin");
+        Until(() => Calls(server, "UpdateFriends") > friendsSent);
+        Game.Wait(1);
+        Assert.Equal(registered + 1, Calls(server, "Register"));
+        Assert.Equal(friendsSent + 1, Calls(server, "UpdateFriends"));
+
+        // The next start shows the kept login at once, registers it once and fetches the friends' best levels.
+        Restart((Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS"), Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA")));
+        Assert.NotNull(Game.Find("UI Root/FbToggle/ObjectOnLogIn"));
+        Assert.NotNull(Game.Find("UI Root/SocialToggle/ObjectOnLogIn"));
+        Until(() => SocialCacheData.Instance.FriendsMaxLevels.Any(s => s.UserSocId == friend));
+        Assert.Equal(3, SocialCacheData.Instance.FriendsMaxLevels.Single(s => s.UserSocId == friend).Level);
+        Assert.Equal(registered + 2, Calls(server, "Register"));
+        Assert.Equal(friendsSent + 2, Calls(server, "UpdateFriends"));
+    }
+
+    [Fact]
+    public void TheCloudWindowSavesTheProgressAndLoadsItBack()
     {
         StartMenu();
-        // As the admin buttons open it; the shipped controller's cloud calls are empty.
+        // As the admin buttons open it.
         WindowManager.instance.OpenWindow(WindowNames.CloudSave, false);
         Game.Settle();
         const string Cloud = Popups + "WINDOW CloudSave Group 3/";
-        var thrown = new List<string>();
-        Action<string, LogType> log = (m, t) => { if (t == LogType.Exception) thrown.Add(m); };
-        UnityEngine.Debug.Logged += log;
-        Game.Execute("click " + Cloud + "ButtonSave");
+        CurrencyController.Instance.Money = 777;
+        // Nothing saved yet: a load changes nothing.
         Game.Execute("click " + Cloud + "ButtonLoad");
-        UnityEngine.Debug.Logged -= log;
-        Assert.Empty(thrown);
+        Assert.Equal(777, (int)CurrencyController.Instance.Money);
+
+        PlayerPrefs.SetInt("LevelMaxReached", 2);
+        PlayerPrefs.SetInt("LevelHightScore_1", 4321);
+        PlayerPrefs.SetInt("Buster_" + Busters.BMulticolor, 6);
+        Game.Execute("click " + Cloud + "ButtonSave");
+        CurrencyController.Instance.Money = 5;
+        PlayerPrefs.SetInt("LevelMaxReached", 0);
+        PlayerPrefs.SetInt("LevelHightScore_1", 0);
+        PlayerPrefs.SetInt("Buster_" + Busters.BMulticolor, 0);
+
+        Game.Execute("click " + Cloud + "ButtonLoad");
+        Assert.Equal(777, (int)CurrencyController.Instance.Money);
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
+        Assert.Equal(4321, PlayerPrefs.GetInt("LevelHightScore_1"));
+        Assert.Equal(6, PlayerPrefs.GetInt("Buster_" + Busters.BMulticolor));
     }
 
     [Fact]

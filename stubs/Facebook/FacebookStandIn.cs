@@ -1,4 +1,4 @@
-// Stand-in for the Facebook account on the device: who signs in, their friends, and the app requests sent (test hooks and settings of the Facebook SDK stand-in).
+// Stand-in for the Facebook account on the device: who signs in, their friends, the login kept between runs, and the app requests sent (test hooks and settings of the Facebook SDK stand-in).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,16 +6,20 @@ using System.Linq;
 namespace Facebook.Unity
 {
     /// <summary>
-    /// No account by default, so login reports Cancelled. LogInAs, or the setting FB_STANDIN_USER ("id:name"),
-    /// names the account and opens its session; FB_STANDIN_FRIENDS ("id:name,id:name") names friends who play
-    /// the game and FB_STANDIN_INVITABLE friends to invite. The settings are read once, at the first FB.Init.
-    /// FB.LogOut ends the session and keeps the account, so a later login signs in again.
+    /// No account by default, so login reports Cancelled. LogInAs names the account and opens its session. The
+    /// setting FB_STANDIN_USER ("id:name") names the account, which a login signs in; FB_STANDIN_FRIENDS
+    /// ("id:name,id:name") names friends who play the game and FB_STANDIN_INVITABLE friends to invite. The settings
+    /// are read once, at the first FB.Init. As the SDK keeps its login on the device, a session is kept in the
+    /// prefs until FB.LogOut, and the first FB.Init of a later run opens it again. FB.LogOut keeps the account, so
+    /// a later login signs in again.
     /// </summary>
     public static class FacebookStandIn
     {
         public const string UserSetting = "FB_STANDIN_USER";
         public const string FriendsSetting = "FB_STANDIN_FRIENDS";
         public const string InvitableSetting = "FB_STANDIN_INVITABLE";
+        /// <summary>The prefs key that keeps the signed-in account's id between runs.</summary>
+        public const string SessionKey = "FacebookStandIn.Session";
 
         public class User
         {
@@ -46,11 +50,16 @@ namespace Facebook.Unity
         /// </summary>
         public static void LogInAs(string userId, string name, params string[] friends)
         {
+            SetAccount(userId, name, friends);
+            StartSession(null);
+        }
+
+        static void SetAccount(string userId, string name, string[] friends)
+        {
             _settingsRead = true;
             Account = new User { Id = userId, Name = name };
             AppFriends.Clear();
             AppFriends.AddRange(friends.Select(Parse));
-            StartSession(null);
         }
 
         /// <summary>Friends ("id:name") who don't play yet: me/invitable_friends and the invite picker.</summary>
@@ -78,8 +87,9 @@ namespace Facebook.Unity
             var user = Environment.GetEnvironmentVariable(UserSetting);
             if (string.IsNullOrEmpty(user)) return;
             var account = Parse(user);
-            LogInAs(account.Id, account.Name, List(FriendsSetting));
+            SetAccount(account.Id, account.Name, List(FriendsSetting));
             SetInvitableFriends(List(InvitableSetting));
+            if (UnityEngine.PlayerPrefs.GetString(SessionKey) == account.Id) StartSession(null);
         }
 
         internal static void StartSession(IEnumerable<string> permissions)
@@ -91,12 +101,14 @@ namespace Facebook.Unity
                 TokenString = "standin-token-" + Account.Id,
                 Permissions = permissions == null ? new string[0] : permissions.ToArray()
             };
+            UnityEngine.PlayerPrefs.SetString(SessionKey, Account.Id);
         }
 
         internal static void EndSession()
         {
             LoggedIn = false;
             AccessToken.CurrentAccessToken = null;
+            UnityEngine.PlayerPrefs.DeleteKey(SessionKey);
         }
 
         internal static SentRequest RecordRequest(string message, string title, string data, IEnumerable<string> to)

@@ -56,6 +56,8 @@ namespace GameServerStandIn
         /// <summary>The users and the requests; lock SocialUsers to read or change either while running.</summary>
         public readonly List<SocialUser> SocialUsers = new List<SocialUser>();
         public readonly List<SocialRequestRecord> SocialRequests = new List<SocialRequestRecord>();
+        /// <summary>The type of every signed call, in order (lock SocialUsers to read it while running).</summary>
+        public readonly List<string> SocialCalls = new List<string>();
         private string socialSalt;
 
         partial void AddSocialRoutes(Dictionary<string, Func<HttpListenerRequest, string>> table)
@@ -119,6 +121,7 @@ namespace GameServerStandIn
         {
             if (!SignIsRight(form)) return Error(1, "bad sign");
             var type = form["type"];
+            SocialCalls.Add(type);
             var token = form["token"];
             if (type == "Register") return Register(token, Int(form, "social_id"), form["user_socid"]);
             var user = SocialUsers.FirstOrDefault(u => !string.IsNullOrEmpty(token) && u.Token == token);

@@ -309,6 +309,8 @@ namespace Assets.Scripts.Match3
                 + (StartN >= ConfigManager.GetConfig().LevelsMainStoryCount ? "99" : ChapterId.ToString());
             Texture text = Resources.Load(nameFile, typeof (Texture)) as Texture;
             ChapterBgSprite.mainTexture = text;
+            // The friends' pictures on their levels, once the social parts are there.
+            FriendPositionSet();
         }
 
         private void InitMetaGames()
