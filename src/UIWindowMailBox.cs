@@ -211,15 +211,15 @@ public class UIWindowMailBox : SimpleWindow, IReciveRequestItem
         NGUITools.SetActive(HasRequests, _curGames.Count > 0 || _curReqs.Count > 0);
         NGUITools.SetActive(NothingRequests, _curGames.Count <= 0 && _curReqs.Count == 0);
 
-        if(_curGames.Count == 0)
-        {
-            return;
-        }
-
         // All rows are hidden first so rows left from a longer list do not linger.
         foreach (MetaGameMail game in _requestsPlaceHolders)
         {
             NGUITools.SetActive(game.gameObject, false);
+        }
+
+        if(_curGames.Count == 0)
+        {
+            return;
         }
 
         int consider2 = 0;

@@ -194,6 +194,7 @@ public class SocialTests
         WindowManager.instance.OpenWindow(WindowNames.MailBox, false);
         Until(() => Game.Find(Mail + "HasRequests/WrapContent/Request0/Approve") != null);
         Assert.Equal("Ann Lee", GameTests.Text(Mail + "HasRequests/WrapContent/Request0/FriendName"));
+        Assert.Null(Game.Find(Mail + "HasRequests/WrapContent/Mail0"));
         Game.Execute("click " + Mail + "HasRequests/WrapContent/Request0");
         Game.Execute("click " + Mail + "ButtonCollect");
         Until(() => server.SocialRequests.Single(r => r.FromUser == myId).State == GameServer.RequestApproved);
