@@ -225,7 +225,7 @@ public enum WindowNames {
 	AboutAs = 32,
 
 	Language,
-	// Facebook login and the friends picker, opened by the social buttons' windows
+	// Facebook login and friends picker, named by UIButtonOpenSocWindow and UIWindowNeedHearts
 	FbLogin, AskFriends,
 
 	MailBox = 43,
