@@ -225,6 +225,8 @@ public enum WindowNames {
 	AboutAs = 32,
 
 	Language,
+	// Facebook login and friends picker, named by UIButtonOpenSocWindow and UIWindowNeedHearts
+	FbLogin, AskFriends,
 
 	MailBox = 43,
 	MailBoxMaxLife,
