@@ -1,3 +1,4 @@
+using Assets.Scripts.Match3;
 using FlurrySDK;
 using Player;
 using UnityEngine;
@@ -112,6 +113,25 @@ public class RewardTests
         Assert.Equal(1, PlayerPrefs.GetInt("TPRecive"));
         Assert.NotNull(Game.Find(T + "ButtonPlay"));
         Assert.Null(Game.Find(T + "ButtonOpenChest"));
+    }
+
+    [Fact]
+    public void TreasureSearchPlaysTheNextTreasureLevelAndAWinBringsAKey()
+    {
+        TestSetup.StartMenu(("Tkeys", 2));
+        ConfigManager.GetConfig().GenerateNewSeedOnLoad = false;
+        WindowManager.instance.OpenWindow("SearchTreasure");
+        Game.Settle();
+
+        Game.Execute("click UI Root/Popups/WINDOW SearchTreasure Group 2/ButtonPlay");
+        Assert.Equal("Treasure level 3", GameTests.Text("UI Root/Popups/WINDOW LevelSelect Group 2/LevelNumberLabel"));
+        Game.Execute("click UI Root/Popups/WINDOW LevelSelect Group 2/ButtonPlay");
+
+        Assert.Equal(15003, (int)GameLoader.Instance.Level);
+        Game.Execute("click " + GameTests.Play);
+        for (int i = 0; i < 25 && GameTests.Gc.CurGameState == GameState.CanMove; i++) GameTests.PlayAMove();
+        Assert.True(GameTests.IsOpen(WindowNames.Win));
+        Assert.Equal(3, PlayerPrefs.GetInt("Tkeys"));
     }
 
     [Fact]
