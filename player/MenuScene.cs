@@ -101,12 +101,12 @@ namespace Player
                     c.SpwanPositionsForLvls = Enumerable.Range(0, levels).Select(i => Spot(path.transform, "Level", i)).ToList();
                     c.StickerPositions = Enumerable.Range(0, levels).Select(i => Spot(path.transform, "Sticker", i)).ToList();
                     c.StickerSprite = Player.Build.Child<UISprite>(Player.Build.Obj("StickerObject", p.transform).transform, "StickerSprite");
-                    c.StickerSprite.gameObject.AddComponent<StickerIconController>().Prefabs = new StickerAnimatePrefab[0];
+                    RewardWindows.Icon(c.StickerSprite, RewardWindows.StickerPrefabs());
                     c.StickerObject = c.StickerSprite.transform.parent.gameObject;
                     // A main-story chapter holds its meta-game task, done once its last level is.
                     c.MetaGames = levels == 0 ? new MetaGameController[0] : new[] { Player.Build.Child<MetaGameController>(p.transform, "MetaGame") };
                     foreach (var m in c.MetaGames) m.MetaData = new MetaGame { MetaTaskNumber = id + 1, LevelUnlock = c.StartN + levels - 1 };
-                    c.Stickers = new StickerChapterItem[0];
+                    c.Stickers = RewardWindows.ChapterStickers(p.transform, c.StartN, levels);
                 });
                 if (id == LastChapterId)
                     Player.Build.Button(p.transform, "ButtonComingSoon", typeof(UIEcButtonOpenWindowFullVers))

@@ -110,6 +110,9 @@ namespace Player
                 w.Icon = Icon(Player.Build.Child<UISprite>(w.transform, "Icon"), prefabs);
                 Player.Build.Button(w.transform, "ButtonCollect", w, "Animate");
             });
+            // The item comes from the chapter's sticker that opens the pop-up, not from the window.
+            Object.DestroyImmediate(popUp.Item.gameObject);
+            popUp.Item = null;
             Player.Build.Button(popUp.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
             return collection;
         }
@@ -124,7 +127,31 @@ namespace Player
             }).ToArray();
         }
 
-        private static StickerIconController Icon(UISprite sprite, StickerAnimatePrefab[] prefabs)
+        /// <summary>
+        /// A chapter's stickers, one an entry of Resources "StickerCollection" whose unlock level
+        /// lies among the chapter's levels: a collider on the map that opens the collection, with
+        /// the sticker's sprite shown until it is collected.
+        /// </summary>
+        public static StickerChapterItem[] ChapterStickers(Transform chapter, int startN, int levels)
+        {
+            var stickers = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("StickerCollection").text)["Stickers"].ToObject<StickerInfo[]>();
+            return stickers.Where(s => s.UnlockCount >= startN && s.UnlockCount < startN + levels).Select(s =>
+            {
+                var item = Player.Build.Obj("Sticker_" + s.TypeOfSticker, chapter);
+                item.transform.localPosition = new Vector3(0, -600 + (s.UnlockCount - startN) * 180, 0);
+                item.AddComponent<BoxCollider>();
+                return Player.Build.Add<StickerChapterItem>(item, i =>
+                {
+                    i.Type = s.TypeOfSticker;
+                    i.StickerOnChap = Player.Build.Obj("StickerOnChap", item.transform);
+                    i.StickerOnChap.AddComponent<UISprite>().spriteName = s.TypeOfSticker.ToString();
+                    i.Tween = item.AddComponent<TweenTransform>();
+                    i.Tween.enabled = false;
+                });
+            }).ToArray();
+        }
+
+        public static StickerIconController Icon(UISprite sprite, StickerAnimatePrefab[] prefabs)
         {
             var icon = sprite.gameObject.AddComponent<StickerIconController>();
             icon.Prefabs = prefabs;

@@ -149,6 +149,7 @@ public class RewardTests
         Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.ProfileWindow)).IsActive);
         Assert.Equal((int)StickerType.klubnika, PlayerPrefs.GetInt("CurrentChoosedStickerinProfile"));
         Assert.Equal("Bob", PlayerPrefs.GetString("UserNameForTop"));
+        Assert.NotNull(Game.Find("UI Root/WINDOW ChapterSelect Group 0/Map/ChaptersGrid/Chapter0/StickerObject/StickerSprite/Sticker_klubnika(Clone)"));
         // An emptied nickname is refused: the saved one comes back.
         WindowManager.instance.OpenWindow("ProfileWindow");
         Game.Execute("type " + P + "Name ");
@@ -179,6 +180,27 @@ public class RewardTests
 
         Game.Execute("click " + S + "ButtonClose");
         Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.StickersCollection)).IsActive);
+    }
+
+    [Fact]
+    public void AChaptersStickerPastItsLevelIsOfferedCollectedAndRewardedThenTheNextComes()
+    {
+        TestSetup.StartMenu(("LevelMaxReached", 11));
+        const string P = "UI Root/Popups/WINDOW StickerPopUpWindow Group 2/";
+        Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.StickerPopUpWindow)).IsActive);
+        Assert.NotNull(Game.Find(P + "Icon/Sticker_klubnika(Clone)"));
+        int money = PlayerPrefs.GetInt("MoneyCount");
+
+        Game.Execute("click " + P + "ButtonCollect");
+        Game.Execute("click UI Root/Popups/WINDOW StickersCollection Group 2/ButtonClose");
+        Game.Execute("click " + Reward + "ButtonCollect");
+
+        Assert.Equal(1, PlayerPrefs.GetInt("StickerCollected_klubnika"));
+        Assert.Equal(money + 50, PlayerPrefs.GetInt("MoneyCount"));
+        Assert.Null(Game.Find("UI Root/WINDOW ChapterSelect Group 0/Map/ChaptersGrid/Chapter0/Sticker_klubnika/StickerOnChap"));
+        PlayerPrefs.Save();
+        Game.Start();
+        Assert.NotNull(Game.Find(P + "Icon/Sticker_kartoshka(Clone)"));
     }
 
     [Fact]
