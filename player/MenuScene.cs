@@ -65,7 +65,7 @@ namespace Player
                 w.MailsSprite = Player.Build.Obj("MailsSprite", mail.transform);
                 w.MailAnimator = mail.AddComponent<Animator>();
             });
-            Player.Build.Button(map.transform, "ButtonPlay", typeof(UIEcButtonLevelIcon));
+            Player.Build.Button(map.transform, "ButtonPlay", ui.GetComponentInChildren<UIWindowNeedStars>(true), "PlayNow");
             RewardWindows.WheelButtons(map, ui.GetComponentInChildren<Assets.Scipts.SelriRex.UI.UIWindowOfflineReward>(true));
             OptionsWindows.Opener(map.transform);
         }
@@ -133,6 +133,8 @@ namespace Player
                 {
                     l.StarsOff = Player.Build.Many<UISprite>(p.transform, "StarOff", 3).ToList();
                     l.StarsOn = Player.Build.Many<UISprite>(p.transform, "StarOn", 3).ToList();
+                    foreach (var s in l.StarsOff) s.spriteName = "STAR_OFF";
+                    foreach (var s in l.StarsOn) s.spriteName = "STAR_ON";
                 });
                 p.GetComponent<LevelIcon>().PostomentOn.spriteName = "LEVEL_ON";
                 p.AddComponent<UIEcButtonBaseNgui>();

@@ -27,7 +27,7 @@ namespace Player
             {
                 s.spname = "imagelogo";
                 s.SpriteToUpdate = s.gameObject.AddComponent<UISprite>();
-                s.SpriteToUpdate.spriteName = "logo_en";
+                s.SpriteToUpdate.spriteName = ScriptLocalization.Get(s.spname);
             });
             Toggle<UIEcButtonMusic>(options.transform, "ButtonMusic", "music");
             Toggle<UIEcButtonSound>(options.transform, "ButtonSound", "sound");

@@ -235,8 +235,9 @@ namespace Player
         {
             var offline = Player.Build.Window<UIWindowOfflineReward>(popups, WindowNames.Offline, 2, w =>
             {
-                // Its own Awake stands in for the window's, so the panel is set here.
+                // Its own Awake stands in for the window's, so the panel and name are set here.
                 w.PanelUI = w.GetComponent<UIPanel>();
+                w.NameReWrite();
                 w.DeactivatePostionInEditor = w.transform.localPosition;
                 w.CountDaysToBigBonus = 3;
                 w.WheelL = loader;

@@ -110,7 +110,7 @@ public class MenuTests
         Game.Execute("click " + GameTests.Popups + "WINDOW Win Group 2/ButtonMenu");
 
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-        Assert.True(Shown(Icon(1) + "StarOn0"));
+        Assert.Equal("STAR_ON", Game.Find(Icon(1) + "StarOn0").GetComponent<UISprite>().spriteName);
         Assert.Equal("2", GameTests.Text(Icon(2) + "NumberLabel"));
         Assert.False(Shown(Icon(3) + "NumberLabel"));
         var chapter = Loader.Chapters[0];
@@ -165,6 +165,17 @@ public class MenuTests
         Game.Execute("click " + Map + "Map/ChaptersGrid/Chapter99/ButtonComingSoon");
         Assert.True(GameTests.IsOpen(WindowNames.LockChapterSoon));
         Assert.True(Shown("UI Root/Popups/WINDOW LockChapterSoon Group 2/NotMayTravel"));
+    }
+
+    [Fact]
+    public void TheMapsPlayOpensTheNewestLevelReached()
+    {
+        TestSetup.StartMenu(("LevelMaxReached", 5), ("LevelSelectToLoad", 2));
+
+        Game.Execute("click " + Map + "ButtonPlay");
+
+        Assert.True(GameTests.IsOpen(WindowNames.LevelSelect));
+        Assert.Equal("Level 5", GameTests.Text(Select + "LevelNumberLabel"));
     }
 
     [Fact]

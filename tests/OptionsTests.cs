@@ -118,6 +118,9 @@ public class OptionsTests
             Messenger.Broadcast(TormenexEvents.UpdateLanguage.ToString());
             Assert.Equal("Настройки", GameTests.Text(Options + "Title"));
             Assert.Equal("logo_ru", Game.Find(Options + "Logo").GetComponent<UISprite>().spriteName);
+            // A start in Russian: the logo takes its term as the scene is built.
+            Game.Start();
+            Assert.Equal("logo_ru", Game.Find(Options + "Logo").GetComponent<UISprite>().spriteName);
 
             // A term the source lacks: I2 gives no text, and the label keeps what it showed.
             Assert.Null(ScriptLocalization.Get("NoSuchTerm"));

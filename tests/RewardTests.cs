@@ -72,8 +72,10 @@ public class RewardTests
         TestSetup.StartMenu(("LastServTime", Now() - 3600), ("DaysInRowStartTime", Now() - 4 * 86400));
         var table = Object.FindObjectOfType<Assets.Scipts.SelriRex.UI.WheelLoader>().GetCurrentWheel();
         Assert.All(table.WheelItems, w => Assert.Equal(10000, System.Linq.Enumerable.Sum(w.Chance)));
-        const string Offline = "UI Root/Popups/Offline/", Wheels = "UI Root/WINDOW ChapterSelect Group 0/";
+        const string Offline = "UI Root/Popups/WINDOW Offline Group 2/", Wheels = "UI Root/WINDOW ChapterSelect Group 0/";
+        Assert.True(GameTests.IsOpen(WindowNames.Offline));
         Assert.Equal("1", GameTests.Text(Offline + "StoneOnly/Count"));
+        Assert.Equal("You got free turns of the wheel", GameTests.Text(Offline + "AvailableTurns"));
         Game.Execute("click " + Offline + "ButtonCollect");
         Assert.Equal("1", GameTests.Text(Wheels + "WheelTurnsCount"));
         int money = PlayerPrefs.GetInt("MoneyCount"), hp = PlayerPrefs.GetInt("HpCount"), multi = PlayerPrefs.GetInt("Buster_BMulticolor"), wand = PlayerPrefs.GetInt("Skill_SMagicWand");
@@ -175,6 +177,7 @@ public class RewardTests
 
         Game.Execute("click " + S + "RightArrow");
         Assert.Equal("klubnika", Game.Find(S + "StickerIcon").GetComponent<UISprite>().spriteName);
+        Assert.Equal("Found past level 10.", GameTests.Text(S + "StickerDescriptionLabel"));
         Assert.Equal(Color.gray, Game.Find(S + "StickerIcon/Sticker_klubnika(Clone)").GetComponent<UISprite>().color);
         Assert.NotNull(Game.Find(S + "StickersViewGrid/klubnika/Disable"));
 
@@ -189,6 +192,7 @@ public class RewardTests
         const string P = "UI Root/Popups/WINDOW StickerPopUpWindow Group 2/";
         Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.StickerPopUpWindow)).IsActive);
         Assert.NotNull(Game.Find(P + "Icon/Sticker_klubnika(Clone)"));
+        Assert.Equal("Strawberry", GameTests.Text(P + "StickerName"));
         int money = PlayerPrefs.GetInt("MoneyCount");
 
         Game.Execute("click " + P + "ButtonCollect");
@@ -211,8 +215,9 @@ public class RewardTests
         Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.MetaGameWindow)).IsActive);
         Assert.Equal("1", GameTests.Text("UI Root/WINDOW ChapterSelect Group 0/Mail/Mails"));
 
+        Assert.Equal("Chapter 1 is done: a task waits in your mail.", GameTests.Text("UI Root/Popups/WINDOW MetaGameWindow Group 2/TaskNotifyDescriptionLabel"));
         Game.Execute("click UI Root/Popups/WINDOW MetaGameWindow Group 2/ButtonClose");
-        Assert.NotNull(Game.Find(M + "Description"));
+        Assert.Equal("Chapter 1 is done: a task waits in your mail.", GameTests.Text(M + "Description"));
         Game.Execute("click " + M + "ButtonCollect");
         Game.Execute("wait 4");
 
