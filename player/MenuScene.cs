@@ -161,6 +161,7 @@ namespace Player
                 bg.AddComponent<UIEcButtonBaseNgui>().IsCheckForClick = false;
                 bg.AddComponent<UIEventTriggerEc>().onClick.Add(new EventDelegate(select, "SelectBuster", bg));
             }
+            OptionsWindows.AdsBooster(select);
             Player.Build.Button(select.transform, "ButtonPlay", select, "Play");
             Player.Build.Button(select.transform, "ButtonClose", select, "Close");
 

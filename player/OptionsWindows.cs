@@ -64,13 +64,13 @@ namespace Player
             Player.Build.Add<AutoAbTestRegister>(Player.Build.Obj("AbTest" + (int)AbTestNames.Test13, root), a =>
             {
                 a.AbTestNum = (int)AbTestNames.Test13;
-                a.GroupsWeight = new[] { 1, 1 };
+                a.GroupsWeight = new[] { 1, 1, 1 };
                 a.OnlyForNewUsers = true;
             });
             Player.Build.Add<AutoAbTestRegister>(Player.Build.Obj("AbTest" + (int)AbTestNames.Test14, root), a =>
             {
                 a.AbTestNum = (int)AbTestNames.Test14;
-                a.GroupsWeight = new[] { 1, 1, 1 };
+                a.GroupsWeight = new[] { 1, 1, 1, 1, 1 };
                 a.OnlyForNewUsers = true;
             });
             var statistics = Player.Build.Obj("Statistics", root);
@@ -79,6 +79,25 @@ namespace Player
             var localization = Player.Build.Obj("LocolazeRes");
             Player.Build.Add<LocolazeRes>(localization);
             return localization;
+        }
+
+        /// <summary>
+        /// The level select's ads booster, on which the A/B groups act: a tap switches it, and the
+        /// groups show it locked, counting down to the next ad, or as no ad ready.
+        /// </summary>
+        public static void AdsBooster(Assets.Scripts.Match3.UI.UIWindowLevelSelect select)
+        {
+            var ads = select.AdsBuster;
+            ads.gameObject.AddComponent<BoxCollider>();
+            ads.gameObject.AddComponent<UIEcButtonBaseNgui>().IsCheckForClick = false;
+            ads.gameObject.AddComponent<UIEventTriggerEc>().onClick.Add(new EventDelegate(select, "SelectAdsBuster"));
+            Face(ads.BonusBgLock.transform, "Sprite", "ads_lock");
+            Face(ads.BonusBgUnLock.transform, "Sprite", "ads_on");
+            ads.BonusBgLock.SetActive(false);
+            ads.BonusBgUnLock.SetActive(false);
+            Face(select.NoAdsBusterView.transform, "Sprite", "ads_none");
+            select.TimerForAds.transform.SetParent(select.AdsTimer.transform, false);
+            select.AdsTimer.SetActive(false);
         }
 
         /// <summary>A label that shows its term's text.</summary>

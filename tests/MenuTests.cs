@@ -179,6 +179,25 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheAdsBoosterFollowsTheAbGroups()
+    {
+        // Test 14's group 3: after two losses in a row the next ad waits two minutes.
+        TestSetup.StartMenu(("ABT_13", 0), ("ABT_14", 3), ("Ab14LastDefeats", 2), ("Ab14LastSeeAds", (int)TormenexStatic.GetCurTime()));
+        Game.Execute("click " + Icon(1));
+        Game.Execute("click " + Select + "AdsBuster");
+        Assert.Matches("^01:5[0-9]$", GameTests.Text(Select + "AdsTimer/TimerForAds"));
+        Assert.False(Shown(Select + "NoAdsBusterView/Sprite"));
+        Game.Execute("wait 30");
+        Assert.Matches("^01:2[0-9]$", GameTests.Text(Select + "AdsTimer/TimerForAds"));
+
+        // Test 13's group 2 keeps the booster locked below level 22.
+        TestSetup.StartMenu(("ABT_13", 2), ("LevelMaxReached", 20));
+        Game.Execute("click " + Icon(1));
+        Game.Execute("click " + Select + "AdsBuster");
+        Assert.True(Shown(Select + "AdsBuster/BonusBgLock/Sprite"));
+    }
+
+    [Fact]
     public void StoredLevelIdsAreRemappedByTheUpdateString()
     {
         var config = ConfigManager.GetConfig();

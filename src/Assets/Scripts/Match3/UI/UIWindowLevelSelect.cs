@@ -367,6 +367,11 @@ namespace Assets.Scripts.Match3.UI
             }
             return timeLastSeenAds + timeForNextLvl - (int) TormenexStatic.GetCurTime();
         }
+        private void Update()
+        {
+            UpdateTimer();
+        }
+
         private void UpdateTimer()
         {
             if (!_countdownTimer) { return; }
