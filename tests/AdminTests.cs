@@ -597,7 +597,7 @@ public class AdminTests
         particleTest.EnableDisableMashaModel();
         Assert.Equal(!model, particleTest.MashaModel.activeSelf);
 
-        // The exporter: every level of the chapters to a CSV, one line a level variant.
+        // The exporter: every level of the main and treasure chapters to a CSV, one line a level variant.
         var dir = Path.Combine(Application.persistentDataPath, "export") + Path.DirectorySeparatorChar;
         var admin = ScriptableObject.CreateInstance<ConfigAdmin>();
         admin.PathToStoreServerLevels = dir;
@@ -606,7 +606,7 @@ public class AdminTests
         for (int i = 0; i < 100 && !File.Exists(dir + "levels.csv"); i++) Game.Wait(0.5f);
         var csv = File.ReadAllLines(dir + "levels.csv").Where(l => l != "").ToArray();
         Assert.Equal("lvl;id;loose;turns;s1;s2;s3;abgroup", csv[0]);
-        Assert.Equal(ConfigManager.GetConfig().LevelsMainStoryCount + 1, csv.Length);
+        Assert.Equal(ConfigManager.GetConfig().LevelsMainStoryCount + ConfigManager.GetConfig().LevelsTreasureStoryCount + 1, csv.Length);
         Assert.StartsWith("1;0;0;" + LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings.TurnToLoose + ";", csv[1]);
 
         // The scene opener loads by name and by index.

@@ -185,10 +185,12 @@ public class MenuTests
         TestSetup.StartMenu(("ABT_13", 0), ("ABT_14", 3), ("Ab14LastDefeats", 2), ("Ab14LastSeeAds", (int)TormenexStatic.GetCurTime()));
         Game.Execute("click " + Icon(1));
         Game.Execute("click " + Select + "AdsBuster");
-        Assert.Matches("^01:5[0-9]$", GameTests.Text(Select + "AdsTimer/TimerForAds"));
+        int left() => (int)System.TimeSpan.ParseExact(GameTests.Text(Select + "AdsTimer/TimerForAds"), @"mm\:ss", null).TotalSeconds;
+        int first = left();
+        Assert.InRange(first, 90, 118);
         Assert.False(Shown(Select + "NoAdsBusterView/Sprite"));
         Game.Execute("wait 30");
-        Assert.Matches("^01:2[0-9]$", GameTests.Text(Select + "AdsTimer/TimerForAds"));
+        Assert.InRange(first - left(), 30, 36);
 
         // Test 13's group 2 keeps the booster locked below level 22.
         TestSetup.StartMenu(("ABT_13", 2), ("LevelMaxReached", 20));

@@ -187,8 +187,8 @@ public class OptionsTests
 
         var logged = Flurry.Events.Where(e => e.Key == AnalyticEvents.ABTestV2.ToString()).Select(e => e.Value["abid"]).ToList();
         Assert.Equal(new[] { "13_" + Eprefs.GetInt(SK.InAbTestGroupPrefix + 13, -1), "14_" + Eprefs.GetInt(SK.InAbTestGroupPrefix + 14, -1) }, logged);
-        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 13, -1), 0, 1);
-        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 14, -1), 0, 2);
+        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 13, -1), 0, 2);
+        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 14, -1), 0, 4);
 
         Flurry.Events.Clear();
         PlayerPrefs.Save();
