@@ -66,7 +66,7 @@ namespace Player
                 w.MailsSprite = Player.Build.Obj("MailsSprite", mail.transform);
                 w.MailAnimator = mail.AddComponent<Animator>();
             });
-            Player.Build.Button(map.transform, "ButtonPlay", typeof(UIEcButtonLevelIcon));
+            Player.Build.Button(map.transform, "ButtonPlay", ui.GetComponentInChildren<UIWindowNeedStars>(true), "PlayNow");
             RewardWindows.WheelButtons(map, ui.GetComponentInChildren<Assets.Scipts.SelriRex.UI.UIWindowOfflineReward>(true));
             OptionsWindows.Opener(map.transform);
         }
@@ -102,12 +102,12 @@ namespace Player
                     c.SpwanPositionsForLvls = Enumerable.Range(0, levels).Select(i => Spot(path.transform, "Level", i)).ToList();
                     c.StickerPositions = Enumerable.Range(0, levels).Select(i => Spot(path.transform, "Sticker", i)).ToList();
                     c.StickerSprite = Player.Build.Child<UISprite>(Player.Build.Obj("StickerObject", p.transform).transform, "StickerSprite");
-                    c.StickerSprite.gameObject.AddComponent<StickerIconController>().Prefabs = new StickerAnimatePrefab[0];
+                    RewardWindows.Icon(c.StickerSprite, RewardWindows.StickerPrefabs());
                     c.StickerObject = c.StickerSprite.transform.parent.gameObject;
                     // A main-story chapter holds its meta-game task, done once its last level is.
                     c.MetaGames = levels == 0 ? new MetaGameController[0] : new[] { Player.Build.Child<MetaGameController>(p.transform, "MetaGame") };
                     foreach (var m in c.MetaGames) m.MetaData = new MetaGame { MetaTaskNumber = id + 1, LevelUnlock = c.StartN + levels - 1 };
-                    c.Stickers = new StickerChapterItem[0];
+                    c.Stickers = RewardWindows.ChapterStickers(p.transform, c.StartN, levels);
                 });
                 if (id == LastChapterId)
                     Player.Build.Button(p.transform, "ButtonComingSoon", typeof(UIEcButtonOpenWindowFullVers))
@@ -134,6 +134,8 @@ namespace Player
                 {
                     l.StarsOff = Player.Build.Many<UISprite>(p.transform, "StarOff", 3).ToList();
                     l.StarsOn = Player.Build.Many<UISprite>(p.transform, "StarOn", 3).ToList();
+                    foreach (var s in l.StarsOff) s.spriteName = "STAR_OFF";
+                    foreach (var s in l.StarsOn) s.spriteName = "STAR_ON";
                 });
                 p.GetComponent<LevelIcon>().PostomentOn.spriteName = "LEVEL_ON";
                 p.AddComponent<UIEcButtonBaseNgui>();
@@ -160,6 +162,7 @@ namespace Player
                 bg.AddComponent<UIEcButtonBaseNgui>().IsCheckForClick = false;
                 bg.AddComponent<UIEventTriggerEc>().onClick.Add(new EventDelegate(select, "SelectBuster", bg));
             }
+            OptionsWindows.AdsBooster(select);
             Player.Build.Button(select.transform, "ButtonPlay", select, "Play");
             Player.Build.Button(select.transform, "ButtonClose", select, "Close");
 

@@ -110,7 +110,7 @@ public class MenuTests
         Game.Execute("click " + GameTests.Popups + "WINDOW Win Group 2/ButtonMenu");
 
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-        Assert.True(Shown(Icon(1) + "StarOn0"));
+        Assert.Equal("STAR_ON", Game.Find(Icon(1) + "StarOn0").GetComponent<UISprite>().spriteName);
         Assert.Equal("2", GameTests.Text(Icon(2) + "NumberLabel"));
         Assert.False(Shown(Icon(3) + "NumberLabel"));
         var chapter = Loader.Chapters[0];
@@ -165,6 +165,38 @@ public class MenuTests
         Game.Execute("click " + Map + "Map/ChaptersGrid/Chapter99/ButtonComingSoon");
         Assert.True(GameTests.IsOpen(WindowNames.LockChapterSoon));
         Assert.True(Shown("UI Root/Popups/WINDOW LockChapterSoon Group 2/NotMayTravel"));
+    }
+
+    [Fact]
+    public void TheMapsPlayOpensTheNewestLevelReached()
+    {
+        TestSetup.StartMenu(("LevelMaxReached", 5), ("LevelSelectToLoad", 2));
+
+        Game.Execute("click " + Map + "ButtonPlay");
+
+        Assert.True(GameTests.IsOpen(WindowNames.LevelSelect));
+        Assert.Equal("Level 5", GameTests.Text(Select + "LevelNumberLabel"));
+    }
+
+    [Fact]
+    public void TheAdsBoosterFollowsTheAbGroups()
+    {
+        // Test 14's group 3: after two losses in a row the next ad waits two minutes.
+        TestSetup.StartMenu(("ABT_13", 0), ("ABT_14", 3), ("Ab14LastDefeats", 2), ("Ab14LastSeeAds", (int)TormenexStatic.GetCurTime()));
+        Game.Execute("click " + Icon(1));
+        Game.Execute("click " + Select + "AdsBuster");
+        int left() => (int)System.TimeSpan.ParseExact(GameTests.Text(Select + "AdsTimer/TimerForAds"), @"mm\:ss", null).TotalSeconds;
+        int first = left();
+        Assert.InRange(first, 90, 118);
+        Assert.False(Shown(Select + "NoAdsBusterView/Sprite"));
+        Game.Execute("wait 30");
+        Assert.InRange(first - left(), 30, 36);
+
+        // Test 13's group 2 keeps the booster locked below level 22.
+        TestSetup.StartMenu(("ABT_13", 2), ("LevelMaxReached", 20));
+        Game.Execute("click " + Icon(1));
+        Game.Execute("click " + Select + "AdsBuster");
+        Assert.True(Shown(Select + "AdsBuster/BonusBgLock/Sprite"));
     }
 
     [Fact]

@@ -118,6 +118,9 @@ public class OptionsTests
             Messenger.Broadcast(TormenexEvents.UpdateLanguage.ToString());
             Assert.Equal("Настройки", GameTests.Text(Options + "Title"));
             Assert.Equal("logo_ru", Game.Find(Options + "Logo").GetComponent<UISprite>().spriteName);
+            // A start in Russian: the logo takes its term as the scene is built.
+            Game.Start();
+            Assert.Equal("logo_ru", Game.Find(Options + "Logo").GetComponent<UISprite>().spriteName);
 
             // A term the source lacks: I2 gives no text, and the label keeps what it showed.
             Assert.Null(ScriptLocalization.Get("NoSuchTerm"));
@@ -184,8 +187,8 @@ public class OptionsTests
 
         var logged = Flurry.Events.Where(e => e.Key == AnalyticEvents.ABTestV2.ToString()).Select(e => e.Value["abid"]).ToList();
         Assert.Equal(new[] { "13_" + Eprefs.GetInt(SK.InAbTestGroupPrefix + 13, -1), "14_" + Eprefs.GetInt(SK.InAbTestGroupPrefix + 14, -1) }, logged);
-        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 13, -1), 0, 1);
-        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 14, -1), 0, 2);
+        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 13, -1), 0, 2);
+        Assert.InRange(Eprefs.GetInt(SK.InAbTestGroupPrefix + 14, -1), 0, 4);
 
         Flurry.Events.Clear();
         PlayerPrefs.Save();

@@ -1,3 +1,4 @@
+using Assets.Scripts.Match3;
 using FlurrySDK;
 using Player;
 using UnityEngine;
@@ -71,8 +72,10 @@ public class RewardTests
         TestSetup.StartMenu(("LastServTime", Now() - 3600), ("DaysInRowStartTime", Now() - 4 * 86400));
         var table = Object.FindObjectOfType<Assets.Scipts.SelriRex.UI.WheelLoader>().GetCurrentWheel();
         Assert.All(table.WheelItems, w => Assert.Equal(10000, System.Linq.Enumerable.Sum(w.Chance)));
-        const string Offline = "UI Root/Popups/Offline/", Wheels = "UI Root/WINDOW ChapterSelect Group 0/";
+        const string Offline = "UI Root/Popups/WINDOW Offline Group 2/", Wheels = "UI Root/WINDOW ChapterSelect Group 0/";
+        Assert.True(GameTests.IsOpen(WindowNames.Offline));
         Assert.Equal("1", GameTests.Text(Offline + "StoneOnly/Count"));
+        Assert.Equal("You got free turns of the wheel", GameTests.Text(Offline + "AvailableTurns"));
         Game.Execute("click " + Offline + "ButtonCollect");
         Assert.Equal("1", GameTests.Text(Wheels + "WheelTurnsCount"));
         int money = PlayerPrefs.GetInt("MoneyCount"), hp = PlayerPrefs.GetInt("HpCount"), multi = PlayerPrefs.GetInt("Buster_BMulticolor"), wand = PlayerPrefs.GetInt("Skill_SMagicWand");
@@ -114,6 +117,23 @@ public class RewardTests
     }
 
     [Fact]
+    public void TreasureSearchPlaysTheNextTreasureLevelAndAWinBringsAKey()
+    {
+        TestSetup.StartMenu(("Tkeys", 2));
+        ConfigManager.GetConfig().GenerateNewSeedOnLoad = false;
+        Game.Execute("click UI Root/Popups/ButtonTreasure");
+        Game.Execute("click UI Root/Popups/WINDOW SearchTreasure Group 2/ButtonPlay");
+        Assert.Equal("Treasure level 3", GameTests.Text("UI Root/Popups/WINDOW LevelSelect Group 2/LevelNumberLabel"));
+        Game.Execute("click UI Root/Popups/WINDOW LevelSelect Group 2/ButtonPlay");
+
+        Assert.Equal(15003, (int)GameLoader.Instance.Level);
+        Game.Execute("click " + GameTests.Play);
+        for (int i = 0; i < 25 && GameTests.Gc.CurGameState == GameState.CanMove; i++) GameTests.PlayAMove();
+        Assert.True(GameTests.IsOpen(WindowNames.Win));
+        Assert.Equal(3, PlayerPrefs.GetInt("Tkeys"));
+    }
+
+    [Fact]
     public void TheProfileOpensOnceAndSavesTheAvatarAndNickname()
     {
         TestSetup.StartMenu(("LevelMaxViewed", 2));
@@ -128,6 +148,7 @@ public class RewardTests
         Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.ProfileWindow)).IsActive);
         Assert.Equal((int)StickerType.klubnika, PlayerPrefs.GetInt("CurrentChoosedStickerinProfile"));
         Assert.Equal("Bob", PlayerPrefs.GetString("UserNameForTop"));
+        Assert.NotNull(Game.Find("UI Root/WINDOW ChapterSelect Group 0/Map/ChaptersGrid/Chapter0/StickerObject/StickerSprite/Sticker_klubnika(Clone)"));
         // An emptied nickname is refused: the saved one comes back.
         WindowManager.instance.OpenWindow("ProfileWindow");
         Game.Execute("type " + P + "Name ");
@@ -153,11 +174,34 @@ public class RewardTests
 
         Game.Execute("click " + S + "RightArrow");
         Assert.Equal("klubnika", Game.Find(S + "StickerIcon").GetComponent<UISprite>().spriteName);
+        Assert.Equal("Found past level 10.", GameTests.Text(S + "StickerDescriptionLabel"));
         Assert.Equal(Color.gray, Game.Find(S + "StickerIcon/Sticker_klubnika(Clone)").GetComponent<UISprite>().color);
         Assert.NotNull(Game.Find(S + "StickersViewGrid/klubnika/Disable"));
 
         Game.Execute("click " + S + "ButtonClose");
         Assert.False(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.StickersCollection)).IsActive);
+    }
+
+    [Fact]
+    public void AChaptersStickerPastItsLevelIsOfferedCollectedAndRewardedThenTheNextComes()
+    {
+        TestSetup.StartMenu(("LevelMaxReached", 11));
+        const string P = "UI Root/Popups/WINDOW StickerPopUpWindow Group 2/";
+        Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.StickerPopUpWindow)).IsActive);
+        Assert.NotNull(Game.Find(P + "Icon/Sticker_klubnika(Clone)"));
+        Assert.Equal("Strawberry", GameTests.Text(P + "StickerName"));
+        int money = PlayerPrefs.GetInt("MoneyCount");
+
+        Game.Execute("click " + P + "ButtonCollect");
+        Game.Execute("click UI Root/Popups/WINDOW StickersCollection Group 2/ButtonClose");
+        Game.Execute("click " + Reward + "ButtonCollect");
+
+        Assert.Equal(1, PlayerPrefs.GetInt("StickerCollected_klubnika"));
+        Assert.Equal(money + 50, PlayerPrefs.GetInt("MoneyCount"));
+        Assert.Null(Game.Find("UI Root/WINDOW ChapterSelect Group 0/Map/ChaptersGrid/Chapter0/Sticker_klubnika/StickerOnChap"));
+        PlayerPrefs.Save();
+        Game.Start();
+        Assert.NotNull(Game.Find(P + "Icon/Sticker_kartoshka(Clone)"));
     }
 
     [Fact]
@@ -168,8 +212,9 @@ public class RewardTests
         Assert.True(((SimpleWindow)WindowManager.instance.GetWindowByName(WindowNames.MetaGameWindow)).IsActive);
         Assert.Equal("1", GameTests.Text("UI Root/WINDOW ChapterSelect Group 0/Mail/Mails"));
 
+        Assert.Equal("Chapter 1 is done: a task waits in your mail.", GameTests.Text("UI Root/Popups/WINDOW MetaGameWindow Group 2/TaskNotifyDescriptionLabel"));
         Game.Execute("click UI Root/Popups/WINDOW MetaGameWindow Group 2/ButtonClose");
-        Assert.NotNull(Game.Find(M + "Description"));
+        Assert.Equal("Chapter 1 is done: a task waits in your mail.", GameTests.Text(M + "Description"));
         Game.Execute("click " + M + "ButtonCollect");
         Game.Execute("wait 4");
 

@@ -191,7 +191,7 @@ public class SocialTests
         Game.Execute("click UI Root/ButtonFbLogin");
         Game.Execute("click " + Login + "ButtonClose");
         Until(() => server.UserByToken(Token()).SocialIds.ContainsKey((int)SocialTypes.Fb));
-        WindowManager.instance.OpenWindow(WindowNames.MailBox, false);
+        Game.Execute("click UI Root/WINDOW ChapterSelect Group 0/Mail");
         Until(() => Game.Find(Mail + "HasRequests/WrapContent/Request0/Approve") != null);
         Assert.Equal("Ann Lee", GameTests.Text(Mail + "HasRequests/WrapContent/Request0/FriendName"));
         Assert.Null(Game.Find(Mail + "HasRequests/WrapContent/Mail0"));
@@ -203,7 +203,7 @@ public class SocialTests
         // Back on the player's device the life waits in the mailbox, and collecting it adds one.
         FacebookStandIn.LogInAs(me, "Ann Lee", friend + ":Bob Ray");
         Restart(mine);
-        WindowManager.instance.OpenWindow(WindowNames.MailBox, false);
+        Game.Execute("click UI Root/WINDOW ChapterSelect Group 0/Mail");
         Until(() => Game.Find(Mail + "HasRequests/WrapContent/Request0/Collect") != null);
         Assert.Equal("Bob Ray", GameTests.Text(Mail + "HasRequests/WrapContent/Request0/FriendName"));
         Game.Execute("click " + Mail + "HasRequests/WrapContent/Request0");
