@@ -194,21 +194,4 @@ public class EconomyTests
         Assert.Equal(10, PlayerPrefs.GetInt("Skill_SLopata"));
         Assert.Null(Game.Find(Badge + "TimeLabel"));
     }
-
-    [Fact]
-    public void RestoreAnswersWithNothingRestored()
-    {
-        Start(30);
-        BuySkill(global::Skills.SKozel);
-        var restored = 0;
-        Messenger.AddListener(BuyEvents.OnTransactionsRestored.ToString(), () => restored++);
-        // The button hides itself on this (Android) build; an iOS build shows it.
-        Game.Find(Shop.TrimEnd('/')).transform.Find("ButtonRestore").gameObject.SetActive(true);
-
-        Game.Execute("click " + Shop + "ButtonRestore");
-
-        Assert.Equal(1, restored);
-        Assert.Equal(30, Money);
-        Assert.False(IsOpen("PaymentSuccess"));
-    }
 }

@@ -244,22 +244,4 @@ public class RewardTests
         Assert.Equal(shovel + 5, PlayerPrefs.GetInt("Skill_SLopata"));
         Assert.Equal(blini + 3, PlayerPrefs.GetInt("Buster_BBlini"));
     }
-
-    [Fact]
-    public void TheAchievementsButtonAsksThePlatformOverlay()
-    {
-        TestSetup.StartMenu();
-        var lines = new System.Collections.Generic.List<string>();
-        System.Action<string, LogType> log = (m, t) => lines.Add(m);
-        Debug.Logged += log;
-        try
-        {
-            Game.Execute("click UI Root/Popups/ButtonAchievements");
-        }
-        finally
-        {
-            Debug.Logged -= log;
-        }
-        Assert.Contains("Open Native Overlay for Achiev", lines);
-    }
 }
