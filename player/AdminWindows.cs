@@ -34,14 +34,33 @@ namespace Player
             Wolves(popups);
             RandomGems(popups);
             StickingBusters(popups);
+            // The admin buttons' "Cloud" opens it here too.
+            SocialWindows.Cloud(popups);
         }
 
-        /// <summary>The scene components: the debug buttons' registrars and the local files' listener.</summary>
-        public static void Components(Transform managers)
+        /// <summary>The scene components: the debug buttons' registrars, the local files' listener,
+        /// and the AI tester's window over the managers' AI controller.</summary>
+        public static void Components(Transform managers, Transform popups)
         {
             Player.Build.Add<ShareAdminButtons>(Player.Build.Obj("ShareAdminButtons", managers));
             Player.Build.Add<TestsController>(Player.Build.Obj("TestsController", managers));
             Player.Build.Add<UILocalFilesListener>(Player.Build.Obj("LocalFiles", managers));
+            AiWindow(popups, managers.GetComponent<AIControllerV2>());
+        }
+
+        /// <summary>
+        /// The AI tester's window (TestsController's "AI WINDOW" opens it): the games a level, the
+        /// iterations and the levels to test, each an input the tester takes on submit; its button
+        /// plays those levels, and its label shows the tester's messages.
+        /// </summary>
+        private static void AiWindow(Transform popups, AIControllerV2 ai)
+        {
+            var win = Player.Build.Window<UIWindowAdmins>(popups, WindowNames.AIWindow, 6);
+            foreach (var method in new[] { "SetCountGames", "SetIterations", "SetCustomLevel" })
+                Player.Build.Add<InputText>(Player.Build.Child<UIInput>(win.transform, "Input" + method.Substring(3)).gameObject, b => { b.Target = ai; b.Method = method; });
+            Player.Build.Button(win.transform, "ButtonTestAllCustomLevels", ai, "TestAllCustomLevels");
+            ai.LabelOutMessageText = Player.Build.Child<UILabel>(win.transform, "LabelOutMessageText");
+            Player.Build.Button(win.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
         }
 
         /// <summary>

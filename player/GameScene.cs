@@ -53,7 +53,7 @@ namespace Player
                     new ComboSound.ComboSoundItem { Player = Players.Player2, Name = SoundNames.CompCombo2, OnCombo = 3 }
                 };
             });
-            AdminWindows.Components(managers.transform);
+            AdminWindows.Components(managers.transform, popups.transform);
             Player.Build.Add<AnimalCreator>(Player.Build.Obj("AnimalCreator", managers.transform));
             Player.Build.Add<HalloweenLoader>(Player.Build.Obj("HalloweenLoader", managers.transform),
                 h => h.UrlToHalloweenData = Scenes.ServerUrl("halloween"));

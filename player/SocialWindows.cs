@@ -76,7 +76,12 @@ namespace Player
                 Player.Build.Button(full.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
             }
 
-            // The cloud save window, opened by the admin buttons; its save and load are the controller's.
+            Cloud(popups);
+        }
+
+        /// <summary>The cloud save window, opened by the admin buttons; its save and load are the controller's.</summary>
+        public static void Cloud(Transform popups)
+        {
             var cloud = Player.Build.Window<UIWindowCloud>(popups, WindowNames.CloudSave, 3);
             Player.Build.Button(cloud.transform, "ButtonSave", cloud, "Save");
             Player.Build.Button(cloud.transform, "ButtonLoad", cloud, "Load");

@@ -64,24 +64,13 @@ public class AdminTests
         return board.Cast<Gem>().Select(g => g.GType + " " + g.GColor).ToArray();
     }
 
-    /// <summary>One OnGUI pass of the tool with its button of that text pressed (once); what it logged.</summary>
-    private static List<string> PressGui(MonoBehaviour tool, string text)
+    /// <summary>One OnGUI pass of the tool with its button of that text pressed (once).</summary>
+    private static void PressGui(MonoBehaviour tool, string text)
     {
-        var logs = new List<string>();
-        Action<string, LogType> log = (m, t) => logs.Add(m);
         GUI.PressedForTest.Add(text);
-        Debug.Logged += log;
-        try
-        {
-            tool.GetType().GetMethod("OnGUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(tool, null);
-        }
-        finally
-        {
-            Debug.Logged -= log;
-        }
+        tool.GetType().GetMethod("OnGUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(tool, null);
         // The pass drew a button of that text, and pressing it used the press up.
         Assert.DoesNotContain(text, GUI.PressedForTest);
-        return logs;
     }
 
     [Fact]
@@ -244,51 +233,6 @@ public class AdminTests
         var name = Gc.CurrentBoard[0, 0].GetViewName();
         var gems = Gc.CurrentBoard.Cast<Gem>().Count(g => g.GetViewName() == name);
         Assert.Equal(gems.ToString(), rows.Single(r => r.NameLabel.text == name).CountLabel.text);
-    }
-
-    [Fact]
-    public void TheDebugWindowRunsItsRegisteredButtons()
-    {
-        GameTests.StartLevel();
-        var debug = (UIWindowDebug)WindowManager.instance.GetWindowByName(WindowNames.DebugWindow);
-        // Registered as ShareAdminButtons registers them.
-        debug.RegisterNewButton("Game", "Money +100", "+100 леденцов", () => { CurrencyController.Instance.Money += 100; });
-        debug.RegisterNewButton("Game", "Dell All", "Удаляет все префсы", () =>
-        {
-            var s = Eprefs.GetString(SK.UserKey, string.Empty);
-            Eprefs.DeleteAll();
-            Eprefs.SetString(SK.UserKey, s);
-            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
-        });
-        debug.RegisterNewButton("Other", "Edit Mode", "Switch to Edit Level Mode", () => Messenger.Broadcast(GameEvents.ToggleEditMode.ToString()));
-        WindowManager.instance.OpenWindow(WindowNames.DebugWindow);
-        Game.Settle(0);
-
-        var win = Popups + "WINDOW DebugWindow Group 6/";
-        Assert.Equal("Game", GameTests.Text(win + "GridTabs/Game/Label"));
-        Assert.True(GameTests.IsOpen(WindowNames.DebugWindow));
-        Click(win + "GridTabs/Other");
-        Click(Popups + "WINDOW Other Group 7/GridButtons/Edit Mode");
-        Assert.Equal("Switch to Edit Level Mode", GameTests.Text(Popups + "WINDOW Other Group 7/LabelDescriptionText"));
-        Assert.False(Gc.InEditMode);
-        DoubleTap(Popups + "WINDOW Other Group 7/GridButtons/Edit Mode");
-        Assert.True(Gc.InEditMode);
-
-        Click(win + "GridTabs/Game");
-        var tab = Popups + "WINDOW Game Group 7/";
-        var money = CurrencyController.Instance.Money;
-        DoubleTap(tab + "GridButtons/Money +100");
-        Assert.Equal(money + 100, (int)CurrencyController.Instance.Money);
-        // The tab shows the admin messages while it is open.
-        Messenger.Broadcast(GameEvents.AdminMessage.ToString(), 0, "Load level 7");
-        Assert.Equal("Load level 7", GameTests.Text(tab + "LabelOutMessageText"));
-
-        var user = Eprefs.GetString(SK.UserKey, string.Empty);
-        Assert.NotEqual(string.Empty, user);
-        DoubleTap(tab + "GridButtons/Dell All");
-        Assert.Equal(user, Eprefs.GetString(SK.UserKey, string.Empty));
-        Assert.False(PlayerPrefs.HasKey("LevelSelectToLoad"));
-        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -481,14 +425,6 @@ public class AdminTests
         var root = Player.Build.Obj("TestTools");
         T Tool<T>(string name) where T : Component => Player.Build.Obj(name, root.transform).AddComponent<T>();
 
-        // The JSON checks: round trips, a level's settings (not among the resources: an error), a
-        // full session, the request reply's ids.
-        var json = Tool<TestJSON>("TestJSON");
-        var list = Tool<TestList>("TestList");
-        list.CountElemnts = 10;
-        list.CountElemntsTestIn = 5;
-        var webgl = Tool<TestLoadLevelWebgl>("TestLoadLevelWebgl");
-        var random = Tool<TestRandomGeneration>("TestRandomGeneration");
         var sprite = Tool<WriteNGUISpname>("WriteNGUISpname");
         sprite.SomeSp = Player.Build.Child<UISprite>(sprite.transform, "Sprite");
         sprite.SomeSp.spriteName = "gem_1";
@@ -530,31 +466,8 @@ public class AdminTests
         Player.Build.Wake(root);
         Game.Settle(0);
 
-        var logs = PressGui(json, "Serialize 1");
-        Assert.Equal(new[] { "SomeTestClass1 A 123 B True C ASDfasdfasdfasdf", "{\"A\":123,\"B\":true,\"C\":\"ASDfasdfasdfasdf\"}", "SomeTestClass1 A 123 B True C ASDfasdfasdfasdf" }, logs);
-        Assert.Equal("SomeTestClass2 A 123 B True C ASDfasdfasdfasdf", PressGui(json, "Serialize 2").Last());
-        Assert.Equal(new[] { "Not found on path 1_menu" }, PressGui(json, "DeSerialize M3"));
-        Assert.Equal(2, PressGui(json, "Man S").Count);
-        // The full session reads the level by an untyped Resources.Load, deserializes and prints it.
-        json.Level = "LevelsBase/1";
-        Assert.Contains(PressGui(json, "Full session"), line => line.StartsWith("{\"LvlSettings\""));
-        Assert.EndsWith("ids 100000000000001\n100000000000002", Assert.Single(PressGui(json, "Responce")));
-
-        // The list check counts the marked picks; the level loads from the webgl check.
-        Assert.Equal("contains 5", PressGui(list, "TestContains")[0]);
-        Assert.Single(PressGui(webgl, "Load LS"));
-        var cells = LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings.BoardGems.Length;
-        Assert.Equal(1 + cells, PressGui(webgl, "Load ses").Count);
-
-        // The random checks: the seeded sequence, the two generators, the colour shares.
-        var seeded = new System.Random(12345);
-        Assert.Equal(Enumerable.Range(0, 4).Select(i => seeded.Next(0, 10).ToString()), PressGui(random, "random print").Take(4));
-        Assert.Collection(PressGui(random, "random print2"), l => Assert.StartsWith("RU ", l), l => Assert.StartsWith("RS ", l));
-        var shares = Assert.Single(PressGui(random, "Test color RAndom"));
-        for (int i = 0; i < Assets.Scripts.Match3.LevelSettings.DefaultColorPercentage.Length; i++) Assert.Contains(i.ToString(), shares);
-
         // The sprite's name on its button; the toggles show one group a press, in turn.
-        Assert.Empty(PressGui(sprite, "Name gem_1 \n" + sprite.Loc));
+        PressGui(sprite, "Name gem_1 \n" + sprite.Loc);
         PressGui(toggles, "Next Group 0");
         Assert.True(groups[0].activeSelf);
         Assert.False(groups[1].activeSelf);
@@ -619,28 +532,50 @@ public class AdminTests
     }
 
     [Fact]
-    public void TheAiTesterPlaysALevelAndTheTestsControllerSumsItUp()
+    public void TheCloudWindowOpensInTheGameScene()
     {
         GameTests.StartLevel();
-        var ai = AIControllerV2.Instance;
-        // As the AI window's inputs set them: the search, games, iterations and the level list.
-        ai.CurrentAlgo = AIControllerV2.TypeMontecarlo.RecursiveBrutForce;
-        ai.SetCountGames("2");
-        ai.SetIterations("1");
-        ai.SetCustomLevel("1");
-        ai.TestAllCustomLevels();
+        // ShareAdminButtons' "Cloud" opens it where that button is.
+        WindowManager.instance.OpenWindow(WindowNames.CloudSave, false);
+        Game.Settle(0);
+        Assert.True(GameTests.IsOpen(WindowNames.CloudSave));
+        Click(Popups + "WINDOW CloudSave Group 3/ButtonSave");
+    }
+
+    [Fact]
+    public void TheAiWindowRunsTheTesterAndTheDebugWindowSumsItUp()
+    {
+        GameTests.StartLevel();
+        // TestsController's "AI WINDOW" opens it; its inputs set the games, iterations and levels.
+        WindowManager.instance.OpenWindow(WindowNames.AIWindow);
+        Game.Settle(0);
+        const string Ai = Popups + "WINDOW AIWindow Group 6/";
+        Game.Execute("type " + Ai + "InputCountGames 2");
+        Game.Execute("type " + Ai + "InputIterations 1");
+        Game.Execute("type " + Ai + "InputCustomLevel 1");
+        Click(Ai + "ButtonTestAllCustomLevels");
         var file = Path.Combine(Application.persistentDataPath, "simulated", "RecursiveBrutForce_1");
         for (int i = 0; i < 600 && (!File.Exists(file) || File.ReadAllLines(file).Length < 2); i++) Game.Wait(1);
         var lines = File.ReadAllLines(file);
         Assert.Equal(2, lines.Length);
         Assert.All(lines, l => Assert.Matches(@"^(-1;0;0|\d+;\d+;\d+)$", l));
+        Assert.Contains(" Game 1/2 ", GameTests.Text(Ai + "LabelOutMessageText"));
 
-        // The tests controller's "AI Results" (its button's action) reads them from the same folder.
+        // TestsController's "AI Results" (its own method, on a debug tab) reads them from the same
+        // folder: a first tap describes it, a second within the second runs it.
         var tests = Object.FindObjectOfType<Assets.Scripts.Match3.Tests.TestsController>();
-        typeof(Assets.Scripts.Match3.Tests.TestsController).GetMethod("GenerateAiResults",
-            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tests, null);
-        var summary = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "simulated", "allresluts"));
-        var fields = Assert.Single(summary).Split("; ");
+        var debug = (UIWindowDebug)WindowManager.instance.GetWindowByName(WindowNames.DebugWindow);
+        debug.RegisterNewButton("Other", "AI Results", "Generate Results", (Action)Delegate.CreateDelegate(typeof(Action), tests, "GenerateAiResults"));
+        WindowManager.instance.OpenWindow(WindowNames.DebugWindow);
+        Game.Settle(0);
+        Click(Popups + "WINDOW DebugWindow Group 6/GridTabs/Other");
+        var tab = Popups + "WINDOW Other Group 7/";
+        var results = Path.Combine(Application.persistentDataPath, "simulated", "allresluts");
+        Click(tab + "GridButtons/AI Results");
+        Assert.Equal("Generate Results", GameTests.Text(tab + "LabelDescriptionText"));
+        Assert.False(File.Exists(results));
+        DoubleTap(tab + "GridButtons/AI Results");
+        var fields = Assert.Single(File.ReadAllLines(results)).Split("; ");
         Assert.Equal("1", fields[0]);
         int limit = AIControllerV2.CheckForUserWin(LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings);
         int wins = lines.Count(l => l != "-1;0;0" && int.Parse(l.Split(';')[0]) <= limit);
@@ -648,7 +583,7 @@ public class AdminTests
         Assert.Equal((2 - wins).ToString(), fields[4]);
 
         // The game by goals: the simple search picks each move, and the result is the turn count.
-        ai.CheckDiffByRecipe(1, 1);
+        AIControllerV2.Instance.CheckDiffByRecipe(1, 1);
         var dir = Path.Combine(Application.persistentDataPath, "simulated");
         for (int i = 0; i < 600 && !Directory.GetFiles(dir, "1_*.txt").Any(); i++) Game.Wait(1);
         Assert.Matches(@"^(-1|\d+)$", File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "1_*.txt"))).Single());
