@@ -10,7 +10,8 @@ namespace Player
     /// <summary>
     /// The admin area's parts of the Game scene: the level editor's windows (gem and tile editor,
     /// save and load, session ticks, level stats, goals and level settings), the debug window with
-    /// its tab and button prefabs, the window that reports an unapproved device, and the scene
+    /// its tab and button prefabs, the AI tester's and the cloud windows that its buttons open, the
+    /// window that reports an unapproved device, and the scene
     /// components that sit behind ConfigGame.AdminIsApproved (the editor panel that removes itself,
     /// the debug opener that checks, ShareAdminButtons and TestsController that register the debug
     /// buttons). With the shipped config they all stay shut.
