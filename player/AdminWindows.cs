@@ -56,12 +56,15 @@ namespace Player
         /// </summary>
         private static void AiWindow(Transform popups, AIControllerV2 ai)
         {
-            var win = Player.Build.Window<UIWindowAdmins>(popups, WindowNames.AIWindow, 6);
+            // Its own panel, so that opening shows what closing hides.
+            var win = Player.Build.Window<UIWindowAdmins>(popups, WindowNames.AIWindow, 6, w => w.PanelUI = w.GetComponent<UIPanel>());
             foreach (var method in new[] { "SetCountGames", "SetIterations", "SetCustomLevel" })
                 Player.Build.Add<InputText>(Player.Build.Child<UIInput>(win.transform, "Input" + method.Substring(3)).gameObject, b => { b.Target = ai; b.Method = method; });
             Player.Build.Button(win.transform, "ButtonTestAllCustomLevels", ai, "TestAllCustomLevels");
             ai.LabelOutMessageText = Player.Build.Child<UILabel>(win.transform, "LabelOutMessageText");
             Player.Build.Button(win.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
+            // Shut as closing leaves a window, so that only its gated opener reaches the tester.
+            win.ChildrenSetView(false, win.gameObject);
         }
 
         /// <summary>

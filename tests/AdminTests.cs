@@ -93,6 +93,8 @@ public class AdminTests
         var debug = (UIWindowDebug)WindowManager.instance.GetWindowByName(WindowNames.DebugWindow);
         Assert.Equal(0, debug.GridTabs.transform.childCount);
         Assert.Empty(Object.FindObjectsOfType<UIWindowDebugTab>());
+        // The AI tester's window, which only its debug button opens, offers nothing to tap.
+        Assert.StartsWith("no object", Game.Execute("click " + Popups + "WINDOW AIWindow Group 6/ButtonTestAllCustomLevels"));
         // The device check asks no server without the Adminka flag; the server's list approves none.
         Assert.False(GameTests.IsOpen(WindowNames.AdminNotApproved));
         var www = new WWW(config.ApiDevices);
