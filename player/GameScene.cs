@@ -36,7 +36,10 @@ namespace Player
                 a.AISearchAlgo = new List<AIControllerV2.TypeMontecarlo>();
                 a.AISearchAlgoToggles = new List<UIToggle>();
             });
-            Player.Build.Add<SkillsController>(Player.Build.Obj("SkillsController", managers.transform), c =>
+            // The skill buttons wake before the skills' controller: a button that gives up its skill
+            // for another tells the controller so before the controller takes the new one.
+            var skills = Player.Build.Obj("SkillsController");
+            Player.Build.Add<SkillsController>(skills, c =>
             {
                 c.MagicWand = Wand(c.transform, "MagicWand", effects);
                 c.KistochkaWand = Wand(c.transform, "KistochkaWand", effects);
@@ -61,7 +64,7 @@ namespace Player
             Player.Build.Add<GameLoader>(loader, g => g.CheckForCorrectPosition = true);
             Player.Build.Wake(persistent, pools, ui, managers, loader);
             TutorialPrefabs.GameComponents(ui.transform);
-            Player.Build.Wake(hud.SkillButtons);
+            Player.Build.Wake(hud.SkillButtons, skills);
         }
 
         private static GameObject UiRoot()
@@ -198,7 +201,7 @@ namespace Player
             Player.Build.Window<UIWindowShuffle>(popups.transform, WindowNames.Shuffle, 3);
 
             var help = Player.Build.Window<InGameHelpManager>(popups.transform, WindowNames.TutorialWindow, 2, w =>
-                w.StageDots = Player.Build.Many<UISprite>(w.transform, "Dot", w.MaxStage));
+                w.StageDots = Player.Build.Many<UISprite>(w.transform, "Dot", w.MaxStage + 1));
             Player.Build.Button(help.transform, "ButtonNext", help, "NextStage");
             Player.Build.Button(help.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
 
@@ -258,6 +261,10 @@ namespace Player
                 t.MaskGemPrefab = Player.Build.Prefab("MaskGem", p => p.AddComponent<UISprite>());
                 t.MaskPlaceHolder = Player.Build.Prefab("MaskPlaceHolder", p => p.AddComponent<UISprite>());
             });
+            // The board's grids are centred on the board, as the widget that catches its touches is.
+            var creator = tiles.GetComponent<TileCreator>();
+            foreach (var grid in new[] { gems.GetComponent<GemsCreator>().GridGems, creator.GridTiles, creator.MaskPanelGrid, creator.TileUpGrid })
+                grid.pivot = UIWidget.Pivot.Center;
             Player.Build.Add<UIBoardClickCatcher>(Player.Build.Obj("BoardClickCatcher", board.transform));
             return board;
         }

@@ -254,7 +254,7 @@ public class SkillsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Panda only continues the game; it is logged but never counted down here.
+    /// Panda continues the game with more turns; like the other skills it is counted down once used.
     /// </summary>
     private void ActivateSkill(Skills skill, CoordinatsPair coords)
     {
@@ -282,6 +282,7 @@ public class SkillsController : MonoBehaviour
                 break;
             case Skills.SPanda:
                 GameLoader.Instance.CurGC.AddContinueGame();
+                SkillIsCorrect(skill);
                 break;
         }
     }

@@ -87,6 +87,19 @@ public class GameTests
     }
 
     [Fact]
+    public void ATapOnATileReachesThatTile()
+    {
+        StartLevel(2);
+        var taps = new System.Collections.Generic.List<string>();
+        Messenger.AddListener<CoordinatsPair>(GameEvents.ClickOnTile.ToString(), c => taps.Add(c.X + "_" + c.Y));
+
+        foreach (var tile in new[] { "0_0", "2_2", "6_5" })
+            Game.Execute("click UI Root/Board/Tiles/GridTiles/Tile_" + tile);
+
+        Assert.Equal(new[] { "0_0", "2_2", "6_5" }, taps);
+    }
+
+    [Fact]
     public void AnInvalidSwipeSwapsBack()
     {
         StartLevel();
@@ -249,9 +262,14 @@ public class GameTests
         Game.Execute("click UI Root/WINDOW MainGameView Group 1/ButtonHelp");
         Assert.True(IsOpen(WindowNames.TutorialWindow));
         var help = Popups + "WINDOW TutorialWindow Group 2/";
-        var first = Text(help + "DescriptionLabel");
-        Game.Execute("click " + help + "ButtonNext");
-        Assert.NotEqual(first, Text(help + "DescriptionLabel"));
+        var pages = new System.Collections.Generic.List<string> { Text(help + "DescriptionLabel") };
+        for (int i = 0; i < 5; i++)
+        {
+            Game.Execute("click " + help + "ButtonNext");
+            pages.Add(Text(help + "DescriptionLabel"));
+        }
+        Assert.Equal(6, pages.Distinct().Count(p => p.Length > 0 && !p.StartsWith("TutorialWindow")));
+        Assert.Equal("PAGE_FULL", Game.Find(help + "Dot5").GetComponent<UISprite>().spriteName);
         Game.Execute("click " + help + "ButtonClose");
         Assert.False(IsOpen(WindowNames.TutorialWindow));
 

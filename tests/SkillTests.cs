@@ -67,6 +67,29 @@ public class SkillTests
     }
 
     [Fact]
+    public void ArmingAnotherSkillMovesTheChoiceToIt()
+    {
+        StartWith("Skill_SLopata", 1);
+        PlayerPrefs.SetInt("Skill_SKozel", 1);
+        var turns = (int)Gc.CurLevelSettings.TurnToLoose;
+
+        Game.Execute("click " + SkillRow + "SkillSLopata");
+        Game.Execute("click " + SkillRow + "SkillSKozel");
+        Game.Execute("click " + Gem(3, 3));
+
+        Assert.Equal(1, PlayerPrefs.GetInt("Skill_SLopata"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Skill_SKozel"));
+
+        PlayerPrefs.SetInt("Skill_SPanda", 1);
+        Game.Execute("click " + SkillRow + "SkillSPanda");
+        Game.Execute("click " + Gem(3, 3));
+        Game.Execute("click " + Gem(3, 3));
+
+        Assert.Equal(0, PlayerPrefs.GetInt("Skill_SPanda"));
+        Assert.Equal(turns + 5, (int)Gc.CurLevelSettings.TurnToLoose);
+    }
+
+    [Fact]
     public void TheBrushTakesAPathOfFivePieces()
     {
         StartWith("Skill_SKistochka", 1);

@@ -14,6 +14,8 @@ public class UIGrid : MonoBehaviour
     public int maxPerLine;
     /// <summary>Inactive children take no cell.</summary>
     public bool hideInactive = true;
+    /// <summary>The point of the laid-out cells' centres that sits at the grid's origin.</summary>
+    public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     /// <summary>Set it to have the grid lay out its children on its next update.</summary>
     public bool repositionNow;
 
@@ -41,19 +43,25 @@ public class UIGrid : MonoBehaviour
         return index >= 0 && index < list.Count ? list[index] : null;
     }
 
-    /// <summary>Puts the n-th child in cell n, the first cell at the grid's origin, rows going down.</summary>
+    /// <summary>Puts the n-th child in cell n, rows going down; the first cell at the grid's origin
+    /// when the pivot is TopLeft, else the cells shifted so that their pivot point sits there.</summary>
     public void Reposition()
     {
         repositionNow = false;
         var list = GetChildList();
+        int cols = 0, rows = 0;
         for (int i = 0; i < list.Count; i++)
         {
             int along = maxPerLine > 0 ? i % maxPerLine : i;
             int line = maxPerLine > 0 ? i / maxPerLine : 0;
             int col = arrangement == Arrangement.Horizontal ? along : line;
             int row = arrangement == Arrangement.Horizontal ? line : along;
+            cols = Mathf.Max(cols, col);
+            rows = Mathf.Max(rows, row);
             var z = list[i].localPosition.z;
             list[i].localPosition = new Vector3(col * cellWidth, -row * cellHeight, z);
         }
+        float fx = (int)pivot % 3 / 2f * cols * cellWidth, fy = -((int)pivot / 3) / 2f * rows * cellHeight;
+        foreach (var t in list) t.localPosition -= new Vector3(fx, fy, 0);
     }
 }

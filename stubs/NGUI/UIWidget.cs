@@ -5,6 +5,8 @@ using UnityEngine;
 /// <summary>Nothing is drawn: a widget holds its size, colour and content, and is centred on its transform.</summary>
 public class UIWidget : MonoBehaviour
 {
+    public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+
     [SerializeField] protected Color mColor = Color.white;
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
