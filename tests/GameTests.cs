@@ -211,31 +211,23 @@ public class GameTests
     [Fact]
     public void HalloweenPumpkinsComeAfterTheStagesOfSpecialPieces()
     {
-        ConfigManager.GetConfig().EnableHalloween = true;
-        try
+        StartLevel(5);
+        Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
+        var bar = Game.Find("UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar").GetComponent<UISprite>();
+        var fills = new System.Collections.Generic.List<float>();
+        for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
         {
-            StartLevel(5);
-            Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
-            var bar = Game.Find("UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar").GetComponent<UISprite>();
-            var fills = new System.Collections.Generic.List<float>();
-            for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
-            {
-                // The piece that the swap moves into the line becomes a line piece, so the move
-                // blasts one special piece.
-                var m = Gc.AllMoves.First(x => Lands(x.Gem1, x.Gem2) || Lands(x.Gem2, x.Gem1));
-                var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
-                Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
-                Game.Execute(SwipeOf(m));
-                fills.Add(bar.fillAmount);
-            }
+            // The piece that the swap moves into the line becomes a line piece, so the move
+            // blasts one special piece.
+            var m = Gc.AllMoves.First(x => Lands(x.Gem1, x.Gem2) || Lands(x.Gem2, x.Gem1));
+            var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
+            Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
+            Game.Execute(SwipeOf(m));
+            fills.Add(bar.fillAmount);
+        }
 
-            Assert.Contains(fills, f => f > 0 && f < 1);
-            Assert.Contains("TikvaHelp", DarkTonic.MasterAudio.MasterAudio.Played);
-        }
-        finally
-        {
-            ConfigManager.GetConfig().EnableHalloween = false;
-        }
+        Assert.Contains(fills, f => f > 0 && f < 1);
+        Assert.Contains("TikvaHelp", DarkTonic.MasterAudio.MasterAudio.Played);
     }
 
     [Fact]
