@@ -107,10 +107,11 @@ namespace Player
         public static T Window<T>(Transform parent, WindowNames name, int group = 0, Action<T> set = null) where T : SimpleWindow
         {
             var go = Obj(name.ToString(), parent);
-            go.AddComponent<UIPanel>();
+            var panel = go.AddComponent<UIPanel>();
             go.transform.localPosition = new Vector3(0, -5000, 0);
             return Add<T>(go, w =>
             {
+                w.PanelUI = panel;
                 w.WindowName = name;
                 w.GroupID = group;
                 set?.Invoke(w);

@@ -146,6 +146,8 @@ public class GameTests
         var price = (int)CurrencyController.Instance.GetPriceContinueGame();
 
         Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy");
+        // The closed window's button is hidden with it.
+        Assert.StartsWith("no object", Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy"));
 
         Assert.Equal(coins - price, (int)CurrencyController.Instance.Money);
         Assert.False(IsOpen(WindowNames.EndTurns));
