@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -30,9 +31,12 @@ namespace Player
             return ui;
         }
 
-        /// <summary>The singletons that every scene carries; the first copy survives scene loads.</summary>
+        /// <summary>The singletons that every scene carries; the first copy survives scene loads, and
+        /// a later scene keeps it instead of building another.</summary>
         public static GameObject Persistent()
         {
+            var kept = Engine.RootObjects().FirstOrDefault(r => r.name == "Persistent");
+            if (kept != null) return kept;
             var root = Build.Obj("Persistent");
             Build.Add<CurrencyController>(Build.Obj("CurrencyController", root.transform));
             Build.Add<SoundController>(Build.Obj("SoundController", root.transform));

@@ -56,6 +56,18 @@ public class OptionsTests
         Assert.True(Shown(Options + "ButtonSound/OnSprite"));
     }
 
+    [Fact]
+    public void OneTapSwitchesTheSoundOffInALevel()
+    {
+        GameTests.StartLevel();
+        Game.Execute("click " + HudOptions);
+
+        Game.Execute("click " + Options + "ButtonSound");
+
+        Assert.Equal(0f, MasterAudio.MasterVolumeLevel);
+        Assert.True(Shown(Options + "ButtonSound/OffSprite"));
+    }
+
     /// <summary>Whether, within the idle time that brings a hint and a little more, a piece plays the hint.</summary>
     private static bool HintShown()
     {
