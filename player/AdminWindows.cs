@@ -99,7 +99,7 @@ namespace Player
             preset.IsSelect = Player.Build.Obj("IsSelect", go.transform);
             if (gem != null)
             {
-                preset.Gem = Player.Build.Child<GemMono>(go.transform, "Gem");
+                preset.Gem = NGUITools.AddChild(go, GameScene.GemPrefab()).GetComponent<GemMono>();
                 preset.Gem.LogicGem = gem;
             }
             if (tile != null)

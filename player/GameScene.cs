@@ -12,7 +12,8 @@ namespace Player
     /// <summary>
     /// The Game scene: the board with its views and pools, the HUD and the game's popups, the
     /// managers. Objects are woken in the order the code needs: the window manager and the
-    /// windows, the board's views, the managers, and the level loader last.
+    /// windows, the board's views, the managers, the level loader, then the goals window, the
+    /// editor's panel (its palette shows pieces on the board) and the skills.
     /// </summary>
     public static class GameScene
     {
@@ -62,7 +63,7 @@ namespace Player
                 h => h.UrlToHalloweenData = Scenes.ServerUrl("halloween"));
             var loader = Player.Build.Obj("GameLoader");
             Player.Build.Add<GameLoader>(loader, g => g.CheckForCorrectPosition = true);
-            Player.Build.Wake(persistent, pools, ui, managers, loader);
+            Player.Build.Wake(persistent, pools, ui, managers, loader, popups.transform.Find("RecipeCheck").gameObject, hud.Editor);
             TutorialPrefabs.GameComponents(ui.transform);
             Player.Build.Wake(hud.SkillButtons, skills);
         }
@@ -80,7 +81,7 @@ namespace Player
             return ui;
         }
 
-        private class HudParts { public GameObject SkillButtons; }
+        private class HudParts { public GameObject SkillButtons, Editor; }
 
         private static HudParts Hud(Transform ui, SpawnPool effects)
         {
@@ -104,8 +105,9 @@ namespace Player
             Player.Build.Button(hud.transform, "ButtonHelp", typeof(UIEcButtonOpenWindow))
                 .GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.TutorialWindow;
             OptionsWindows.Opener(hud.transform);
-            AdminWindows.Hud(hud.transform);
-            return new HudParts { SkillButtons = hud.transform.Find("Skills").gameObject };
+            var editor = AdminWindows.Hud(hud.transform);
+            editor.SetActive(false);
+            return new HudParts { SkillButtons = hud.transform.Find("Skills").gameObject, Editor = editor };
         }
 
         private static readonly Skills[] Skills = { global::Skills.SLopata, global::Skills.SKozel, global::Skills.SSvin, global::Skills.SKistochka, global::Skills.SMagicWand, global::Skills.SPanda };
@@ -160,8 +162,15 @@ namespace Player
         {
             var popups = Player.Build.Obj("Popups", ui);
 
+            // The goals window reads the level when it wakes, so it wakes after the level loader,
+            // open in the scene (its Start opens it through the manager).
             var check = Player.Build.Window<UIWindowRecipeCheck>(popups.transform, WindowNames.RecipeCheck, 2, w =>
-                w.RecipeItems = Player.Build.Many<RecipeView>(w.transform, "Goal", 4).ToList());
+            {
+                w.IsActive = true;
+                w.DeactivatePostionInEditor = w.transform.localPosition;
+                w.RecipeItems = Player.Build.Many<RecipeView>(w.transform, "Goal", 4).ToList();
+            });
+            check.gameObject.SetActive(false);
             Player.Build.Button(check.transform, "ButtonPlay", typeof(UIEcButtonCloseParentWindow));
 
             var win = Player.Build.Window<UIWindowWin>(popups.transform, WindowNames.Win, 2, w =>
@@ -287,7 +296,8 @@ namespace Player
             return prefab.transform;
         }
 
-        private static GameObject GemPrefab()
+        /// <summary>The board's piece: a GemMono with its fruit children.</summary>
+        internal static GameObject GemPrefab()
         {
             return Player.Build.Prefab("Gem", p => Player.Build.Add<GemMono>(p, g =>
             {

@@ -69,6 +69,19 @@ public class GameTests
     }
 
     [Fact]
+    public void ALevelStartsWithoutExceptions()
+    {
+        var exceptions = new System.Collections.Generic.List<string>();
+        System.Action<string, LogType> log = (text, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+        Debug.Logged += log;
+        try { StartLevel(); }
+        finally { Debug.Logged -= log; }
+
+        Assert.Empty(exceptions);
+        Assert.Equal(GameState.CanMove, Gc.CurGameState);
+    }
+
+    [Fact]
     public void ASwipePlaysAMoveAndTheHudFollows()
     {
         StartLevel();
