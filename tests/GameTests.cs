@@ -138,6 +138,7 @@ public class GameTests
         Assert.True(IsOpen(WindowNames.Win));
         var win = Popups + "WINDOW Win Group 2/";
         Assert.Equal("Level 1", Text(win + "TitleWin"));
+        Assert.Equal(((int)Gc.CurrentScore).ToString(), Text(win + "CurScore"));
         Assert.Equal(Text(win + "CurScore"), Text(win + "HighScore"));
         Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
         Assert.True(PlayerPrefs.GetInt("LevelStars_1") >= 1);
