@@ -40,12 +40,18 @@ namespace Player
             return SceneNames.MainMenu.ToString();
         }
 
-        /// <summary>Frames until nothing animates: one, and at least atLeast, at most MaxSettle of game time.</summary>
+        /// <summary>Frames until nothing animates: one, and at least atLeast, at most MaxSettle of game time.
+        /// While a level is loaded, the game itself tells when it is idle (a timed level's clock runs on).</summary>
         public static void Settle(float atLeast = MinSettle)
         {
             float start = Time.time;
             do Engine.Frame();
-            while (Time.time - start < atLeast || (Engine.Busy && Time.time - start < MaxSettle));
+            while (Time.time - start < atLeast || ((LevelLoaded() ? GameIsBusy() : Engine.Busy) && Time.time - start < MaxSettle));
+        }
+
+        private static bool LevelLoaded()
+        {
+            return GameLoader.Instance != null && GameLoader.Instance.CurGC != null;
         }
 
         /// <summary>Frames for the given game time, whatever happens.</summary>

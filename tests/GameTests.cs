@@ -88,6 +88,8 @@ public class GameTests
         var goal = Gc.FirstRecipe[0].CountItem;
 
         var board = PlayAMove();
+        // The collected pieces fly to the goals after the board is idle.
+        Game.Execute("wait 10");
 
         Assert.Contains("state CanMove", board);
         Assert.Equal(1, (int)Gc.CurrentTurn);
@@ -195,7 +197,12 @@ public class GameTests
     {
         StartLevel(9);
         Assert.Equal(GameTypes.ByReceptTime, Gc.CurLevelSettings.TypeGame);
-        PlayAMove();
+        for (int i = 0; i < 3; i++)
+        {
+            var before = (float)Gc.GameTimer;
+            PlayAMove();
+            Assert.True(Gc.GameTimer - before < 3f, "a move settles once the board is idle");
+        }
         var time = (float)Gc.GameTimer;
 
         Game.Execute("wait 5");

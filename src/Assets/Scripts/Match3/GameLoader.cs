@@ -203,8 +203,10 @@ namespace Assets.Scripts.Match3
 					BoardVisualController.Instance.ShowOneOfMove(CurGC.AllMoves);
 				}
 			}
-			// The clock of a timed level runs once the first swipe starts it; at the limit the
-			// idle board is checked, which loses the level.
+			// The clock of a timed level runs while TimerIsRun is set: the warm-up swap at the
+			// level's start sets it (as a first swipe would) and a win or a loss clears it, so it
+			// runs from the start of play; at the limit the idle board is checked, which loses the
+			// level.
 			if (GameIsStart && _timerIsRun)
 			{
 				GameTimer += Time.deltaTime;
