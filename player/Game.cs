@@ -213,10 +213,13 @@ namespace Player
             return sb.ToString().TrimEnd();
         }
 
-        /// <summary>A tap on the object. The board's pieces lie under the widget that catches touches on
-        /// the board, so a tap on one of them lands on that widget, at the piece.</summary>
+        /// <summary>A tap on the object, unless it is in a window that is not open. The board's pieces lie
+        /// under the widget that catches touches on the board, so a tap on one of them lands on that
+        /// widget, at the piece.</summary>
         private static bool Tap(GameObject target)
         {
+            // A window that is not open sits off the screen, where no touch lands.
+            if (target.GetComponentsInParent<SimpleWindow>().Any(w => !w.IsActive)) return false;
             var catcher = Object.FindObjectOfType<UIBoardClickCatcher>();
             if (catcher == null || (target.GetComponent<GemMono>() == null && target.GetComponent<TileMono>() == null))
                 return UICamera.Click(target);

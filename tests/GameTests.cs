@@ -144,6 +144,8 @@ public class GameTests
         Assert.Equal(Text(win + "CurScore"), Text(win + "HighScore"));
         Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
         Assert.True(PlayerPrefs.GetInt("LevelStars_1") >= 1);
+        // A window that was never opened sits off the screen: its buttons take no tap.
+        Assert.StartsWith("nothing to tap", Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy"));
 
         Game.Execute("click " + win + "ButtonNext");
 
