@@ -40,12 +40,18 @@ namespace Player
             return SceneNames.MainMenu.ToString();
         }
 
-        /// <summary>Frames until nothing animates: one, and at least atLeast, at most MaxSettle of game time.</summary>
+        /// <summary>Frames until nothing animates: one, and at least atLeast, at most MaxSettle of game time.
+        /// While a level is loaded, the game itself tells when it is idle (a timed level's clock runs on).</summary>
         public static void Settle(float atLeast = MinSettle)
         {
             float start = Time.time;
             do Engine.Frame();
-            while (Time.time - start < atLeast || (Engine.Busy && Time.time - start < MaxSettle));
+            while (Time.time - start < atLeast || ((LevelLoaded() ? GameIsBusy() : Engine.Busy) && Time.time - start < MaxSettle));
+        }
+
+        private static bool LevelLoaded()
+        {
+            return GameLoader.Instance != null && GameLoader.Instance.CurGC != null;
         }
 
         /// <summary>Frames for the given game time, whatever happens.</summary>
@@ -207,10 +213,13 @@ namespace Player
             return sb.ToString().TrimEnd();
         }
 
-        /// <summary>A tap on the object. The board's pieces lie under the widget that catches touches on
-        /// the board, so a tap on one of them lands on that widget, at the piece.</summary>
+        /// <summary>A tap on the object, unless it is in a window that is not open. The board's pieces lie
+        /// under the widget that catches touches on the board, so a tap on one of them lands on that
+        /// widget, at the piece.</summary>
         private static bool Tap(GameObject target)
         {
+            // A window that is not open sits off the screen, where no touch lands.
+            if (target.GetComponentsInParent<SimpleWindow>().Any(w => !w.IsActive)) return false;
             var catcher = Object.FindObjectOfType<UIBoardClickCatcher>();
             if (catcher == null || (target.GetComponent<GemMono>() == null && target.GetComponent<TileMono>() == null))
                 return UICamera.Click(target);

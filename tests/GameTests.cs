@@ -69,12 +69,27 @@ public class GameTests
     }
 
     [Fact]
+    public void ALevelStartsWithoutExceptions()
+    {
+        var exceptions = new System.Collections.Generic.List<string>();
+        System.Action<string, LogType> log = (text, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+        Debug.Logged += log;
+        try { StartLevel(); }
+        finally { Debug.Logged -= log; }
+
+        Assert.Empty(exceptions);
+        Assert.Equal(GameState.CanMove, Gc.CurGameState);
+    }
+
+    [Fact]
     public void ASwipePlaysAMoveAndTheHudFollows()
     {
         StartLevel();
         var goal = Gc.FirstRecipe[0].CountItem;
 
         var board = PlayAMove();
+        // The collected pieces fly to the goals after the board is idle.
+        Game.Execute("wait 10");
 
         Assert.Contains("state CanMove", board);
         Assert.Equal(1, (int)Gc.CurrentTurn);
@@ -84,6 +99,19 @@ public class GameTests
         var collected = goal - Gc.FirstRecipe[0].CountItem;
         Assert.Equal(collected + "/" + goal, Text("UI Root/WINDOW MainGameView Group 1/Recipe1/GridForRecieptSprites/Goal0/RecieptLabel"));
         Assert.DoesNotContain(Gc.CurrentBoard.Cast<Gem>(), g => g.GType == GemTypes.Nothing);
+    }
+
+    [Fact]
+    public void ATapOnATileReachesThatTile()
+    {
+        StartLevel(2);
+        var taps = new System.Collections.Generic.List<string>();
+        Messenger.AddListener<CoordinatsPair>(GameEvents.ClickOnTile.ToString(), c => taps.Add(c.X + "_" + c.Y));
+
+        foreach (var tile in new[] { "0_0", "2_2", "6_5" })
+            Game.Execute("click UI Root/Board/Tiles/GridTiles/Tile_" + tile);
+
+        Assert.Equal(new[] { "0_0", "2_2", "6_5" }, taps);
     }
 
     [Fact]
@@ -112,9 +140,12 @@ public class GameTests
         Assert.True(IsOpen(WindowNames.Win));
         var win = Popups + "WINDOW Win Group 2/";
         Assert.Equal("Level 1", Text(win + "TitleWin"));
+        Assert.Equal(((int)Gc.CurrentScore).ToString(), Text(win + "CurScore"));
         Assert.Equal(Text(win + "CurScore"), Text(win + "HighScore"));
         Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
         Assert.True(PlayerPrefs.GetInt("LevelStars_1") >= 1);
+        // A window that was never opened sits off the screen: its buttons take no tap.
+        Assert.StartsWith("nothing to tap", Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy"));
 
         Game.Execute("click " + win + "ButtonNext");
 
@@ -133,6 +164,8 @@ public class GameTests
         var price = (int)CurrencyController.Instance.GetPriceContinueGame();
 
         Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy");
+        // The closed window's button is hidden with it.
+        Assert.StartsWith("no object", Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy"));
 
         Assert.Equal(coins - price, (int)CurrencyController.Instance.Money);
         Assert.False(IsOpen(WindowNames.EndTurns));
@@ -166,7 +199,12 @@ public class GameTests
     {
         StartLevel(9);
         Assert.Equal(GameTypes.ByReceptTime, Gc.CurLevelSettings.TypeGame);
-        PlayAMove();
+        for (int i = 0; i < 3; i++)
+        {
+            var before = (float)Gc.GameTimer;
+            PlayAMove();
+            Assert.True(Gc.GameTimer - before < 3f, "a move settles once the board is idle");
+        }
         var time = (float)Gc.GameTimer;
 
         Game.Execute("wait 5");
@@ -198,31 +236,23 @@ public class GameTests
     [Fact]
     public void HalloweenPumpkinsComeAfterTheStagesOfSpecialPieces()
     {
-        ConfigManager.GetConfig().EnableHalloween = true;
-        try
+        StartLevel(5);
+        Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
+        var bar = Game.Find("UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar").GetComponent<UISprite>();
+        var fills = new System.Collections.Generic.List<float>();
+        for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
         {
-            StartLevel(5);
-            Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
-            var bar = Game.Find("UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar").GetComponent<UISprite>();
-            var fills = new System.Collections.Generic.List<float>();
-            for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
-            {
-                // The piece that the swap moves into the line becomes a line piece, so the move
-                // blasts one special piece.
-                var m = Gc.AllMoves.First(x => Lands(x.Gem1, x.Gem2) || Lands(x.Gem2, x.Gem1));
-                var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
-                Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
-                Game.Execute(SwipeOf(m));
-                fills.Add(bar.fillAmount);
-            }
+            // The piece that the swap moves into the line becomes a line piece, so the move
+            // blasts one special piece.
+            var m = Gc.AllMoves.First(x => Lands(x.Gem1, x.Gem2) || Lands(x.Gem2, x.Gem1));
+            var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
+            Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
+            Game.Execute(SwipeOf(m));
+            fills.Add(bar.fillAmount);
+        }
 
-            Assert.Contains(fills, f => f > 0 && f < 1);
-            Assert.Contains("TikvaHelp", DarkTonic.MasterAudio.MasterAudio.Played);
-        }
-        finally
-        {
-            ConfigManager.GetConfig().EnableHalloween = false;
-        }
+        Assert.Contains(fills, f => f > 0 && f < 1);
+        Assert.Contains("TikvaHelp", DarkTonic.MasterAudio.MasterAudio.Played);
     }
 
     [Fact]
@@ -249,9 +279,14 @@ public class GameTests
         Game.Execute("click UI Root/WINDOW MainGameView Group 1/ButtonHelp");
         Assert.True(IsOpen(WindowNames.TutorialWindow));
         var help = Popups + "WINDOW TutorialWindow Group 2/";
-        var first = Text(help + "DescriptionLabel");
-        Game.Execute("click " + help + "ButtonNext");
-        Assert.NotEqual(first, Text(help + "DescriptionLabel"));
+        var pages = new System.Collections.Generic.List<string> { Text(help + "DescriptionLabel") };
+        for (int i = 0; i < 5; i++)
+        {
+            Game.Execute("click " + help + "ButtonNext");
+            pages.Add(Text(help + "DescriptionLabel"));
+        }
+        Assert.Equal(6, pages.Distinct().Count(p => p.Length > 0 && !p.StartsWith("TutorialWindow")));
+        Assert.Equal("PAGE_FULL", Game.Find(help + "Dot5").GetComponent<UISprite>().spriteName);
         Game.Execute("click " + help + "ButtonClose");
         Assert.False(IsOpen(WindowNames.TutorialWindow));
 
