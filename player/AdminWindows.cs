@@ -56,8 +56,7 @@ namespace Player
         /// </summary>
         private static void AiWindow(Transform popups, AIControllerV2 ai)
         {
-            // Its own panel, so that opening shows what closing hides.
-            var win = Player.Build.Window<UIWindowAdmins>(popups, WindowNames.AIWindow, 6, w => w.PanelUI = w.GetComponent<UIPanel>());
+            var win = Player.Build.Window<UIWindowAdmins>(popups, WindowNames.AIWindow, 6);
             foreach (var method in new[] { "SetCountGames", "SetIterations", "SetCustomLevel" })
                 Player.Build.Add<InputText>(Player.Build.Child<UIInput>(win.transform, "Input" + method.Substring(3)).gameObject, b => { b.Target = ai; b.Method = method; });
             Player.Build.Button(win.transform, "ButtonTestAllCustomLevels", ai, "TestAllCustomLevels");

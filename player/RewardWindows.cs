@@ -237,8 +237,7 @@ namespace Player
         {
             var offline = Player.Build.Window<UIWindowOfflineReward>(popups, WindowNames.Offline, 2, w =>
             {
-                // Its own Awake stands in for the window's, so the panel and name are set here.
-                w.PanelUI = w.GetComponent<UIPanel>();
+                // Its own Awake stands in for the window's, so the name is set here.
                 w.NameReWrite();
                 w.DeactivatePostionInEditor = w.transform.localPosition;
                 w.CountDaysToBigBonus = 3;

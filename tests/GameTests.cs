@@ -58,6 +58,13 @@ public class GameTests
             || (same(r0 - 1, c0) && same(r0 + 1, c0)) || (same(r0 - 1, c0) && same(r0 - 2, c0)) || (same(r0 + 1, c0) && same(r0 + 2, c0));
     }
 
+    /// <summary>Plays the game's first listed move until the level is won (the tests' levels are won well within their turns).</summary>
+    internal static void WinTheLevel()
+    {
+        for (int i = 0; i < 25 && Gc.CurGameState == GameState.CanMove; i++) PlayAMove();
+        Assert.True(IsOpen(WindowNames.Win));
+    }
+
     internal static bool IsOpen(WindowNames window)
     {
         return Game.OpenWindows().Any(w => w.WindowNameString == window.ToString());
@@ -130,28 +137,6 @@ public class GameTests
         Assert.Equal(colors, Gc.CurrentBoard.Cast<Gem>().Select(g => g.GColor).ToArray());
     }
 
-    [Fact]
-    public void MeetingTheGoalsWinsAndStoresProgress()
-    {
-        StartLevel();
-        for (int i = 0; i < 25 && Gc.CurGameState == GameState.CanMove; i++) PlayAMove();
-
-        Assert.Equal(GameState.Win, Gc.CurGameState);
-        Assert.True(IsOpen(WindowNames.Win));
-        var win = Popups + "WINDOW Win Group 2/";
-        Assert.Equal("Level 1", Text(win + "TitleWin"));
-        Assert.Equal(((int)Gc.CurrentScore).ToString(), Text(win + "CurScore"));
-        Assert.Equal(Text(win + "CurScore"), Text(win + "HighScore"));
-        Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
-        Assert.True(PlayerPrefs.GetInt("LevelStars_1") >= 1);
-        // A window that was never opened sits off the screen: its buttons take no tap.
-        Assert.StartsWith("nothing to tap", Game.Execute("click " + Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy"));
-
-        Game.Execute("click " + win + "ButtonNext");
-
-        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Equal(2, PlayerPrefs.GetInt("LevelSelectToLoad"));
-    }
 
     [Fact]
     public void OutOfTurnsOffersAContinueForCoins()

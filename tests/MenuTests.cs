@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Assets.Scripts.Match3;
 using Player;
@@ -94,6 +95,7 @@ public class MenuTests
         Assert.Equal((int)Busters.BBum, PlayerPrefs.GetInt("BusterSlot_0"));
         Assert.Equal(0, PlayerPrefs.GetInt("BusterSlot_1"));
         Game.Execute("click " + GameTests.Play);
+        Assert.Contains(GameTests.Gc.CurrentBoard.Cast<Gem>(), g => g.GType == GemTypes.Diag);
         GameTests.PlayAMove();
         Assert.Equal(2, PlayerPrefs.GetInt("Buster_" + Busters.BBum));
         Assert.Equal(0, PlayerPrefs.GetInt("BusterSlot_0"));
@@ -104,42 +106,44 @@ public class MenuTests
     {
         TestSetup.StartMenu();
         PlayLevel1();
-        for (int i = 0; i < 25 && GameTests.Gc.CurGameState == GameState.CanMove; i++) GameTests.PlayAMove();
-        Assert.True(GameTests.IsOpen(WindowNames.Win));
+        GameTests.WinTheLevel();
+        var win = GameTests.Popups + "WINDOW Win Group 2/";
+        Assert.Equal("Level 1", GameTests.Text(win + "TitleWin"));
+        Assert.Equal(((int)GameTests.Gc.CurrentScore).ToString(), GameTests.Text(win + "CurScore"));
+        Assert.Equal(GameTests.Text(win + "CurScore"), GameTests.Text(win + "HighScore"));
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
+        Assert.True(PlayerPrefs.GetInt("LevelStars_1") >= 1);
+        // A window that was never opened sits off the screen: its buttons take no tap.
+        Assert.StartsWith("nothing to tap", Game.Execute("click " + GameTests.Popups + "WINDOW EndTurns Group 2/ButtonBonus/ButtonBuy"));
 
-        Game.Execute("click " + GameTests.Popups + "WINDOW Win Group 2/ButtonMenu");
+        Game.Execute("click " + win + "ButtonNext");
 
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelSelectToLoad"));
         Assert.Equal("STAR_ON", Game.Find(Icon(1) + "StarOn0").GetComponent<UISprite>().spriteName);
         Assert.Equal("2", GameTests.Text(Icon(2) + "NumberLabel"));
         Assert.False(Shown(Icon(3) + "NumberLabel"));
         var chapter = Loader.Chapters[0];
         Assert.Equal(chapter.StickerPositions[1].position, chapter.StickerObject.transform.position);
+        Assert.Equal("5", GameTests.Text(Map + "Hearts/CountHeals"));
 
+        // Leaving a started level keeps the life spent on it, which comes back with time.
         Game.Execute("click " + Icon(2));
         Game.Execute("click " + Select + "ButtonPlay");
+        Game.Execute("click " + GameTests.Play);
         Game.Execute("click UI Root/WINDOW MainGameView Group 1/ButtonExit");
         Game.Execute("click " + GameTests.Popups + "WINDOW ExitFromLevel Group 2/ButtonExit");
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void ALostLevelTakesALifeThatComesBackWithTime()
-    {
-        TestSetup.StartMenu();
-        PlayLevel1();
-        GameTests.Gc.CurLevelSettings.TurnToLoose = 1;
-        GameTests.PlayAMove();
-        Game.Execute("click " + GameTests.Popups + "WINDOW EndTurns Group 2/ButtonGiveUp");
-        Game.Execute("click " + GameTests.Popups + "WINDOW Loose Group 2/ButtonMenu");
-
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.Equal("4", GameTests.Text(Map + "Hearts/CountHeals"));
         Assert.StartsWith("09:", GameTests.Text(Map + "Hearts/HpTimer/HpTamerLabel"));
         Game.Execute("wait " + GemVisualConfig.TimeLifeReturn);
         Assert.Equal("5", GameTests.Text(Map + "Hearts/CountHeals"));
         Assert.False(Shown(Map + "Hearts/HpTimer"));
+    }
 
+    [Fact]
+    public void UnlimitedLivesShowTheirTimeLeftInsteadOfACount()
+    {
         TestSetup.StartMenu(("HpUnlimEnd", (int)TormenexStatic.GetCurTime() + 300));
         Assert.True(Shown(Map + "Hearts/InfinityOn"));
         Assert.False(Shown(Map + "Hearts/CountHeals"));

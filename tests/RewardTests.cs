@@ -128,8 +128,7 @@ public class RewardTests
 
         Assert.Equal(15003, (int)GameLoader.Instance.Level);
         Game.Execute("click " + GameTests.Play);
-        for (int i = 0; i < 25 && GameTests.Gc.CurGameState == GameState.CanMove; i++) GameTests.PlayAMove();
-        Assert.True(GameTests.IsOpen(WindowNames.Win));
+        GameTests.WinTheLevel();
         Assert.Equal(3, PlayerPrefs.GetInt("Tkeys"));
     }
 

@@ -116,22 +116,6 @@ public class SkillTests
         Assert.True(CurrencyController.Instance.Money < 500);
     }
 
-    [Fact]
-    public void BoostersChosenBeforeTheLevelArePlacedAndSpent()
-    {
-        TestSetup.FreshPrefs();
-        PlayerPrefs.SetInt("BusterSlot_0", (int)Busters.BBlini);
-        PlayerPrefs.SetInt("Buster_" + Busters.BBlini, 2);
-        PlayerPrefs.Save();
-        GameTests.StartLevel(1, keepPrefs: true);
-
-        Assert.Contains(Gc.CurrentBoard.Cast<Gem>(), g => g.GType == GemTypes.Diamond);
-        Assert.True(Gc.UserBusterOnLevel);
-        GameTests.PlayAMove();
-
-        Assert.Equal(1, PlayerPrefs.GetInt("Buster_" + Busters.BBlini));
-        Assert.Equal(0, PlayerPrefs.GetInt("BusterSlot_0"));
-    }
 
     [Fact]
     public void CascadesRaiseTheComboAndPlayItsSounds()

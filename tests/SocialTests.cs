@@ -285,8 +285,7 @@ public class SocialTests
         UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
         Game.Settle();
         Game.Execute("click " + GameTests.Play);
-        for (int i = 0; i < 25 && GameTests.Gc.CurGameState == GameState.CanMove; i++) GameTests.PlayAMove();
-        Assert.True(GameTests.IsOpen(WindowNames.Win));
+        GameTests.WinTheLevel();
         var win = Popups + "WINDOW Win Group 2/";
         var score = GameTests.Text(win + "HighScore");
         Until(() => Game.Find(win + "TopBlock") != null);

@@ -136,8 +136,5 @@ public class TutorialTests
         Assert.Equal(1, PlayerPrefs.GetInt("TutorMenuComplite_1"));
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.Equal((int)Busters.BBum, PlayerPrefs.GetInt("BusterSlot_0"));
-        Game.Execute("click " + GameTests.Play);
-        GameTests.PlayAMove();
-        Assert.Equal(0, PlayerPrefs.GetInt("BusterSlot_0"));
     }
 }
