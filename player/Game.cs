@@ -178,6 +178,8 @@ namespace Player
             var sprite = go.GetComponent<UISprite>();
             if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
                 what.Add("sprite " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+            var texture = go.GetComponent<UITexture>();
+            if (texture != null && texture.mainTexture != null) what.Add("picture");
             var toggle = go.GetComponent<UIToggle>();
             if (toggle != null) what.Add(toggle.value ? "[x]" : "[ ]");
             var input = go.GetComponent<UIInput>();

@@ -138,6 +138,7 @@ namespace Player
                     foreach (var s in l.StarsOn) s.spriteName = "STAR_ON";
                 });
                 p.GetComponent<LevelIcon>().PostomentOn.spriteName = "LEVEL_ON";
+                p.GetComponent<LevelIcon>().FriendPic.gameObject.SetActive(false);
                 p.AddComponent<UIEcButtonBaseNgui>();
             });
         }

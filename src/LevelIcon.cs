@@ -21,6 +21,8 @@ public class LevelIcon : MonoBehaviour, IDoLogic, ICheckToClick {
 	
 	public UnityEngine.Animator IconScaleAnimation;
 	public GameObject Flags; 
+	// A friend's picture, on the friend's best level (UIWindowChapter.FriendPositionSet).
+	public UITexture FriendPic;
 
 	private bool _isActive;
 	private bool _isSelect;

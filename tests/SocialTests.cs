@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Assets.Scripts.Match3;
@@ -231,13 +232,22 @@ public class SocialTests
         Assert.Equal(friendsSent + 1, Calls(server, "UpdateFriends"));
 
         // The next start shows the kept login at once, registers it once and fetches the friends' best levels.
-        Restart((Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS"), Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA")));
+        var device = (Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS"), Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA"));
+        Restart(device);
         Assert.NotNull(Game.Find("UI Root/FbToggle/ObjectOnLogIn"));
         Assert.NotNull(Game.Find("UI Root/SocialToggle/ObjectOnLogIn"));
         Until(() => SocialCacheData.Instance.FriendsMaxLevels.Any(s => s.UserSocId == friend));
         Assert.Equal(3, SocialCacheData.Instance.FriendsMaxLevels.Single(s => s.UserSocId == friend).Level);
         Assert.Equal(registered + 2, Calls(server, "Register"));
         Assert.Equal(friendsSent + 2, Calls(server, "UpdateFriends"));
+
+        // The map asks for the friend's picture when it is drawn and shows it, once downloaded, on the friend's level.
+        const string Level3 = "UI Root/WINDOW ChapterSelect Group 0/Map/ChaptersGrid/Chapter0/Path/LevelPos2/LevelIcon(Clone)";
+        Restart(device);
+        Until(() => Directory.Exists(Application.persistentDataPath + SK.PathToSaveAvatars));
+        Restart(device);
+        Assert.NotNull(Game.Find(Level3 + "/FriendPic"));
+        Assert.Null(Game.Find(Level3.Replace("LevelPos2", "LevelPos1") + "/FriendPic"));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's WWW and WWWForm: real HTTP requests through HttpClient.
+// Stand-in for the Unity engine's WWW and WWWForm: real HTTP requests through HttpClient; a file:// address is read from disk.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -36,6 +36,7 @@ namespace UnityEngine
             {
                 try
                 {
+                    if (url.StartsWith("file://")) { result = System.IO.File.ReadAllBytes(new Uri(url).LocalPath); return; }
                     var response = content == null ? await client.GetAsync(url) : await client.PostAsync(url, content);
                     foreach (var h in response.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     result = await response.Content.ReadAsByteArrayAsync();

@@ -185,7 +185,8 @@ namespace Assets.Scripts.Match3
            
             foreach (var friendsMaxLevel in SocialCacheData.Instance.FriendsMaxLevels)
             {
-                if (CheckExistLevel(friendsMaxLevel.Level) == null)
+                LevelIcon icon = CheckExistLevel(friendsMaxLevel.Level);
+                if (icon == null)
                 {
                     continue;
                 }
@@ -215,6 +216,8 @@ namespace Assets.Scripts.Match3
                 {
                     continue;
                 }
+                icon.FriendPic.mainTexture = tex;
+                NGUITools.SetActive(icon.FriendPic.gameObject, true);
                 _picIsSet.Add(indexLvlPos);
             }
         }
@@ -256,9 +259,10 @@ namespace Assets.Scripts.Match3
         private void CreateView(bool onlyDestroy)
         {
             ConfigGame config = ConfigManager.GetConfig();
-            // Levels is replaced on every call. When only destroying, it stays empty and
-            // StickerSet hides the sticker.
+            // Levels is replaced on every call, and the new icons carry no friend's picture yet. When
+            // only destroying, it stays empty and StickerSet hides the sticker.
             Levels = new List<LevelIcon>();
+            _picIsSet.Clear();
             for (var pos = 0; pos < SpwanPositionsForLvls.Count; pos++)
             {
                 Transform spawn = SpwanPositionsForLvls[pos];
