@@ -141,19 +141,8 @@ namespace Player
         private static void BuyBuster(Transform popups)
         {
             var window = Player.Build.Window<UIWindowBuyBuster>(popups, WindowNames.BoosterPopUp, 4);
-            window.gameObject.AddComponent<SelectedBuster>().Window = window;
             Player.Build.Button(window.transform, "ButtonBuy", window, "BuyBuster");
             Player.Build.Button(window.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
-        }
-
-        /// <summary>The scene's binding of the buy window to the level select's SelectBuster broadcast.</summary>
-        public class SelectedBuster : MonoBehaviour
-        {
-            public UIWindowBuyBuster Window;
-
-            private void Awake() { Messenger.AddListener<Busters>(GameEvents.SelectBuster.ToString(), Select); }
-            private void OnDestroy() { Messenger.RemoveListener<Busters>(GameEvents.SelectBuster.ToString(), Select); }
-            private void Select(Busters buster) { Window.BusterToBuy = buster; }
         }
 
         private static void TimerBomb(Transform popups)

@@ -18,6 +18,24 @@ public class UIWindowBuyBuster : SimpleWindow
 
     public UISprite IconOfBuster;
 
+    protected override void Init()
+    {
+        base.Init();
+        // The level select names the booster of a slot with no stock before it opens this window.
+        Messenger.AddListener<Busters>(GameEvents.SelectBuster.ToString(), SelectBuster);
+    }
+
+    protected override void Destroyed()
+    {
+        base.Destroyed();
+        Messenger.RemoveListener<Busters>(GameEvents.SelectBuster.ToString(), SelectBuster);
+    }
+
+    void SelectBuster(Busters buster)
+    {
+        BusterToBuy = buster;
+    }
+
     protected override void CutsomActivate()
     {
         base.CutsomActivate();
