@@ -195,6 +195,10 @@ public class MenuTests
         Assert.False(Shown(Select + "NoAdsBusterView/Sprite"));
         Game.Execute("wait 30");
         Assert.InRange(first - left(), 30, 36);
+        // A tap in the cooldown's last second ends it.
+        PlayerPrefs.SetInt("Ab14LastSeeAds", (int)TormenexStatic.GetCurTime() - 119);
+        Game.Execute("click " + Select + "AdsBuster");
+        Assert.False(Shown(Select + "AdsTimer"));
 
         // Test 13's group 2 keeps the booster locked below level 22.
         TestSetup.StartMenu(("ABT_13", 2), ("LevelMaxReached", 20));

@@ -332,10 +332,10 @@ namespace Assets.Scripts.Match3.UI
                 NGUITools.SetActive(AdsBuster.BonusBgUnLock, false);
                 return false;
             }
-            // A negative value means the cooldown is over. At 0 or above the timer is shown, and
-            // UpdateTimer counts down from this snapshot.
+            // At 1 or below no whole second is left and the cooldown is over. From 2 on the timer is
+            // shown, and UpdateTimer counts down from this snapshot.
             _timeToAds = CurTimeToAds((int)t);
-            if (_timeToAds < 0)
+            if (_timeToAds <= 1)
             {
                 _countdownTimer = false;
                 return false;
