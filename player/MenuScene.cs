@@ -66,7 +66,7 @@ namespace Player
                 w.MailsSprite = Player.Build.Obj("MailsSprite", mail.transform);
                 w.MailAnimator = mail.AddComponent<Animator>();
             });
-            Player.Build.Button(map.transform, "ButtonPlay", ui.GetComponentInChildren<UIWindowNeedStars>(true), "PlayNow");
+            Player.Build.Button(map.transform, "ButtonPlay", typeof(UIEcButtonLevelIcon));
             RewardWindows.WheelButtons(map, ui.GetComponentInChildren<Assets.Scipts.SelriRex.UI.UIWindowOfflineReward>(true));
             OptionsWindows.Opener(map.transform);
         }

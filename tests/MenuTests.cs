@@ -172,14 +172,17 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheMapsPlayOpensTheNewestLevelReached()
+    public void TheMapsPlayOpensTheLevelToLoadOrWithNoLivesTheNeedHeartsWindow()
     {
         TestSetup.StartMenu(("LevelMaxReached", 5), ("LevelSelectToLoad", 2));
-
         Game.Execute("click " + Map + "ButtonPlay");
-
         Assert.True(GameTests.IsOpen(WindowNames.LevelSelect));
-        Assert.Equal("Level 5", GameTests.Text(Select + "LevelNumberLabel"));
+        Assert.Equal("Level 2", GameTests.Text(Select + "LevelNumberLabel"));
+
+        TestSetup.StartMenu(("HpCount", 0));
+        Game.Execute("click " + Map + "ButtonPlay");
+        Assert.True(GameTests.IsOpen(WindowNames.NeedHears));
+        Assert.False(GameTests.IsOpen(WindowNames.LevelSelect));
     }
 
     [Fact]
