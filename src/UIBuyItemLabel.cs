@@ -28,6 +28,8 @@ public class UIBuyItemLabel : MonoBehaviour
         s = "_an";
 #endif
         DestroyComponent.SetTerm(CurrencyController.BuyList[PurchaseId].StoreId + s);
+        _isLocolazedPrice = false;
+        Reload();
     }
     
     void OnEnable()

@@ -127,10 +127,11 @@ public class EconomyTests
     {
         Start(30);
         BuySkill(global::Skills.SKozel);
-        var pack = Shop + "Grid/Shop Imte CoinsPack1/";
-        Assert.Equal(Price(CurrencyController.BuysEnum.CoinsPack1), GameTests.Text(pack + "ButtonBuy/Price"));
-        Assert.Equal("25", GameTests.Text(pack + "SaleView/SaleDefCount"));
-        Assert.Equal("50", GameTests.Text(pack + "SaleView/SaleNewCount"));
+        // The store came up in the menu scene, before this one.
+        var pack = Shop + "Grid/Shop Imte CoinsPack2/";
+        Assert.Equal(Price(CurrencyController.BuysEnum.CoinsPack2), GameTests.Text(pack + "ButtonBuy/Price"));
+        Assert.Equal("135", GameTests.Text(pack + "SaleView/SaleDefCount"));
+        Assert.Equal("270", GameTests.Text(pack + "SaleView/SaleNewCount"));
 
         Game.Execute("click " + pack + "ButtonBuy");
         Assert.True(GameTests.IsOpen(WindowNames.Payment));
@@ -144,12 +145,12 @@ public class EconomyTests
         Assert.False(GameTests.IsOpen(WindowNames.Payment));
         Assert.Equal(30, Money);
         Game.Execute("click " + Popups + "WINDOW PaymentSuccess Group 6/ButtonOk");
-        Assert.Equal(30 + 2 * 25, Money);
+        Assert.Equal(30 + 2 * 135, Money);
 
         TestStore.PayNextPurchase();
         Game.Execute("click " + pack + "ButtonBuy");
         Game.Execute("click " + Popups + "WINDOW PaymentSuccess Group 6/ButtonOk");
-        Assert.Equal(80 + 25, Money);
+        Assert.Equal(300 + 135, Money);
     }
 
     [Fact]
