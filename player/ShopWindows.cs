@@ -7,13 +7,13 @@ namespace Player
 {
     /// <summary>
     /// The economy's part of a scene: the store's controller (one for the whole run), the coins shop
-    /// (BuyMoney) with its packs, the payment windows, the windows that coins buy in (boosters, the
+    /// (BuyMoney) with its coin and life packs, the payment windows, the windows that coins buy in (boosters, the
     /// timer-bomb recharge), the timed offers and their badge. Scenes call Build on their popups
     /// root before they wake it.
     /// </summary>
     public static class ShopWindows
     {
-        /// <summary>The money packs of the BuyMoney shop, in the order it lists them.</summary>
+        /// <summary>The money packs of the BuyMoney shop, in the order it lists them (the life packs follow).</summary>
         public static readonly CurrencyController.BuysEnum[] CoinPacks =
         {
             CurrencyController.BuysEnum.CoinsPack1, CurrencyController.BuysEnum.CoinsPack2, CurrencyController.BuysEnum.CoinsPack3,
@@ -78,7 +78,7 @@ namespace Player
             Player.Build.Add<CreateShop>(grid, c =>
             {
                 c.Grid = uiGrid;
-                c.ShopItems = CoinPacks.ToList();
+                c.ShopItems = CoinPacks.Concat(CurrencyController.LifeBuys).Concat(CurrencyController.LifeMaxBuys).ToList();
                 c.ShopItemPrefab = ShopItemPrefab();
             });
             Player.Build.Button(shop.transform, "ButtonRestore", typeof(UIEcButtonIOSRestore));

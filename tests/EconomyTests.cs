@@ -132,6 +132,8 @@ public class EconomyTests
         Assert.Equal(Price(CurrencyController.BuysEnum.CoinsPack2), GameTests.Text(pack + "ButtonBuy/Price"));
         Assert.Equal("135", GameTests.Text(pack + "SaleView/SaleDefCount"));
         Assert.Equal("270", GameTests.Text(pack + "SaleView/SaleNewCount"));
+        var lives = Shop + "Grid/Shop Imte Lifepack3/";
+        Assert.Equal(Price(CurrencyController.BuysEnum.Lifepack3), GameTests.Text(lives + "ButtonBuy/Price"));
 
         Game.Execute("click " + pack + "ButtonBuy");
         Assert.True(GameTests.IsOpen(WindowNames.Payment));
@@ -151,6 +153,12 @@ public class EconomyTests
         Game.Execute("click " + pack + "ButtonBuy");
         Game.Execute("click " + Popups + "WINDOW PaymentSuccess Group 6/ButtonOk");
         Assert.Equal(300 + 135, Money);
+
+        int hp = CurrencyController.Instance.Hp;
+        TestStore.PayNextPurchase();
+        Game.Execute("click " + lives + "ButtonBuy");
+        Game.Execute("click " + Popups + "WINDOW PaymentSuccess Group 6/ButtonOk");
+        Assert.Equal(hp + 2 * 30, (int)CurrencyController.Instance.Hp);
     }
 
     [Fact]
