@@ -81,7 +81,9 @@ namespace Player
                 c.ShopItems = CoinPacks.Concat(CurrencyController.LifeBuys).Concat(CurrencyController.LifeMaxBuys).ToList();
                 c.ShopItemPrefab = ShopItemPrefab();
             });
-            Player.Build.Button(shop.transform, "ButtonRestore", typeof(UIEcButtonIOSRestore));
+            // Below a holder, as the window switches its direct children on when it opens: the button's own
+            // choice to hide stands.
+            Player.Build.Button(Player.Build.Obj("Restore", shop.transform).transform, "ButtonRestore", typeof(UIEcButtonIOSRestore));
             Player.Build.Button(shop.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
         }
 

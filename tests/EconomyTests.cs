@@ -134,6 +134,7 @@ public class EconomyTests
         Assert.Equal("270", GameTests.Text(pack + "SaleView/SaleNewCount"));
         var lives = Shop + "Grid/Shop Imte Lifepack3/";
         Assert.Equal(Price(CurrencyController.BuysEnum.Lifepack3), GameTests.Text(lives + "ButtonBuy/Price"));
+        Assert.Empty(Game.Find(Shop).GetComponentsInChildren<UIEcButtonIOSRestore>());
 
         Game.Execute("click " + pack + "ButtonBuy");
         Assert.True(GameTests.IsOpen(WindowNames.Payment));
