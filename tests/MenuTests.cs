@@ -172,14 +172,17 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheMapsPlayOpensTheNewestLevelReached()
+    public void TheMapsPlayOpensTheLevelToLoadOrWithNoLivesTheNeedHeartsWindow()
     {
         TestSetup.StartMenu(("LevelMaxReached", 5), ("LevelSelectToLoad", 2));
-
         Game.Execute("click " + Map + "ButtonPlay");
-
         Assert.True(GameTests.IsOpen(WindowNames.LevelSelect));
-        Assert.Equal("Level 5", GameTests.Text(Select + "LevelNumberLabel"));
+        Assert.Equal("Level 2", GameTests.Text(Select + "LevelNumberLabel"));
+
+        TestSetup.StartMenu(("HpCount", 0));
+        Game.Execute("click " + Map + "ButtonPlay");
+        Assert.True(GameTests.IsOpen(WindowNames.NeedHears));
+        Assert.False(GameTests.IsOpen(WindowNames.LevelSelect));
     }
 
     [Fact]
@@ -195,6 +198,10 @@ public class MenuTests
         Assert.False(Shown(Select + "NoAdsBusterView/Sprite"));
         Game.Execute("wait 30");
         Assert.InRange(first - left(), 30, 36);
+        // A tap in the cooldown's last second ends it.
+        PlayerPrefs.SetInt("Ab14LastSeeAds", (int)TormenexStatic.GetCurTime() - 119);
+        Game.Execute("click " + Select + "AdsBuster");
+        Assert.False(Shown(Select + "AdsTimer"));
 
         // Test 13's group 2 keeps the booster locked below level 22.
         TestSetup.StartMenu(("ABT_13", 2), ("LevelMaxReached", 20));
