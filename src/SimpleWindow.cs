@@ -123,7 +123,7 @@ public class SimpleWindow : MonoBehaviour
 
     public void NameReWrite()
     {
-        // With WindowName set, the enum name wins over any string set earlier; with Unknow, the
+        // With WindowName set, the enum name wins over any string set earlier; with None, the
         // string is used as given.
         if (WindowName != WindowNames.None)
         {

@@ -212,7 +212,7 @@ namespace Assets.Scripts.Match3
 
         void ChangeGameStateLogic(GameState gameState)
         {
-            // Leaving the Loop state kills the hint and last-move sequences. Their OnKill
+            // Leaving the CanMove state kills the hint and last-move sequences. Their OnKill
             // callbacks reset the visuals.
             if (gameState != GameState.CanMove)
             {

@@ -9,9 +9,8 @@ namespace Assets.Scripts.Match3.UI
 
         private void OnClick()
         {
-            // A paid continue adds its turns; the window closes either way.
-            if (GameLoader.Instance.BuyContinueGame())
-                GameLoader.Instance.CurGC.AddContinueGame();
+            // The window closes right after the purchase call, whatever that call does.
+            GameLoader.Instance.BuyContinueGame();
             Window.DeactivateThis();
         }
     }
