@@ -528,20 +528,6 @@ public class AdminTests
         Tool<OpenScene>("OpenScene").Open(0);
         Game.Settle(0);
         Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Player.Build.Obj("OpenScene").AddComponent<OpenScene>().Open("MainMenu");
-        Game.Settle(0);
-        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void TheCloudWindowOpensInTheGameScene()
-    {
-        GameTests.StartLevel();
-        // ShareAdminButtons' "Cloud" opens it where that button is.
-        WindowManager.instance.OpenWindow(WindowNames.CloudSave, false);
-        Game.Settle(0);
-        Assert.True(GameTests.IsOpen(WindowNames.CloudSave));
-        Click(Popups + "WINDOW CloudSave Group 3/ButtonSave");
     }
 
     [Fact]

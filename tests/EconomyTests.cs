@@ -66,6 +66,7 @@ public class EconomyTests
         BuySkill(global::Skills.SLopata);
 
         Assert.Equal(10, Money);
+        Assert.Equal(3, PlayerPrefs.GetInt("Skill_SLopata"));
         Assert.Equal("10", GameTests.Text(Shop + "MoneyLabel"));
     }
 

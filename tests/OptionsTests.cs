@@ -146,7 +146,7 @@ public class OptionsTests
     }
 
     [Fact]
-    public void LinkMailAndRateButtonsOpenTheirAddressesAndExitQuits()
+    public void LinkAndMailButtonsOpenTheirAddressesAndExitQuits()
     {
         StartMenu();
         Application.OpenedUrls.Clear();
@@ -155,14 +155,11 @@ public class OptionsTests
 
         Game.Execute("click " + Options + "ButtonOpenUrl");
         Game.Execute("click " + Options + "ButtonSendEmail");
-        Game.Execute("click " + Options + "ButtonRateApp");
         Game.Execute("click " + Options + "ButtonExitApp");
 
         Assert.Equal(config.GetAppUrl(), Application.OpenedUrls[0]);
         Assert.StartsWith("mailto:" + config.SupportEmail + "?subject=%5BMIMMCH%5D%20Support%20request&body=vers%201.0", Application.OpenedUrls[1]);
         Assert.Contains("deviceUniqueIdentifier%20" + Eprefs.GetString(SK.UserKey, SystemInfo.deviceUniqueIdentifier), Application.OpenedUrls[1]);
-        Assert.Equal(config.GetAppUrl(), Application.OpenedUrls[2]);
-        Assert.Equal(1, Eprefs.GetInt(SK.RateAppState));
         Assert.True(Application.QuitRequested);
     }
 

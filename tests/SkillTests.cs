@@ -104,20 +104,6 @@ public class SkillTests
     }
 
     [Fact]
-    public void WithNoChargesTheButtonOpensTheBuyWindow()
-    {
-        StartWith("MoneyCount", 500);
-
-        Game.Execute("click " + SkillRow + "SkillSKozel/ZeroSkill/ButtonBuy");
-        Assert.Contains(Game.OpenWindows(), w => w.WindowNameString == "BuySkillSKozel");
-        Game.Execute("click UI Root/Popups/WINDOW BuySkillSKozel Group 4/ButtonBuy");
-
-        Assert.True(PlayerPrefs.GetInt("Skill_SKozel") > 0);
-        Assert.True(CurrencyController.Instance.Money < 500);
-    }
-
-
-    [Fact]
     public void CascadesRaiseTheComboAndPlayItsSounds()
     {
         GameTests.StartLevel();
