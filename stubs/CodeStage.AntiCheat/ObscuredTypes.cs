@@ -15,7 +15,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.value; }
         public static ObscuredInt operator ++(ObscuredInt a) { return new ObscuredInt(a.value + 1); }
-        public static ObscuredInt operator --(ObscuredInt a) { return new ObscuredInt(a.value - 1); }
         public static bool operator ==(ObscuredInt a, ObscuredInt b) { return a.value == b.value; }
         public static bool operator !=(ObscuredInt a, ObscuredInt b) { return a.value != b.value; }
 
@@ -40,8 +39,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.value; }
-        public static ObscuredFloat operator ++(ObscuredFloat a) { return new ObscuredFloat(a.value + 1); }
-        public static ObscuredFloat operator --(ObscuredFloat a) { return new ObscuredFloat(a.value - 1); }
         public static bool operator ==(ObscuredFloat a, ObscuredFloat b) { return a.value == b.value; }
         public static bool operator !=(ObscuredFloat a, ObscuredFloat b) { return a.value != b.value; }
 
@@ -66,10 +63,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredDouble(double value) { return new ObscuredDouble(value); }
         public static implicit operator double(ObscuredDouble value) { return value.value; }
-        public static ObscuredDouble operator ++(ObscuredDouble a) { return new ObscuredDouble(a.value + 1); }
-        public static ObscuredDouble operator --(ObscuredDouble a) { return new ObscuredDouble(a.value - 1); }
-        public static bool operator ==(ObscuredDouble a, ObscuredDouble b) { return a.value == b.value; }
-        public static bool operator !=(ObscuredDouble a, ObscuredDouble b) { return a.value != b.value; }
 
         public override bool Equals(object obj) { return obj is ObscuredDouble o ? o.value.Equals(value) : obj is double v && v.Equals(value); }
         public bool Equals(ObscuredDouble obj) { return obj.value.Equals(value); }
@@ -92,8 +85,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
         public static implicit operator bool(ObscuredBool value) { return value.value; }
-        public static bool operator ==(ObscuredBool a, ObscuredBool b) { return a.value == b.value; }
-        public static bool operator !=(ObscuredBool a, ObscuredBool b) { return a.value != b.value; }
 
         public override bool Equals(object obj) { return obj is ObscuredBool o ? o.value == value : obj is bool v && v == value; }
         public bool Equals(ObscuredBool obj) { return obj.value == value; }
@@ -117,7 +108,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static bool operator ==(ObscuredString a, ObscuredString b) { return (string)a == (string)b; }
         public static bool operator !=(ObscuredString a, ObscuredString b) { return (string)a != (string)b; }
 
-        public int Length { get { return value.Length; } }
         public override bool Equals(object obj) { return obj is ObscuredString o ? o.value == value : obj is string s && s == value; }
         public bool Equals(ObscuredString obj) { return !ReferenceEquals(obj, null) && obj.value == value; }
         public override int GetHashCode() { return value.GetHashCode(); }

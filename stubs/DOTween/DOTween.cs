@@ -54,15 +54,6 @@ namespace DG.Tweening
                 if (t.active && t.sequenceParent == null && Matches(t, targetOrId)) { t.KillInternal(complete); n++; }
             return n;
         }
-        public static int Complete(object targetOrId, bool withCallbacks = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.tweens.ToArray())
-                if (t.active && t.sequenceParent == null && Matches(t, targetOrId) && !t.isComplete) { t.Complete(); n++; }
-            return n;
-        }
-        public static int Pause(object targetOrId) { return Each(targetOrId, t => t.Pause()); }
-        public static int Play(object targetOrId) { return Each(targetOrId, t => t.Play()); }
         /// <summary>Drops every tween without callbacks (a fresh player).</summary>
         public static void Clear(bool destroy = false)
         {
@@ -83,13 +74,6 @@ namespace DG.Tweening
         }
 
         private static bool Matches(Tween t, object o) { return o != null && (Equals(t.target, o) || Equals(t.id, o)); }
-        private static int Each(object o, Action<Tween> a)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.tweens.ToArray())
-                if (t.active && t.sequenceParent == null && Matches(t, o)) { a(t); n++; }
-            return n;
-        }
     }
 
     public static class DOVirtual
@@ -105,9 +89,6 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { if (t != null) t.target = target; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { return SetLoops(t, loops, t == null ? LoopType.Restart : t.loopType); }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
@@ -119,19 +100,12 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.easeType = ease; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null && !t.started) t.delay = delay; return t; }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { if (t != null && !t.started) t.isRelative = isRelative; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.isIndependentUpdate = isIndependentUpdate; return t; }
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween { if (t != null) t.isIndependentUpdate = isIndependentUpdate; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPlay = action; return t; }
         public static T OnPause<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPause = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
 
         public static Sequence Append(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoAppend(t); return s; }
         public static Sequence Join(this Sequence s, Tween t) { if (s != null && s.CanAdd(t)) s.DoJoin(t); return s; }
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { if (s != null && s.CanAdd(t)) s.DoInsert(atPosition, t); return s; }
         public static Sequence AppendInterval(this Sequence s, float interval) { if (s != null && !s.started) s.DoAppendInterval(interval); return s; }
     }
 
@@ -143,14 +117,6 @@ namespace DG.Tweening
             if (t == null || !t.active) return;
             if (t.sequenceParent != null) { Debug.LogWarning("DOTween: a tween nested in a Sequence can't be killed on its own"); return; }
             t.KillInternal(complete);
-        }
-        public static void Complete(this Tween t)
-        {
-            if (t == null || !t.active || t.sequenceParent != null) return;
-            if (!t.isComplete) t.Goto(t.loops < 0 ? t.Duration : t.FullDuration);
-            if (!t.active) return;
-            if (t.autoKill) t.KillInternal(false);
-            else if (t.isPlaying) { t.isPlaying = false; t.onPause?.Invoke(); }
         }
         public static T Play<T>(this T t) where T : Tween
         {
@@ -164,28 +130,5 @@ namespace DG.Tweening
             if (t.isPlaying) { t.isPlaying = false; t.onPause?.Invoke(); }
             return t;
         }
-        /// <summary>Back to the start (values included) and playing again.</summary>
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.active || t.sequenceParent != null) return;
-            Rewind(t, includeDelay);
-            t.isPlaying = true;
-            t.onPlay?.Invoke();
-        }
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.active || t.sequenceParent != null) return;
-            if (t.started) t.Goto(0, true);
-            t.elapsed = 0;
-            t.lastLoop = 0;
-            t.lastApplied = -1;
-            t.isComplete = false;
-            if (includeDelay) t.elapsedDelay = 0;
-            t.isPlaying = false;
-        }
-        public static bool IsActive(this Tween t) { return t != null && t.active; }
-        public static bool IsPlaying(this Tween t) { return t != null && t.active && t.isPlaying; }
-        public static float Duration(this Tween t, bool includeLoops = true) { return t == null ? 0 : includeLoops ? t.FullDuration : t.Duration; }
-        public static float Elapsed(this Tween t, bool includeLoops = true) { return t == null ? 0 : t.elapsed; }
     }
 }

@@ -10,7 +10,6 @@ namespace DG.Tweening
     public delegate void TweenCallback<in T>(T value);
 
     public enum LoopType { Restart, Yoyo, Incremental }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
 
     /// <summary>
     /// A running animation. Time handling shared by tweeners and sequences: a delay, then loops of Duration each;
@@ -141,8 +140,6 @@ namespace DG.Tweening
             }
         }
 
-        internal IEnumerable<Tween> Nested { get { return items.Where(i => i.tween != null).Select(i => i.tween); } }
-
         internal bool CanAdd(Tween t)
         {
             if (!active) { Debug.LogWarning("DOTween: can't add to a killed Sequence"); return false; }
@@ -162,7 +159,6 @@ namespace DG.Tweening
         }
         internal void DoAppend(Tween t) { lastAppendStart = Duration; Add(t, lastAppendStart); length = Duration; }
         internal void DoJoin(Tween t) { Add(t, lastAppendStart); length = Math.Max(length, Duration); }
-        internal void DoInsert(float pos, Tween t) { Add(t, pos); length = Math.Max(length, Duration); }
         internal void DoAppendInterval(float d) { lastAppendStart = Duration; length = lastAppendStart + d; }
 
         internal override void ApplyLoopTime(float local, int loopIndex, bool rewinding)

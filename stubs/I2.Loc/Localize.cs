@@ -13,7 +13,6 @@ namespace I2.Loc
         private string lastLanguage, lastTerm;
         private bool localizedOnce;
 
-        public string Term { get { return mTerm; } set { SetTerm(value); } }
         /// <summary>The text last put on the label (null if none was).</summary>
         public string TranslatedText { get; private set; }
 

@@ -65,11 +65,4 @@ public class EventDelegate
         foreach (var d in list.ToArray())
             if (d != null) d.Execute();
     }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        var d = new EventDelegate(callback);
-        list.Add(d);
-        return d;
-    }
 }

@@ -68,18 +68,12 @@ public static class NGUITools
         for (int i = t.childCount - 1; i >= 0; i--) Destroy(t.GetChild(i).gameObject);
     }
 
-    /// <summary>Tells the widgets in the object's hierarchy that their parent changed, so they look up their panel again.</summary>
-    public static void MarkParentAsChanged(GameObject go)
-    {
-        if (go == null) return;
-        foreach (var w in go.GetComponentsInChildren<UIWidget>(true))
-            w.ParentHasChanged();
-    }
+    /// <summary>Tells the widgets in the object's hierarchy that their parent changed: they keep no panel here, so nothing changes.</summary>
+    public static void MarkParentAsChanged(GameObject go) { }
 }
 
 /// <summary>Time that ignores Time.timeScale.</summary>
 public static class RealTime
 {
-    public static float time { get { return Time.unscaledTime; } }
     public static float deltaTime { get { return Time.unscaledDeltaTime; } }
 }

@@ -12,7 +12,6 @@ public class UICamera : MonoBehaviour
     {
         public Vector3 point;
         public Transform transform;
-        public GameObject gameObject { get { return transform != null ? transform.gameObject : null; } }
     }
 
     /// <summary>One finger: screen position in pixels, the last move, the move since the press, and the objects it touches.</summary>

@@ -20,13 +20,6 @@ public abstract class UITweener : MonoBehaviour
     private float factor;
     private int direction = 1;
 
-    public void ResetToBeginning()
-    {
-        direction = 1;
-        factor = 0;
-        Sample(0);
-    }
-
     private void Update()
     {
         float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;

@@ -10,23 +10,12 @@ public class UIWidget : MonoBehaviour
     [SerializeField] protected Color mColor = Color.white;
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
-    private UIPanel mPanel;
 
     public Color color { get { return mColor; } set { mColor = value; } }
     public float alpha { get { return mColor.a; } set { mColor.a = value; } }
     public int width { get { return mWidth; } set { mWidth = Mathf.Max(value, 2); } }
     public int height { get { return mHeight; } set { mHeight = Mathf.Max(value, 2); } }
     public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
-
-    /// <summary>The panel the widget belongs to: the nearest UIPanel above it.</summary>
-    public UIPanel panel
-    {
-        get
-        {
-            if (mPanel == null) mPanel = GetComponentInParent<UIPanel>();
-            return mPanel;
-        }
-    }
 
     /// <summary>The four corners relative to the widget's own transform: bottom-left, top-left, top-right, bottom-right.</summary>
     public Vector3[] localCorners
@@ -50,9 +39,6 @@ public class UIWidget : MonoBehaviour
 
     /// <summary>Sizes the widget to its content's own size; a plain widget has no content, so it keeps its size.</summary>
     public virtual void MakePixelPerfect() { }
-
-    // NGUITools.MarkParentAsChanged: the widget may now sit under another panel.
-    internal void ParentHasChanged() { mPanel = null; }
 }
 
 public class UIBasicSprite : UIWidget

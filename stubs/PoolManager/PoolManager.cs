@@ -25,21 +25,12 @@ namespace PathologicalGames
                 throw new KeyNotFoundException("PoolManager: no SpawnPool named '" + key + "'. Pools: " + string.Join(", ", Live().Select(p => p.Key)));
             }
         }
-        public int Count { get { return Live().Count(); } }
         public bool ContainsKey(string poolName) { return TryGetValue(poolName, out _); }
         public bool TryGetValue(string poolName, out SpawnPool spawnPool)
         {
             if (poolName != null && pools.TryGetValue(poolName, out spawnPool) && spawnPool != null) return true;
             spawnPool = null;
             return false;
-        }
-        /// <summary>A new GameObject named poolName + "Pool" carrying a SpawnPool, registered under poolName.</summary>
-        public SpawnPool Create(string poolName)
-        {
-            var go = new GameObject(poolName + "Pool");
-            var pool = go.AddComponent<SpawnPool>();
-            if (pool.poolName != poolName) { Remove(pool); pool.poolName = poolName; Add(pool); }
-            return pool;
         }
         internal void Add(SpawnPool pool)
         {
@@ -71,10 +62,7 @@ namespace PathologicalGames
         internal int created;
         public PrefabPool() { }
         public PrefabPool(Transform prefab) { this.prefab = prefab; }
-        public List<Transform> spawned { get { return spawnedList.ToList(); } }
-        public List<Transform> despawned { get { return despawnedList.ToList(); } }
         public int totalCount { get { return spawnedList.Count + despawnedList.Count; } }
-        public string prefabName { get { return prefab == null ? "" : prefab.name; } }
     }
 
     /// <summary>
@@ -92,9 +80,6 @@ namespace PathologicalGames
         private bool awake;
 
         public Transform group { get { return transform; } }
-        /// <summary>The known prefabs by name (what Spawn(string) looks up).</summary>
-        public Dictionary<string, Transform> prefabs { get { return prefabPools.Where(p => p.prefab != null).GroupBy(p => p.prefab.name).ToDictionary(g => g.Key, g => g.First().prefab); } }
-        public int Count { get { return prefabPools.Sum(p => p.spawnedList.Count); } }
 
         private void Awake()
         {

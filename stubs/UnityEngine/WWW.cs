@@ -12,8 +12,6 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
-        public byte[] data { get { return new FormUrlEncodedContent(fields).ReadAsByteArrayAsync().Result; } }
     }
 
     public class WWW : CustomYieldInstruction
@@ -47,7 +45,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1 : 0; } }
         public override bool keepWaiting { get { return !isDone; } }
         public byte[] bytes { get { task.Wait(); return result ?? new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
