@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -10,8 +9,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The level editor, admin and debug tools. They sit behind ConfigGame.AdminIsApproved, which the
-/// shipped config and the server stand-in never open: one test shows them shut; the others begin
-/// behind the check, building the tools and calling them as their buttons and events do.
+/// shipped config and the server stand-in never open: one test shows them shut; one approves the
+/// device in its own set-up and taps the debug buttons; the others begin behind the check, building
+/// the tools and calling them as their buttons and events do.
 /// </summary>
 public class AdminTests
 {
@@ -531,49 +531,67 @@ public class AdminTests
     }
 
     [Fact]
-    public void TheAiWindowRunsTheTesterAndTheDebugWindowSumsItUp()
+    public void OnAnApprovedDeviceTheDebugButtonsRunTheAiTesterAndAddLivesAndMoney()
     {
-        GameTests.StartLevel();
-        // TestsController's "AI WINDOW" opens it; its inputs set the games, iterations and levels.
-        WindowManager.instance.OpenWindow(WindowNames.AIWindow);
-        Game.Settle(0);
-        const string Ai = Popups + "WINDOW AIWindow Group 6/";
-        Game.Execute("type " + Ai + "InputCountGames 2");
-        Game.Execute("type " + Ai + "InputIterations 1");
-        Game.Execute("type " + Ai + "InputCustomLevel 1");
-        Click(Ai + "ButtonTestAllCustomLevels");
-        var file = Path.Combine(Application.persistentDataPath, "simulated", "RecursiveBrutForce_1");
-        for (int i = 0; i < 600 && (!File.Exists(file) || File.ReadAllLines(file).Length < 2); i++) Game.Wait(1);
-        var lines = File.ReadAllLines(file);
-        Assert.Equal(2, lines.Length);
-        Assert.All(lines, l => Assert.Matches(@"^(-1;0;0|\d+;\d+;\d+)$", l));
-        Assert.Contains(" Game 1/2 ", GameTests.Text(Ai + "LabelOutMessageText"));
+        // Test set-up: the config approves this device (the Adminka flag and its id in the list).
+        var config = ConfigManager.GetConfig();
+        config.Adminka = true;
+        config.ApprovedDivices.Add(SystemInfo.deviceUniqueIdentifier);
+        try
+        {
+            GameTests.StartLevel();
+            const string DebugWin = Popups + "WINDOW DebugWindow Group 6/";
+            Click(Hud + "ButtonDebug");
+            // TestsController's "AI WINDOW" opens the tester; its inputs set the games, iterations and levels.
+            Click(DebugWin + "GridTabs/Other");
+            const string Other = Popups + "WINDOW Other Group 7/";
+            DoubleTap(Other + "GridButtons/AI WINDOW");
+            Assert.True(GameTests.IsOpen(WindowNames.AIWindow));
+            const string Ai = Popups + "WINDOW AIWindow Group 6/";
+            Game.Execute("type " + Ai + "InputCountGames 2");
+            Game.Execute("type " + Ai + "InputIterations 1");
+            Game.Execute("type " + Ai + "InputCustomLevel 1");
+            Click(Ai + "ButtonTestAllCustomLevels");
+            var file = Path.Combine(Application.persistentDataPath, "simulated", "RecursiveBrutForce_1");
+            for (int i = 0; i < 600 && (!File.Exists(file) || File.ReadAllLines(file).Length < 2); i++) Game.Wait(1);
+            var lines = File.ReadAllLines(file);
+            Assert.Equal(2, lines.Length);
+            Assert.All(lines, l => Assert.Matches(@"^(-1;0;0|\d+;\d+;\d+)$", l));
+            Assert.Contains(" Game 1/2 ", GameTests.Text(Ai + "LabelOutMessageText"));
 
-        // TestsController's "AI Results" (its own method, on a debug tab) reads them from the same
-        // folder: a first tap describes it, a second within the second runs it.
-        var tests = Object.FindObjectOfType<Assets.Scripts.Match3.Tests.TestsController>();
-        var debug = (UIWindowDebug)WindowManager.instance.GetWindowByName(WindowNames.DebugWindow);
-        debug.RegisterNewButton("Other", "AI Results", "Generate Results", (Action)Delegate.CreateDelegate(typeof(Action), tests, "GenerateAiResults"));
-        WindowManager.instance.OpenWindow(WindowNames.DebugWindow);
-        Game.Settle(0);
-        Click(Popups + "WINDOW DebugWindow Group 6/GridTabs/Other");
-        var tab = Popups + "WINDOW Other Group 7/";
-        var results = Path.Combine(Application.persistentDataPath, "simulated", "allresluts");
-        Click(tab + "GridButtons/AI Results");
-        Assert.Equal("Generate Results", GameTests.Text(tab + "LabelDescriptionText"));
-        Assert.False(File.Exists(results));
-        DoubleTap(tab + "GridButtons/AI Results");
-        var fields = Assert.Single(File.ReadAllLines(results)).Split("; ");
-        Assert.Equal("1", fields[0]);
-        int limit = AIControllerV2.CheckForUserWin(LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings);
-        int wins = lines.Count(l => l != "-1;0;0" && int.Parse(l.Split(';')[0]) <= limit);
-        Assert.Equal(wins.ToString(), fields[3]);
-        Assert.Equal((2 - wins).ToString(), fields[4]);
+            // Its "AI Results" sums them up from the same folder: a first tap describes it, a second runs it.
+            Click(Hud + "ButtonDebug");
+            Click(DebugWin + "GridTabs/Other");
+            var results = Path.Combine(Application.persistentDataPath, "simulated", "allresluts");
+            Click(Other + "GridButtons/AI Results");
+            Assert.Equal("Generate Results", GameTests.Text(Other + "LabelDescriptionText"));
+            Assert.False(File.Exists(results));
+            DoubleTap(Other + "GridButtons/AI Results");
+            var fields = Assert.Single(File.ReadAllLines(results)).Split("; ");
+            Assert.Equal("1", fields[0]);
+            int limit = AIControllerV2.CheckForUserWin(LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings);
+            int wins = lines.Count(l => l != "-1;0;0" && int.Parse(l.Split(';')[0]) <= limit);
+            Assert.Equal(wins.ToString(), fields[3]);
+            Assert.Equal((2 - wins).ToString(), fields[4]);
 
-        // The game by goals: the simple search picks each move, and the result is the turn count.
-        AIControllerV2.Instance.CheckDiffByRecipe(1, 1);
-        var dir = Path.Combine(Application.persistentDataPath, "simulated");
-        for (int i = 0; i < 600 && !Directory.GetFiles(dir, "1_*.txt").Any(); i++) Game.Wait(1);
-        Assert.Matches(@"^(-1|\d+)$", File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "1_*.txt"))).Single());
+            // The game by goals: the simple search picks each move, and the result is the turn count.
+            AIControllerV2.Instance.CheckDiffByRecipe(1, 1);
+            var dir = Path.Combine(Application.persistentDataPath, "simulated");
+            for (int i = 0; i < 600 && !Directory.GetFiles(dir, "1_*.txt").Any(); i++) Game.Wait(1);
+            Assert.Matches(@"^(-1|\d+)$", File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "1_*.txt"))).Single());
+
+            // ShareAdminButtons' "HP +1" and "Money +100".
+            int hp = CurrencyController.Instance.Hp, money = CurrencyController.Instance.Money;
+            Click(DebugWin + "GridTabs/Game");
+            DoubleTap(Popups + "WINDOW Game Group 7/GridButtons/HP +1");
+            DoubleTap(Popups + "WINDOW Game Group 7/GridButtons/Money +100");
+            Assert.Equal(hp + 1, PlayerPrefs.GetInt("HpCount"));
+            Assert.Equal(money + 100, PlayerPrefs.GetInt("MoneyCount"));
+        }
+        finally
+        {
+            config.Adminka = false;
+            config.ApprovedDivices.Remove(SystemInfo.deviceUniqueIdentifier);
+        }
     }
 }
