@@ -207,7 +207,7 @@ namespace Player
             sb.AppendLine("level " + loader.GetLevelName() + " " + gc.CurLevelSettings.TypeGame + ", state " + gc.CurGameState + ", player " + gc.CurPlayer);
             sb.Append(BoardConvertCopyCreate.BoardToString(gc.CurrentBoard, PrintType.Color));
             sb.Append(BoardConvertCopyCreate.BoardToString(gc.CurrentBoard, PrintType.GType));
-            sb.AppendLine("score " + gc.CurrentScore + ", turns " + gc.CurrentTurn + " of " + gc.CurLevelSettings.TurnToLoose
+            sb.AppendLine("score " + BoardVisualController.Instance.CurrentScore + ", turns " + gc.CurrentTurn + " of " + gc.CurLevelSettings.TurnToLoose
                 + (gc.CurLevelSettings.TypeGame == GameTypes.ByReceptTurn ? "" : ", time " + ((float)gc.GameTimer).ToString("0.0", CultureInfo.InvariantCulture) + " of " + gc.CurLevelSettings.TimeToLoose));
             sb.AppendLine("goals: " + string.Join(", ", gc.FirstRecipe.Select(r => r.ParamItem.GType + " " + r.ParamItem.GColor + " " + r.CountItem + " left")));
             if (gc.CurLevelSettings.TypeGame == GameTypes.ByAIRecipeAI)

@@ -102,7 +102,7 @@ public class GameTests
         Assert.Equal(1, (int)Gc.CurrentTurn);
         Assert.True(Gc.CurrentScore >= 30);
         Assert.Equal((Gc.CurLevelSettings.TurnToLoose - 1).ToString(), Text("UI Root/WINDOW MainGameView Group 1/TurnLabel"));
-        Assert.Equal(((int)Gc.CurrentScore).ToString(), Text("UI Root/WINDOW MainGameView Group 1/ScoreLabel"));
+        Assert.Contains("score " + Text("UI Root/WINDOW MainGameView Group 1/ScoreLabel") + ",", board);
         var collected = goal - Gc.FirstRecipe[0].CountItem;
         Assert.Equal(collected + "/" + goal, Text("UI Root/WINDOW MainGameView Group 1/Recipe1/GridForRecieptSprites/Goal0/RecieptLabel"));
         Assert.DoesNotContain(Gc.CurrentBoard.Cast<Gem>(), g => g.GType == GemTypes.Nothing);

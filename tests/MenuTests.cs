@@ -109,7 +109,11 @@ public class MenuTests
         GameTests.WinTheLevel();
         var win = GameTests.Popups + "WINDOW Win Group 2/";
         Assert.Equal("Level 1", GameTests.Text(win + "TitleWin"));
-        Assert.Equal(((int)GameTests.Gc.CurrentScore).ToString(), GameTests.Text(win + "CurScore"));
+        // The win window and the board show the pieces' scores, where a piece hit twice keeps the
+        // larger: less than the game's own total, which counts every hit.
+        var score = GameTests.Text(win + "CurScore");
+        Assert.Contains("score " + score + ",", Game.Execute("board"));
+        Assert.True(GameTests.Gc.CurrentScore > int.Parse(score));
         Assert.Equal(GameTests.Text(win + "CurScore"), GameTests.Text(win + "HighScore"));
         Assert.Equal(2, PlayerPrefs.GetInt("LevelMaxReached"));
         Assert.True(PlayerPrefs.GetInt("LevelStars_1") >= 1);

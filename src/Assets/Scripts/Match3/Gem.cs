@@ -432,15 +432,15 @@ namespace Assets.Scripts.Match3
                 return _scoreForDestoy;
             }
 
-            // A Chest takes only zero. For other types zero resets and any other value adds to
-            // the score, as the game's total counted each. Example: 100, then 50, gives 150; then
-            // 0 gives 0.
+            // A Chest takes only zero. For other types zero resets and any other value is kept
+            // only if it is larger. Example: 100, then 50, leaves 100; then 0 leaves 0.
             set
             {
                 if (GType == GemTypes.BlockChest && value != 0)
                     return;
 
-                _scoreForDestoy = value == 0 ? value : _scoreForDestoy + value;
+                if (value == 0 || value > _scoreForDestoy)
+                    _scoreForDestoy = value;
             }
         }
 
