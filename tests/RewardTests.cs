@@ -119,17 +119,20 @@ public class RewardTests
     [Fact]
     public void TreasureSearchPlaysTheNextTreasureLevelAndAWinBringsAKey()
     {
-        TestSetup.StartMenu(("Tkeys", 2));
+        TestSetup.StartMenu(("Tkeys", 14), ("TPRecive", 2));
         ConfigManager.GetConfig().GenerateNewSeedOnLoad = false;
         Game.Execute("click UI Root/Popups/ButtonTreasure");
         Game.Execute("click UI Root/Popups/WINDOW SearchTreasure Group 2/ButtonPlay");
-        Assert.Equal("Treasure level 3", GameTests.Text("UI Root/Popups/WINDOW LevelSelect Group 2/LevelNumberLabel"));
+        Assert.Equal("Treasure level 15", GameTests.Text("UI Root/Popups/WINDOW LevelSelect Group 2/LevelNumberLabel"));
         Game.Execute("click UI Root/Popups/WINDOW LevelSelect Group 2/ButtonPlay");
 
-        Assert.Equal(15003, (int)GameLoader.Instance.Level);
+        Assert.Equal(15015, (int)GameLoader.Instance.Level);
         Game.Execute("click " + GameTests.Play);
+        // Its goals are taken as met, so the first move wins it.
+        foreach (var goal in GameTests.Gc.FirstRecipe) goal.CountItem = 0;
         GameTests.WinTheLevel();
-        Assert.Equal(3, PlayerPrefs.GetInt("Tkeys"));
+        Assert.Equal("Treasure level complete", GameTests.Text(GameTests.Popups + "WINDOW Win Group 2/TitleWin"));
+        Assert.Equal(15, PlayerPrefs.GetInt("Tkeys"));
     }
 
     [Fact]

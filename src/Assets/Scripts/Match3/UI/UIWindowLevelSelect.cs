@@ -94,8 +94,8 @@ namespace Assets.Scripts.Match3.UI
             if ((int)lvl >= ConfigGame.GameOffset)
             {
                 // Treasure levels have GameOffset taken off and are then wrapped by chapter size.
-                // For example, with 20 levels per chapter, offset +25 shows as 5.
-                LevelNumberLabel.text = String.Format(I2.Loc.ScriptLocalization.Get(LK.LevelSelectTreasure), _curLevel % ConfigGame.GameOffset % _currentConfig.LevelsInChapTreasure);
+                // For example, with 20 levels per chapter, offset +25 shows as 5 and +20 as 20.
+                LevelNumberLabel.text = String.Format(I2.Loc.ScriptLocalization.Get(LK.LevelSelectTreasure), (_curLevel % ConfigGame.GameOffset - 1) % _currentConfig.LevelsInChapTreasure + 1);
             }
             else
             {
