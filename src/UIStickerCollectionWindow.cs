@@ -98,13 +98,12 @@ public class UIStickerCollectionWindow : SimpleWindow
     }
 
     /// <summary>
-    /// Sets arrows and rewards, then fills the big icon, name and description from the centered
-    /// view. Locked stickers get gray icon sprites instead of white.
+    /// Sets arrows, fills the big icon, name and description from the centered view, then its
+    /// rewards. Locked stickers get gray icon sprites instead of white.
     /// </summary>
     void Centered(GameObject centered)
     {
         SetupArrows(centered);
-        ShowRewards(RewardAreaItemsBig, RewardGrid);
         foreach (StickerInfoView starInfo in StickersInfoList)
         {
             StickerInfoView starInfoCurrent = starInfo;
@@ -146,6 +145,7 @@ public class UIStickerCollectionWindow : SimpleWindow
                 starInfoCurrent.Centered(false);
             }
         }
+        ShowRewards(RewardAreaItemsBig, RewardGrid);
     }
     /// <summary>
     /// Same arrow rule as the profile screen. The position in StickersInfoList is compared with the

@@ -177,6 +177,7 @@ public class RewardTests
         Game.Execute("click " + S + "RightArrow");
         Assert.Equal("klubnika", Game.Find(S + "StickerIcon").GetComponent<UISprite>().spriteName);
         Assert.Equal("Found past level 10.", GameTests.Text(S + "StickerDescriptionLabel"));
+        Assert.Equal("Pancakes", GameTests.Text(S + "RewardGrid/Reward1/RewardDesc"));
         Assert.Equal(Color.gray, Game.Find(S + "StickerIcon/Sticker_klubnika(Clone)").GetComponent<UISprite>().color);
         Assert.NotNull(Game.Find(S + "StickersViewGrid/klubnika/Disable"));
 
