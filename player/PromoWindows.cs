@@ -5,9 +5,9 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// The promo-code window and the support form (the e-mail input window), each with its own promo
-    /// server client: the form grants what the answer to its code holds and reloads the menu; the promo
-    /// window shows the answer to its code.
+    /// The promo-code window and the support form (the e-mail input window), with one promo server
+    /// client between them: the form grants what the answer to a code from either holds and reloads the
+    /// menu; the promo window shows the answer.
     /// </summary>
     public static class PromoWindows
     {
@@ -31,9 +31,9 @@ namespace Player
 
         public static void Build(Transform popups)
         {
+            var server = Player.Build.Add<ServerPromo>(Player.Build.Obj("PromoServer", popups), s => s.UrlPromoServer = Scenes.ServerUrl("promo"));
             var promo = Player.Build.Window<UIWindowPromo>(popups, WindowNames.Promo, 2, w =>
             {
-                var server = Server(popups, "PromoServer");
                 w.Server = server;
                 w.LinkToServerPromo = server;
                 w.Input = Player.Build.Obj("Input", w.transform);
@@ -61,7 +61,7 @@ namespace Player
 
             var mail = Player.Build.Window<UIEmailInputWindow>(popups, WindowNames.EmailInput, 2, w =>
             {
-                w.Server = Server(popups, "MailServer");
+                w.Server = server;
                 w.QuestionObject = Player.Build.Obj("Question", w.transform);
                 w.QuestionLabel = Player.Build.Child<UILabel>(w.QuestionObject.transform, "QuestionLabel");
                 w.AnswerLabelInput = Input(w.QuestionObject.transform, "AnswerInput", "00");
@@ -77,12 +77,6 @@ namespace Player
             });
             Label(mail.transform, "Title", LK.MailTitle);
             Player.Build.Button(mail.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
-        }
-
-        /// <summary>A window's own promo server client, beside the windows (it answers while its window hides).</summary>
-        private static ServerPromo Server(Transform popups, string name)
-        {
-            return Player.Build.Add<ServerPromo>(Player.Build.Obj(name, popups), s => s.UrlPromoServer = Scenes.ServerUrl("promo"));
         }
 
         /// <summary>A text input that is tapped to type in: its label shows the hint until text is typed.</summary>

@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Promo codes and the support form through the scenes as player/ builds them: codes go to the
-/// server stand-in, whose answer to the support form's code the form grants (then the menu reloads)
-/// and whose answer to the promo window's code that window shows; the options open both.
+/// Promo codes and the support form through the scenes as player/ builds them: codes from the promo
+/// window or the support form go to the server stand-in through one client, and the form grants the
+/// answer (then the menu reloads); the options open both.
 /// </summary>
 public class PromoTests
 {
@@ -27,11 +27,11 @@ public class PromoTests
     }
 
     [Fact]
-    public void ThePromoWindowFromTheOptionsShowsWhatACodeGivesAndThenThatItIsUsed()
+    public void ACodeTypedInThePromoWindowIsGrantedAndTheMenuReloads()
     {
         TestSetup.StartMenu();
         var code = AddCode(new Dictionary<string, int> { { "Money", 150 }, { "BBum", 2 } });
-        const string grid = Promo + "OutoffGrid/Grid/";
+        int money = PlayerPrefs.GetInt("MoneyCount"), bum = PlayerPrefs.GetInt("Buster_BBum");
         Game.Execute("click " + MapOptions);
         Game.Execute("click " + Options + "ButtonPromo");
         Assert.True(GameTests.IsOpen(WindowNames.Promo));
@@ -39,20 +39,9 @@ public class PromoTests
         Game.Execute("type " + Promo + "Input/InputField " + code);
         Game.Execute("click " + Promo + "SendButton");
 
-        Assert.True(GameTests.IsOpen(WindowNames.Promo), "the answer is shown, no reload");
-        Assert.Equal("Coins", GameTests.Text(grid + "RewardMoney/Label"));
-        Assert.Equal("Bomb", GameTests.Text(grid + "RewardBBum/Label"));
-        Assert.Null(Game.Find(grid + "RewardWrongCode"));
-        Assert.Null(Game.Find(Promo + "Input"));
-
-        // The same code again: the server refuses it, and the window says so.
-        Game.Execute("click " + Promo + "ButtonClose");
-        Game.Execute("click " + Options + "ButtonPromo");
-        Game.Execute("type " + Promo + "Input/InputField " + code);
-        Game.Execute("click " + Promo + "SendButton");
-
-        Assert.Equal("The code is wrong or already used", GameTests.Text(grid + "RewardWrongCode/Label"));
-        Assert.Null(Game.Find(grid + "RewardMoney"));
+        Assert.Equal(money + 150, PlayerPrefs.GetInt("MoneyCount"));
+        Assert.Equal(bum + 2, PlayerPrefs.GetInt("Buster_BBum"));
+        Assert.False(GameTests.IsOpen(WindowNames.Promo), "the menu reloaded");
     }
 
     /// <summary>The options' mail button opens the form; the sum is answered and a text typed.</summary>

@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace GameServerStandIn
@@ -113,18 +114,25 @@ namespace GameServerStandIn
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
         }
 
-        /// <summary>A promo code sent as a form (code, user, sign): what the code grants, as a JSON object,
-        /// the first time the user sends it; PromoWrongAnswer otherwise.</summary>
+        /// <summary>A promo code sent as a form (code, user, sign with the config's promo salt): what the
+        /// code grants, as a JSON object, the first time the user sends it; PromoWrongAnswer otherwise.</summary>
         private string Promo(System.Collections.Specialized.NameValueCollection form)
         {
             var code = form["code"] ?? string.Empty;
             lock (PromoCodes)
             {
                 Dictionary<string, int> grants;
-                if (!PromoCodes.TryGetValue(code, out grants) || !usedPromoCodes.Add(code + "\n" + form["user"]))
+                if (!SignIsRight(form, PromoSalt()) || !PromoCodes.TryGetValue(code, out grants) || !usedPromoCodes.Add(code + "\n" + form["user"]))
                     return PromoWrongAnswer;
                 return JsonConvert.SerializeObject(grants);
             }
+        }
+
+        /// <summary>The promo salt of the shipped config (SoltPromoServer), which the client signs with.</summary>
+        private static string PromoSalt()
+        {
+            var config = Resources.Load<TextAsset>("ConfigProvider");
+            return config == null ? string.Empty : (string)JObject.Parse(config.text)["GameConfig"]["SoltPromoServer"];
         }
     }
 }

@@ -94,10 +94,11 @@ namespace GameServerStandIn
             return socialSalt;
         }
 
-        private bool SignIsRight(NameValueCollection form)
+        /// <summary>Whether the form's "sign" is the MD5 of its other values in ordinal key order, then the salt.</summary>
+        private static bool SignIsRight(NameValueCollection form, string salt)
         {
             var keys = form.AllKeys.Where(k => k != null && k != "sign").OrderBy(k => k, StringComparer.Ordinal);
-            var text = string.Concat(keys.Select(k => form[k])) + Salt();
+            var text = string.Concat(keys.Select(k => form[k])) + salt;
             using (var md5 = MD5.Create())
             {
                 var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(text));
@@ -119,7 +120,7 @@ namespace GameServerStandIn
 
         private string Social(NameValueCollection form)
         {
-            if (!SignIsRight(form)) return Error(1, "bad sign");
+            if (!SignIsRight(form, Salt())) return Error(1, "bad sign");
             var type = form["type"];
             SocialCalls.Add(type);
             var token = form["token"];
