@@ -10,7 +10,8 @@ namespace Player
     /// The MainMenu scene: the first-run and start-up components, the persistent singletons, the
     /// chapter map (MenuChapterLoader with the chapters it shows, from Resources "Chapters/n"), the
     /// level select and the menu's popups. Woken in the order the code needs: prefs first, then the
-    /// singletons, the window manager, the popups (the map reads the mailbox), the map last.
+    /// singletons, the window manager, the popups (the map reads the mailbox), the map, and last the
+    /// offline reward window (it fills the map's wheel-turn counter).
     /// </summary>
     public static class MenuScene
     {
@@ -29,7 +30,9 @@ namespace Player
             var badge = Popups(ui.transform);
             Map(ui.transform, badge);
             TutorialPrefabs.MenuComponents(ui.transform);
-            Player.Build.Wake(localization, startup, persistent, ui);
+            var offline = ui.GetComponentInChildren<Assets.Scipts.SelriRex.UI.UIWindowOfflineReward>(true).gameObject;
+            offline.SetActive(false);
+            Player.Build.Wake(localization, startup, persistent, ui, offline);
         }
 
         /// <summary>Registers the chapter prefabs that the map loads by path.</summary>

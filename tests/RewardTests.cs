@@ -66,6 +66,13 @@ public class RewardTests
     }
 
     [Fact]
+    public void TheMapCountsTheStoredWheelTurnsFromTheStart()
+    {
+        TestSetup.StartMenu(("WheelOfFortune_Turns_1", 1), ("WheelOfFortune_Turns_3", 1));
+        Assert.Equal("2", GameTests.Text("UI Root/WINDOW ChapterSelect Group 0/WheelTurnsCount"));
+    }
+
+    [Fact]
     public void DaysAwayGiveAFreeStoneTurnAndASpinGrantsItsSlotThenCostsCoins()
     {
         // Back after an hour, on the fourth day of a run by the server's time: a stone wheel's turn.
