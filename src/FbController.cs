@@ -69,7 +69,8 @@ public class FbController : MonoBehaviour {
     }
 
     /// <summary>
-    /// FbLogInWithState tells the login window how its request ended; FbLogIn follows once the player is known.
+    /// FbLogInWithState tells the login window how its request ended; FbLogIn follows once the player is known
+    /// (the friends are asked first, so a window that FbLogIn opens lists them).
     /// </summary>
     void OnLogin (ILoginResult result) {
         if (result == null || result.Cancelled || !string.IsNullOrEmpty (result.Error) || !FB.IsLoggedIn) {
@@ -85,10 +86,10 @@ public class FbController : MonoBehaviour {
         if (SocialServer.Instance != null) {
             SocialServer.Instance.RegisterOnServer (SocialTypes.Fb, AccessToken.CurrentAccessToken.UserId);
         }
-        FB.API ("/me?fields=id,name,picture", HttpMethod.GET, OnUserInfo);
-        FB.API ("/me/picture?type=square&width=128&height=128", HttpMethod.GET, OnUserPicture);
         FB.API ("/me/friends?fields=id,name,picture", HttpMethod.GET, OnAppFriends);
         FB.API ("/me/invitable_friends?fields=id,name,picture", HttpMethod.GET, OnInvitableFriends);
+        FB.API ("/me?fields=id,name,picture", HttpMethod.GET, OnUserInfo);
+        FB.API ("/me/picture?type=square&width=128&height=128", HttpMethod.GET, OnUserPicture);
     }
 
     void OnUserInfo (IGraphResult result) {

@@ -17,11 +17,13 @@ public class UIWindowNeedHearts : SimpleWindow
         // A login event can arrive while the window is hidden; AskFriendsForHp ignores it unless
         // the window is active.
         Messenger.AddListener( SelriRex.VkEvents.VKLogIn.ToString(), AskFriendsForHp );
+        Messenger.AddListener( FbEvents.FbLogIn.ToString(), AskFriendsForHp );
     }
 
     protected override void Destroyed()
     {
         Messenger.RemoveListener( SelriRex.VkEvents.VKLogIn.ToString(), AskFriendsForHp );
+        Messenger.RemoveListener( FbEvents.FbLogIn.ToString(), AskFriendsForHp );
     }
 
     protected override void CutsomActivate()

@@ -150,6 +150,8 @@ public class SocialTests
 
         FacebookStandIn.LogInAs(NewFbId(), "Ann Lee", NewFbId() + ":Bob Ray");
         Game.Execute("click " + Hearts + "IsNotLogin/ButtonFbLogin");
+        // The login opens the friends window at once.
+        Assert.Equal("Bob Ray", GameTests.Text(Friends + "IsLogin/Friends/Row0/Friend0/FriendName"));
         Game.Execute("click " + Login + "ButtonClose");
         Assert.NotNull(Game.Find("UI Root/SocialToggle/ObjectOnLogIn"));
         Assert.Null(Game.Find("UI Root/SocialToggle/ObjectOnLogOff"));
