@@ -206,5 +206,9 @@ public class OptionsTests
         PlayerPrefs.Save();
         Game.Start();
         Assert.DoesNotContain(Flurry.Events, e => e.Key == AnalyticEvents.ABTestV2.ToString());
+
+        // New players do not all draw the same groups.
+        var draws = Enumerable.Range(0, 5).Select(i => { StartMenu(); return Eprefs.GetInt(SK.InAbTestGroupPrefix + 13, -1) + "_" + Eprefs.GetInt(SK.InAbTestGroupPrefix + 14, -1); });
+        Assert.True(draws.Distinct().Count() > 1);
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine
 
         private class InvokeItem { public MonoBehaviour target; public string method; public float time; public float repeat; public Action action; }
 
-        /// <summary>Clears every object and timer: a fresh player (tests call it between runs).</summary>
+        /// <summary>Clears every object and timer and seeds Random afresh: a fresh player (tests call it between runs).</summary>
         public static void Reset()
         {
             foreach (var go in objects)
@@ -34,6 +34,7 @@ namespace UnityEngine
             objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); endOfFrame.Clear(); invokes.Clear();
             AfterUpdate = null; BusyCheck = null; pendingSceneLoad = null;
             Time.time = 0; Time.frameCount = 0;
+            Random.InitState(new System.Random().Next());
         }
 
         internal static void Register(GameObject go) { objects.Add(go); }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: vectors, rotations, colours, Mathf and the seeded Random.
+// Stand-in for the Unity engine: vectors, rotations, colours, Mathf and Random (seeded afresh at each start, as Unity seeds it).
 using System;
 
 namespace UnityEngine
@@ -258,7 +258,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random rng = new System.Random(0);
+        private static System.Random rng = new System.Random();
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int seed { set { InitState(value); } }
         public static float value { get { return (float)rng.NextDouble(); } }
