@@ -274,6 +274,8 @@ namespace Player
                 var go = Find(string.Join(" ", words.Take(i)));
                 var input = go == null ? null : go.GetComponent<UIInput>();
                 if (input == null) continue;
+                // An input in a window that is not open sits off the screen: no typing reaches it.
+                if (go.GetComponentsInParent<SimpleWindow>().Any(w => !w.IsActive)) return "nothing to type at " + string.Join(" ", words.Take(i));
                 UICamera.Click(go);
                 input.value = string.Join(" ", words.Skip(i));
                 input.Submit();

@@ -95,6 +95,8 @@ public class AdminTests
         Assert.Empty(Object.FindObjectsOfType<UIWindowDebugTab>());
         // The AI tester's window, which only its debug button opens, offers nothing to tap.
         Assert.StartsWith("no object", Game.Execute("click " + Popups + "WINDOW AIWindow Group 6/ButtonTestAllCustomLevels"));
+        // Nor does typing reach the shut editor windows' inputs.
+        Assert.StartsWith("nothing to type", Game.Execute("type " + Popups + "WINDOW Tikva_Prilipala Group 5/StickingRepeatInput 4"));
         // The device check asks no server without the Adminka flag; the server's list approves none.
         Assert.False(GameTests.IsOpen(WindowNames.AdminNotApproved));
         var www = new WWW(config.ApiDevices);
