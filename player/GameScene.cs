@@ -96,6 +96,8 @@ namespace Player
                 var skillRow = Player.Build.Obj("Skills", w.transform);
                 skillRow.SetActive(false);
                 w.SkillsButtons = Skills.Select(skill => SkillButton(skillRow.transform, skill, effects)).ToArray();
+                w.PumpkinProgressbar = Player.Build.Child<UISprite>(w.transform, "PumpkinProgressbar");
+                w.PumpkinProgressbar.spriteName = "pumpkin_progress";
                 var light = Player.Build.Obj("PumkinLight", w.transform);
                 light.AddComponent<UISprite>();
                 w.PumkinLight = light.AddComponent<TweenColor>();

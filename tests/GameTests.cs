@@ -223,8 +223,7 @@ public class GameTests
     {
         StartLevel(5);
         Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
-        var bar = Game.Find("UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar").GetComponent<UISprite>();
-        var fills = new System.Collections.Generic.List<float>();
+        var fills = new System.Collections.Generic.List<string>();
         for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
         {
             // The piece that the swap moves into the line becomes a line piece, so the move
@@ -233,10 +232,10 @@ public class GameTests
             var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
             Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
             Game.Execute(SwipeOf(m));
-            fills.Add(bar.fillAmount);
+            fills.Add(Game.Execute("show UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar"));
         }
 
-        Assert.Contains(fills, f => f > 0 && f < 1);
+        Assert.Contains(fills, f => f.Contains(" fill 0."));
         Assert.Contains("TikvaHelp", DarkTonic.MasterAudio.MasterAudio.Played);
     }
 
