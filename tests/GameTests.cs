@@ -102,7 +102,7 @@ public class GameTests
         Assert.Equal(1, (int)Gc.CurrentTurn);
         Assert.True(Gc.CurrentScore >= 30);
         Assert.Equal((Gc.CurLevelSettings.TurnToLoose - 1).ToString(), Text("UI Root/WINDOW MainGameView Group 1/TurnLabel"));
-        Assert.Equal(((int)Gc.CurrentScore).ToString(), Text("UI Root/WINDOW MainGameView Group 1/ScoreLabel"));
+        Assert.Contains("score " + Text("UI Root/WINDOW MainGameView Group 1/ScoreLabel") + ",", board);
         var collected = goal - Gc.FirstRecipe[0].CountItem;
         Assert.Equal(collected + "/" + goal, Text("UI Root/WINDOW MainGameView Group 1/Recipe1/GridForRecieptSprites/Goal0/RecieptLabel"));
         Assert.DoesNotContain(Gc.CurrentBoard.Cast<Gem>(), g => g.GType == GemTypes.Nothing);
@@ -223,8 +223,7 @@ public class GameTests
     {
         StartLevel(5);
         Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
-        var bar = Game.Find("UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar").GetComponent<UISprite>();
-        var fills = new System.Collections.Generic.List<float>();
+        var fills = new System.Collections.Generic.List<string>();
         for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
         {
             // The piece that the swap moves into the line becomes a line piece, so the move
@@ -233,10 +232,10 @@ public class GameTests
             var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
             Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
             Game.Execute(SwipeOf(m));
-            fills.Add(bar.fillAmount);
+            fills.Add(Game.Execute("show UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar"));
         }
 
-        Assert.Contains(fills, f => f > 0 && f < 1);
+        Assert.Contains(fills, f => f.Contains(" fill 0."));
         Assert.Contains("TikvaHelp", DarkTonic.MasterAudio.MasterAudio.Played);
     }
 

@@ -66,6 +66,13 @@ public class RewardTests
     }
 
     [Fact]
+    public void TheMapCountsTheStoredWheelTurnsFromTheStart()
+    {
+        TestSetup.StartMenu(("WheelOfFortune_Turns_1", 1), ("WheelOfFortune_Turns_3", 1));
+        Assert.Equal("2", GameTests.Text("UI Root/WINDOW ChapterSelect Group 0/WheelTurnsCount"));
+    }
+
+    [Fact]
     public void DaysAwayGiveAFreeStoneTurnAndASpinGrantsItsSlotThenCostsCoins()
     {
         // Back after an hour, on the fourth day of a run by the server's time: a stone wheel's turn.
@@ -119,17 +126,20 @@ public class RewardTests
     [Fact]
     public void TreasureSearchPlaysTheNextTreasureLevelAndAWinBringsAKey()
     {
-        TestSetup.StartMenu(("Tkeys", 2));
+        TestSetup.StartMenu(("Tkeys", 14), ("TPRecive", 2));
         ConfigManager.GetConfig().GenerateNewSeedOnLoad = false;
         Game.Execute("click UI Root/Popups/ButtonTreasure");
         Game.Execute("click UI Root/Popups/WINDOW SearchTreasure Group 2/ButtonPlay");
-        Assert.Equal("Treasure level 3", GameTests.Text("UI Root/Popups/WINDOW LevelSelect Group 2/LevelNumberLabel"));
+        Assert.Equal("Treasure level 15", GameTests.Text("UI Root/Popups/WINDOW LevelSelect Group 2/LevelNumberLabel"));
         Game.Execute("click UI Root/Popups/WINDOW LevelSelect Group 2/ButtonPlay");
 
-        Assert.Equal(15003, (int)GameLoader.Instance.Level);
+        Assert.Equal(15015, (int)GameLoader.Instance.Level);
         Game.Execute("click " + GameTests.Play);
+        // Its goals are taken as met, so the first move wins it.
+        foreach (var goal in GameTests.Gc.FirstRecipe) goal.CountItem = 0;
         GameTests.WinTheLevel();
-        Assert.Equal(3, PlayerPrefs.GetInt("Tkeys"));
+        Assert.Equal("Treasure level complete", GameTests.Text(GameTests.Popups + "WINDOW Win Group 2/TitleWin"));
+        Assert.Equal(15, PlayerPrefs.GetInt("Tkeys"));
     }
 
     [Fact]
@@ -174,6 +184,7 @@ public class RewardTests
         Game.Execute("click " + S + "RightArrow");
         Assert.Equal("klubnika", Game.Find(S + "StickerIcon").GetComponent<UISprite>().spriteName);
         Assert.Equal("Found past level 10.", GameTests.Text(S + "StickerDescriptionLabel"));
+        Assert.Equal("Pancakes", GameTests.Text(S + "RewardGrid/Reward1/RewardDesc"));
         Assert.Equal(Color.gray, Game.Find(S + "StickerIcon/Sticker_klubnika(Clone)").GetComponent<UISprite>().color);
         Assert.NotNull(Game.Find(S + "StickersViewGrid/klubnika/Disable"));
 

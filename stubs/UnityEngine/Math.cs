@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: vectors, rotations, colours, Mathf and the seeded Random.
+// Stand-in for the Unity engine: vectors, rotations, colours, Mathf and Random (seeded afresh at each start, as Unity seeds it).
 using System;
 
 namespace UnityEngine
@@ -199,7 +199,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random rng = new System.Random(0);
+        private static System.Random rng = new System.Random();
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
