@@ -227,4 +227,16 @@ public class BoardTests
         Assert.Equal(chapter, config.GetChapByLevelId(level));
         Assert.Equal(indexInChapter, config.GetLeveIndexInChapByLevelId(level));
     }
+
+    /// <summary>A new piece's colour is a roll over SumOfDefaultColors: weights past it are never drawn,
+    /// and a goal of that colour can't be met.</summary>
+    [Fact]
+    public void EveryShippedLevelCanDrawEachOfItsColours()
+    {
+        foreach (var file in System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "LevelsBase")))
+        {
+            var percents = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file))["LvlSettings"]["ColorPercents"].ToObject<int[]>();
+            Assert.True(percents.Sum() <= LevelSettings.SumOfDefaultColors, file);
+        }
+    }
 }
