@@ -122,17 +122,17 @@ namespace GameServerStandIn
             lock (PromoCodes)
             {
                 Dictionary<string, int> grants;
-                if (!SignIsRight(form, PromoSalt()) || !PromoCodes.TryGetValue(code, out grants) || !usedPromoCodes.Add(code + "\n" + form["user"]))
+                if (!SignIsRight(form, ResourceValue("ConfigProvider", "GameConfig.SoltPromoServer")) || !PromoCodes.TryGetValue(code, out grants) || !usedPromoCodes.Add(code + "\n" + form["user"]))
                     return PromoWrongAnswer;
                 return JsonConvert.SerializeObject(grants);
             }
         }
 
-        /// <summary>The promo salt of the shipped config (SoltPromoServer), which the client signs with.</summary>
-        private static string PromoSalt()
+        /// <summary>A value of a shipped settings file in Resources (e.g. a salt the client signs with), by its JSON path.</summary>
+        private static string ResourceValue(string resource, string path)
         {
-            var config = Resources.Load<TextAsset>("ConfigProvider");
-            return config == null ? string.Empty : (string)JObject.Parse(config.text)["GameConfig"]["SoltPromoServer"];
+            var settings = Resources.Load<TextAsset>(resource);
+            return settings == null ? string.Empty : (string)JObject.Parse(settings.text).SelectToken(path) ?? string.Empty;
         }
     }
 }

@@ -8,7 +8,6 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace GameServerStandIn
@@ -94,16 +93,10 @@ namespace GameServerStandIn
             string json;
             lock (Wheels)
             {
-                var hash = Md5(List(Wheels.ToArray()) + WheelSalt());
+                var hash = Md5(List(Wheels.ToArray()) + ResourceValue("WheelLoader", "SoltServer"));
                 json = JsonConvert.SerializeObject(new { WheelItems = Wheels, Hash = hash });
             }
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
-        }
-
-        private static string WheelSalt()
-        {
-            var settings = Resources.Load<TextAsset>("WheelLoader");
-            return settings == null ? string.Empty : (string)JObject.Parse(settings.text)["SoltServer"];
         }
 
         /// <summary>A list as the client prints one: "[a, b]".</summary>

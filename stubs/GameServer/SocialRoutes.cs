@@ -6,11 +6,8 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Security.Cryptography;
-using System.Text;
 using System.Web;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace GameServerStandIn
 {
@@ -88,10 +85,7 @@ namespace GameServerStandIn
 
         private string Salt()
         {
-            if (socialSalt != null) return socialSalt;
-            var file = Path.Combine(UnityEngine.Resources.Root, "SocialServerConfig.json");
-            socialSalt = File.Exists(file) ? (string)JObject.Parse(File.ReadAllText(file))["SoltServer"] ?? string.Empty : string.Empty;
-            return socialSalt;
+            return socialSalt ?? (socialSalt = ResourceValue("SocialServerConfig", "SoltServer"));
         }
 
         /// <summary>Whether the form's "sign" is the MD5 of its other values in ordinal key order, then the salt.</summary>
@@ -99,12 +93,7 @@ namespace GameServerStandIn
         {
             var keys = form.AllKeys.Where(k => k != null && k != "sign").OrderBy(k => k, StringComparer.Ordinal);
             var text = string.Concat(keys.Select(k => form[k])) + salt;
-            using (var md5 = MD5.Create())
-            {
-                var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(text));
-                var sign = string.Concat(hash.Select(b => b.ToString("x2")));
-                return string.Equals(sign, form["sign"], StringComparison.OrdinalIgnoreCase);
-            }
+            return string.Equals(Md5(text), form["sign"], StringComparison.OrdinalIgnoreCase);
         }
 
         private static int Int(NameValueCollection form, string key)
