@@ -220,14 +220,20 @@ namespace Player
         /// widget, at the piece.</summary>
         private static bool Tap(GameObject target)
         {
-            // A window that is not open sits off the screen, where no touch lands.
-            if (target.GetComponentsInParent<SimpleWindow>().Any(w => !w.IsActive)) return false;
+            if (InShutWindow(target)) return false;
             var catcher = Object.FindObjectOfType<UIBoardClickCatcher>();
             if (catcher == null || (target.GetComponent<GemMono>() == null && target.GetComponent<TileMono>() == null))
                 return UICamera.Click(target);
             UICamera.Press(catcher.gameObject, target.transform.position);
             UICamera.Release();
             return true;
+        }
+
+        /// <summary>Whether the object is in a window that is not open: it sits off the screen, where no
+        /// touch or typing lands.</summary>
+        private static bool InShutWindow(GameObject go)
+        {
+            return go.GetComponentsInParent<SimpleWindow>().Any(w => !w.IsActive);
         }
 
         /// <summary>A finger pressed on the tile, dragged one tile in each direction given, and lifted.</summary>
@@ -274,8 +280,7 @@ namespace Player
                 var go = Find(string.Join(" ", words.Take(i)));
                 var input = go == null ? null : go.GetComponent<UIInput>();
                 if (input == null) continue;
-                // An input in a window that is not open sits off the screen: no typing reaches it.
-                if (go.GetComponentsInParent<SimpleWindow>().Any(w => !w.IsActive)) return "nothing to type at " + string.Join(" ", words.Take(i));
+                if (InShutWindow(go)) return "nothing to type at " + string.Join(" ", words.Take(i));
                 UICamera.Click(go);
                 input.value = string.Join(" ", words.Skip(i));
                 input.Submit();
