@@ -40,6 +40,8 @@ public class BoardTests
 
     internal static GameController Start(LevelSettings ls, int seed = 7)
     {
+        // A fresh player: no boosters left chosen by an earlier test land on the board.
+        TestSetup.FreshPrefs();
         // The copies run inside the Game scene, where the window manager is always there.
         if (WindowManager.instance == null) new GameObject("WindowManager").AddComponent<WindowManager>();
         var gc = new GameController(false);
