@@ -96,8 +96,10 @@ namespace Player
                 var skillRow = Player.Build.Obj("Skills", w.transform);
                 skillRow.SetActive(false);
                 w.SkillsButtons = Skills.Select(skill => SkillButton(skillRow.transform, skill, effects)).ToArray();
-                w.PumpkinProgressbar = Player.Build.Child<UISprite>(w.transform, "PumpkinProgressbar");
+                w.PumpkinObject = Player.Build.Obj("Pumpkin", w.transform);
+                w.PumpkinProgressbar = Player.Build.Child<UISprite>(w.PumpkinObject.transform, "PumpkinProgressbar");
                 w.PumpkinProgressbar.spriteName = "pumpkin_progress";
+                w.PumpkinProgressbar.fillAmount = 0;
                 var light = Player.Build.Obj("PumkinLight", w.transform);
                 light.AddComponent<UISprite>();
                 w.PumkinLight = light.AddComponent<TweenColor>();

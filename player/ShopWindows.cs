@@ -182,8 +182,7 @@ namespace Player
 
         private static void SkillsSale(Transform popups)
         {
-            var window = Player.Build.Window<UIWindowSkillsSale>(popups, WindowNames.None, 7);
-            window.WindowNameString = "SkillsSale";
+            var window = Player.Build.Window<UIWindowSkillsSale>(popups, WindowNames.SkillsSale, 7);
             Player.Build.Button(window.transform, "ButtonBuy", window, "BuyComplect");
             Player.Build.Button(window.transform, "ButtonClose", typeof(UIEcButtonCloseParentWindow));
         }

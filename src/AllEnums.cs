@@ -237,7 +237,7 @@ public enum WindowNames {
 	AIWindow = 49,
 
 	PreWin = 51,
-	SaleWindow,
+	SaleWindow, SkillsSale,
 	PreLevelAdsReward = 55 , PreLevelNoAds,
 	EmailInput = 60,
 	

@@ -16,12 +16,13 @@ public class UISaleBage : MonoBehaviour
     private int _saleNum;
 
     /// <summary>
-    /// Sale numbers 1 and 2 are the only keys. Any other _saleNum makes OpenSaleWindow throw.
+    /// The offer numbers (OffersNums) to their windows: both starter packs share SaleWindow.
     /// </summary>
     private Dictionary<int, WindowNames> _winDictionary = new Dictionary<int, WindowNames>() 
     {
         {1, WindowNames.SaleWindow},
-        {2, WindowNames.SaleWindow}
+        {2, WindowNames.SaleWindow},
+        {3, WindowNames.SkillsSale}
     };
     
     void Awake()

@@ -196,8 +196,11 @@ public class EconomyTests
 
         Start(500, ("LevelMaxReached", 41), (SK.CurVersionUpdate, 1), (SK.StarterSalePackDone, 1));
         Assert.True(Eprefs.GetBool(SK.SkillsSalePackIn), "the skills sale opened past level 40");
-        WindowManager.instance.OpenWindow("SkillsSale");
         var sale = Popups + "WINDOW SkillsSale Group 7/";
+        Game.Execute("click " + sale + "ButtonClose");
+        Assert.False(GameTests.IsOpen(WindowNames.SkillsSale));
+        Game.Execute("click " + Badge + "ButtonOpen");
+        Assert.True(GameTests.IsOpen(WindowNames.SkillsSale), "the badge's tap opens the skills sale again");
         Assert.Equal("122", GameTests.Text(sale + "SalePrice"));
         Assert.NotNull(Game.Find(Badge + "ViewSaleSkills"));
         Game.Execute("click " + sale + "ButtonBuy");

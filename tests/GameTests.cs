@@ -223,6 +223,8 @@ public class GameTests
     {
         StartLevel(5);
         Assert.Equal(3, PlayerPrefs.GetInt(SK.HalloweenT));
+        const string bar = "show UI Root/WINDOW MainGameView Group 1/Pumpkin/PumpkinProgressbar";
+        Assert.EndsWith(" fill 0", Game.Execute(bar));
         var fills = new System.Collections.Generic.List<string>();
         for (int turn = 0; turn < 8 && !DarkTonic.MasterAudio.MasterAudio.Played.Contains("TikvaHelp"); turn++)
         {
@@ -232,7 +234,7 @@ public class GameTests
             var moved = Lands(m.Gem1, m.Gem2) ? m.Gem1 : m.Gem2;
             Gc.CurrentBoard[moved[0], moved[1]].GType = GemTypes.Row;
             Game.Execute(SwipeOf(m));
-            fills.Add(Game.Execute("show UI Root/WINDOW MainGameView Group 1/PumpkinProgressbar"));
+            fills.Add(Game.Execute(bar));
         }
 
         Assert.Contains(fills, f => f.Contains(" fill 0."));

@@ -87,13 +87,13 @@ namespace UnityEngine
     {
         public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        /// <summary>UNITY_PERSISTENT_DATA names the folder, else ~/.match3/data.</summary>
+        /// <summary>UNITY_PERSISTENT_DATA names the folder (as a full path, as Unity gives it), else ~/.match3/data.</summary>
         public static string persistentDataPath
         {
             get
             {
                 var env = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
-                var path = string.IsNullOrEmpty(env) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".match3", "data") : env;
+                var path = string.IsNullOrEmpty(env) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".match3", "data") : Path.GetFullPath(env);
                 Directory.CreateDirectory(path);
                 return path;
             }
