@@ -68,17 +68,16 @@ namespace Player
 
         /// <summary>
         /// The HUD's admin parts: the debug opener, which checks the device before it opens, and
-        /// the editor panel, which removes itself unless the device is approved (gated), or stays
-        /// for a test that calls the tools behind the check (not gated).
+        /// the editor panel, which removes itself unless the device is approved.
         /// </summary>
-        public static GameObject Hud(Transform hud, bool gated = true)
+        public static GameObject Hud(Transform hud)
         {
             var debug = Player.Build.Button(hud, "ButtonDebug", typeof(UIEcButtonCheckDebug), typeof(UIEcButtonOpenWindow));
             debug.GetComponent<UIEcButtonBaseNgui>().IsCheckForClick = true;
             debug.GetComponent<UIEcButtonOpenWindow>().WindowToActivate = WindowNames.DebugWindow;
             // The turns counter takes taps: in edit mode they open the level settings.
             Player.Build.Button(hud, "TurnsCatcher", typeof(UIButtonGameEvent)).GetComponent<UIButtonGameEvent>().EventName = GameEvents.ClickOnTurns;
-            return Panel(hud, gated);
+            return Panel(hud);
         }
 
         /// <summary>The editor panel: edit mode, the windows' openers, the fast level loads, and the

@@ -12,7 +12,6 @@ namespace Player
         {
             SceneManager.Register(SceneNames.MainMenu.ToString(), MenuScene.Build);
             SceneManager.Register(SceneNames.Game.ToString(), GameScene.Build);
-            Resources.PrefabFolders["Models/"] = path => Build.Prefab(path, p => { });
             MenuScene.RegisterPrefabs();
             TutorialPrefabs.Register();
         }

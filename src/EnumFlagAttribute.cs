@@ -5,14 +5,4 @@ using UnityEngine;
 /// </summary>
 public class EnumFlagAttribute : PropertyAttribute
 {
-    public string enumName;
-
-    public EnumFlagAttribute()
-    {
-    }
-
-    public EnumFlagAttribute(string name)
-    {
-        enumName = name;
-    }
 }

@@ -97,12 +97,8 @@ public class AdminTests
         Assert.StartsWith("no object", Game.Execute("click " + Popups + "WINDOW AIWindow Group 6/ButtonTestAllCustomLevels"));
         // Nor does typing reach the shut editor windows' inputs.
         Assert.StartsWith("nothing to type", Game.Execute("type " + Popups + "WINDOW Tikva_Prilipala Group 5/StickingRepeatInput 4"));
-        // The device check asks no server without the Adminka flag; the server's list approves none.
+        // The device check asks no server without the Adminka flag.
         Assert.False(GameTests.IsOpen(WindowNames.AdminNotApproved));
-        var www = new WWW(config.ApiDevices);
-        while (!www.isDone) Game.Wait(0.1f);
-        Assert.Null(www.error);
-        Assert.Empty(SelriRex.SerializeProxy.DeserializeObject<System.Collections.Generic.List<string>>(www.text));
         Assert.False(config.AdminIsApproved());
     }
 

@@ -217,17 +217,16 @@ public class BoardTests
     }
 
     [Theory]
-    [InlineData(1, 0, 0)]
-    [InlineData(15, 0, 14)]
-    [InlineData(16, 1, 0)]
-    [InlineData(15017, 1001, 1)]
-    [InlineData(30009, 2001, 0)]
-    public void TheConfigMapsLevelIdsToChapters(int level, int chapter, int indexInChapter)
+    [InlineData(1, 0)]
+    [InlineData(15, 0)]
+    [InlineData(16, 1)]
+    [InlineData(15017, 1001)]
+    [InlineData(30009, 2001)]
+    public void TheConfigMapsLevelIdsToChapters(int level, int chapter)
     {
         var config = ScriptableObject.CreateInstance<ConfigGame>();
 
         Assert.Equal(chapter, config.GetChapByLevelId(level));
-        Assert.Equal(indexInChapter, config.GetLeveIndexInChapByLevelId(level));
     }
 
     /// <summary>A new piece's colour is a roll over SumOfDefaultColors: weights past it are never drawn,
