@@ -25,8 +25,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public int CompareTo(int other) { return value.CompareTo(other); }
         public int CompareTo(object obj) { return obj is ObscuredInt o ? value.CompareTo(o.value) : value.CompareTo(obj); }
         public override string ToString() { return value.ToString(); }
-        public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
         public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
@@ -49,8 +47,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public int CompareTo(float other) { return value.CompareTo(other); }
         public int CompareTo(object obj) { return obj is ObscuredFloat o ? value.CompareTo(o.value) : value.CompareTo(obj); }
         public override string ToString() { return value.ToString(); }
-        public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
         public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
@@ -71,8 +67,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public int CompareTo(double other) { return value.CompareTo(other); }
         public int CompareTo(object obj) { return obj is ObscuredDouble o ? value.CompareTo(o.value) : value.CompareTo(obj); }
         public override string ToString() { return value.ToString(); }
-        public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
         public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 

@@ -1,5 +1,4 @@
 // Stand-in for DOTween (tween engine): DOTween's static entry points, DOVirtual, and the settings/control extension methods.
-using System;
 using System.Linq;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
@@ -27,17 +26,9 @@ namespace DG.Tweening
         {
             return new TweenerCore<float, float, FloatOptions>(getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, (a, b) => a + b);
         }
-        public static TweenerCore<int, int, NoOptions> To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
-        {
-            return new TweenerCore<int, int, NoOptions>(getter, setter, endValue, duration, (a, b, p) => (int)Math.Round(a + (b - a) * p), (a, b) => a + b);
-        }
         public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
             return new TweenerCore<Vector3, Vector3, VectorOptions>(getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, (a, b) => a + b);
-        }
-        public static TweenerCore<Vector2, Vector2, VectorOptions> To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return new TweenerCore<Vector2, Vector2, VectorOptions>(getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, (a, b) => a + b);
         }
         public static TweenerCore<Color, Color, ColorOptions> To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
         {
@@ -46,7 +37,7 @@ namespace DG.Tweening
                 (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a));
         }
 
-        /// <summary>Kills the tweens whose target or id is the given object; returns how many.</summary>
+        /// <summary>Kills the tweens whose target is the given object; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             int n = 0;
@@ -73,7 +64,7 @@ namespace DG.Tweening
             return false;
         }
 
-        private static bool Matches(Tween t, object o) { return o != null && (Equals(t.target, o) || Equals(t.id, o)); }
+        private static bool Matches(Tween t, object o) { return o != null && Equals(t.target, o); }
     }
 
     public static class DOVirtual
@@ -89,7 +80,6 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { return SetLoops(t, loops, t == null ? LoopType.Restart : t.loopType); }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             if (t == null || t.started) return t;
@@ -121,13 +111,7 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween
         {
             if (t == null || !t.active || t.sequenceParent != null) return t;
-            if (!t.isPlaying && !t.isComplete) { t.isPlaying = true; t.onPlay?.Invoke(); }
-            return t;
-        }
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t == null || !t.active || t.sequenceParent != null) return t;
-            if (t.isPlaying) { t.isPlaying = false; t.onPause?.Invoke(); }
+            if (!t.isPlaying && !t.isComplete) t.isPlaying = true;
             return t;
         }
     }

@@ -18,18 +18,15 @@ namespace DG.Tweening
     public abstract class Tween
     {
         public object target;
-        public object id;
         public float timeScale = 1f;
         public bool isRelative;
-        public TweenCallback onPlay, onPause, onUpdate, onStepComplete, onComplete, onKill;
-        internal TweenCallback onStart;
+        public TweenCallback onPause, onComplete, onKill;
 
         internal float delay;
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
         internal Ease easeType;
-        internal bool autoKill = true, isIndependentUpdate;
-        internal bool active = true, isPlaying = true, isComplete, started, startFired;
+        internal bool active = true, isPlaying = true, isComplete, started;
         internal Sequence sequenceParent;
         internal float insertTime;              // where a nested tween starts inside its sequence
         internal float elapsedDelay, elapsed;   // top-level clock
@@ -48,7 +45,6 @@ namespace DG.Tweening
             if (t < 0) t = 0;
             if (t >= full - 1e-5f) t = full;
             if (!started) { started = true; Startup(); }
-            if (!startFired && !rewinding) { startFired = true; onStart?.Invoke(); }
 
             int loop; float local;
             Split(t, dur, out loop, out local);
@@ -56,7 +52,6 @@ namespace DG.Tweening
             {
                 // Finish the loop(s) left behind before entering the new one.
                 ApplyLoopTime(Mirror(dur, lastLoop), lastLoop, false);
-                for (int i = lastLoop; i < loop; i++) onStepComplete?.Invoke();
                 if (loopType == LoopType.Restart) ApplyLoopTime(0, loop, true);
                 if (!active) return;
             }
@@ -64,11 +59,9 @@ namespace DG.Tweening
             lastApplied = t;
             ApplyLoopTime(loopType == LoopType.Yoyo && loop % 2 == 1 ? dur - local : local, loop, rewinding);
             if (rewinding) { isComplete = t >= full; return; }
-            onUpdate?.Invoke();
             if (t >= full && !isComplete)
             {
                 isComplete = true;
-                onStepComplete?.Invoke();
                 onComplete?.Invoke();
             }
             else if (t < full) isComplete = false;
@@ -239,7 +232,7 @@ namespace DG.Tweening
         private static void Advance(Tween t)
         {
             if (t.TargetDestroyed()) { t.KillInternal(false); return; }
-            float dt = (t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime) * t.timeScale;
+            float dt = Time.deltaTime * t.timeScale;
             if (t.elapsedDelay < t.delay)
             {
                 t.elapsedDelay += dt;
@@ -249,11 +242,7 @@ namespace DG.Tweening
             }
             t.elapsed += dt;
             t.Goto(t.elapsed);
-            if (t.active && t.isComplete)
-            {
-                if (t.autoKill) t.KillInternal(false);
-                else if (t.isPlaying) { t.isPlaying = false; t.onPause?.Invoke(); }
-            }
+            if (t.active && t.isComplete) t.KillInternal(false);
         }
     }
 }

@@ -49,7 +49,6 @@ namespace DG.Tweening.Core
 
 namespace DG.Tweening.Plugins.Options
 {
-    public struct NoOptions { }
     public struct FloatOptions { }
     public struct VectorOptions { }
     public struct ColorOptions { }

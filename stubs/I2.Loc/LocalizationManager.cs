@@ -47,7 +47,6 @@ namespace I2.Loc
     {
         public const string PrefsKey = "I2 Language";
         public static List<LanguageSource> Sources = new List<LanguageSource>();
-        public static event Action OnLocalizeEvent;
         private static string current;
 
         /// <summary>Loads the language file when no source is loaded yet; true when some source is loaded.</summary>
@@ -134,7 +133,6 @@ namespace I2.Loc
         public static void LocalizeAll(bool Force = false)
         {
             foreach (var l in UnityEngine.Object.FindObjectsOfType<Localize>()) l.OnLocalize(Force);
-            OnLocalizeEvent?.Invoke();
         }
 
         /// <summary>Forgets the loaded sources and the chosen language (tests call it between runs).</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unify community "Advanced CSharp Messenger": string-named events with 0..3 typed arguments (delegates in src/Callback.cs).
+// Stand-in for the Unify community "Advanced CSharp Messenger": string-named events with 0..2 typed arguments (delegates in src/Callback.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,12 +20,10 @@ public static class Messenger
     public static void AddListener(string eventType, Callback handler) { Add(eventType, handler); }
     public static void AddListener<T>(string eventType, Callback<T> handler) { Add(eventType, handler); }
     public static void AddListener<T, U>(string eventType, Callback<T, U> handler) { Add(eventType, handler); }
-    public static void AddListener<T, U, V>(string eventType, Callback<T, U, V> handler) { Add(eventType, handler); }
 
     public static void RemoveListener(string eventType, Callback handler) { Remove(eventType, handler); }
     public static void RemoveListener<T>(string eventType, Callback<T> handler) { Remove(eventType, handler); }
     public static void RemoveListener<T, U>(string eventType, Callback<T, U> handler) { Remove(eventType, handler); }
-    public static void RemoveListener<T, U, V>(string eventType, Callback<T, U, V> handler) { Remove(eventType, handler); }
 
     public static void Broadcast(string eventType)
     {
@@ -38,10 +36,6 @@ public static class Messenger
     public static void Broadcast<T, U>(string eventType, T arg1, U arg2)
     {
         foreach (var d in Listeners(eventType, typeof(Callback<T, U>))) ((Callback<T, U>)d)(arg1, arg2);
-    }
-    public static void Broadcast<T, U, V>(string eventType, T arg1, U arg2, V arg3)
-    {
-        foreach (var d in Listeners(eventType, typeof(Callback<T, U, V>))) ((Callback<T, U, V>)d)(arg1, arg2, arg3);
     }
 
     /// <summary>Empties the listener table.</summary>

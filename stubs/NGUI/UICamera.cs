@@ -129,13 +129,6 @@ public class UICamera : MonoBehaviour
         currentTouch = null;
     }
 
-    /// <summary>Drags the object: presses it first (at its centre) unless the finger is already down on it.</summary>
-    public static void Drag(GameObject go, Vector2 delta)
-    {
-        if (touch == null || touch.pressed != go) Press(go);
-        Drag(delta);
-    }
-
     /// <summary>The finger that is down moves to a world point (one OnDrag with the screen move).</summary>
     public static void DragTo(Vector3 worldPoint)
     {

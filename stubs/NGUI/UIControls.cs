@@ -66,8 +66,6 @@ public class UIToggle : MonoBehaviour
 
     /// <summary>Toggles that share a non-zero group are exclusive: turning one on turns the other active ones off.</summary>
     public int group;
-    /// <summary>In a group, whether a click may turn the active toggle off (leaving none on).</summary>
-    public bool optionCanBeNone;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] private bool mIsActive;
 
@@ -91,7 +89,7 @@ public class UIToggle : MonoBehaviour
     private void OnClick()
     {
         if (!enabled) return;
-        if (group != 0 && mIsActive && !optionCanBeNone) return;
+        if (group != 0 && mIsActive) return;
         value = !mIsActive;
     }
 }

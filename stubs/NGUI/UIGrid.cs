@@ -4,13 +4,9 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    /// <summary>Horizontal fills rows left to right, then goes down; Vertical fills columns top to bottom, then goes right.</summary>
-    public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    /// <summary>Cells per row (per column when vertical); 0 puts every child on one line.</summary>
+    /// <summary>Cells per row; 0 puts every child on one line.</summary>
     public int maxPerLine;
     /// <summary>Inactive children take no cell.</summary>
     public bool hideInactive = true;
@@ -54,8 +50,8 @@ public class UIGrid : MonoBehaviour
         {
             int along = maxPerLine > 0 ? i % maxPerLine : i;
             int line = maxPerLine > 0 ? i / maxPerLine : 0;
-            int col = arrangement == Arrangement.Horizontal ? along : line;
-            int row = arrangement == Arrangement.Horizontal ? line : along;
+            int col = along;
+            int row = line;
             cols = Mathf.Max(cols, col);
             rows = Mathf.Max(rows, row);
             var z = list[i].localPosition.z;

@@ -95,14 +95,12 @@ public class UICenterOnChild : MonoBehaviour
 /// <summary>
 /// Reuses a few rows for a long list: the children stand itemSize apart along the list, and a child that scrolls
 /// more than half the list's length away from the visible centre jumps to the other end and is initialized again.
-/// realIndex is the row's place in the list: along x for a horizontal list, along y (so 0, -1, -2, ... downwards) for a vertical one.
+/// realIndex is the row's place in the list: along y (so 0, -1, -2, ... downwards).
 /// </summary>
 public class UIWrapContent : MonoBehaviour
 {
     public delegate void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
     public int itemSize = 100;
-    /// <summary>NGUI takes the direction from the scroll view; here it is set directly (default: a vertical list).</summary>
-    public bool horizontal;
     [System.NonSerialized] public OnInitializeItem onInitializeItem;
 
     private readonly List<Transform> children = new List<Transform>();
@@ -125,11 +123,11 @@ public class UIWrapContent : MonoBehaviour
     {
         children.Clear();
         foreach (Transform t in transform) if (t.gameObject.activeSelf) children.Add(t);
-        children.Sort((a, b) => horizontal ? a.localPosition.x.CompareTo(b.localPosition.x) : b.localPosition.y.CompareTo(a.localPosition.y));
+        children.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
         for (int i = 0; i < children.Count; i++)
         {
             var p = children[i].localPosition;
-            children[i].localPosition = horizontal ? new Vector3(i * itemSize, 0, p.z) : new Vector3(0, -i * itemSize, p.z);
+            children[i].localPosition = new Vector3(0, -i * itemSize, p.z);
             UpdateItem(children[i], i);
         }
     }
@@ -141,17 +139,17 @@ public class UIWrapContent : MonoBehaviour
         if (panel == null || children.Count == 0) return;
         lastClip = panel.clipOffset;
         var c = transform.InverseTransformPoint(panel.worldCenter);
-        float center = horizontal ? c.x : c.y;
+        float center = c.y;
         float extents = itemSize * children.Count * 0.5f;
         for (int i = 0; i < children.Count; i++)
         {
             var t = children[i];
             var p = t.localPosition;
-            float along = horizontal ? p.x : p.y;
+            float along = p.y;
             if (along - center >= -extents && along - center <= extents) continue;
             while (along - center < -extents) along += extents * 2;
             while (along - center > extents) along -= extents * 2;
-            t.localPosition = horizontal ? new Vector3(along, p.y, p.z) : new Vector3(p.x, along, p.z);
+            t.localPosition = new Vector3(p.x, along, p.z);
             UpdateItem(t, i);
         }
     }
@@ -159,7 +157,7 @@ public class UIWrapContent : MonoBehaviour
     private void UpdateItem(Transform item, int index)
     {
         if (onInitializeItem == null) return;
-        int real = Mathf.RoundToInt((horizontal ? item.localPosition.x : item.localPosition.y) / itemSize);
+        int real = Mathf.RoundToInt(item.localPosition.y / itemSize);
         onInitializeItem(item.gameObject, index, real);
     }
 }

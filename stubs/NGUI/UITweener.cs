@@ -8,30 +8,20 @@ using UnityEngine;
 /// </summary>
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
     public static UITweener current;
-    public Style style = Style.Once;
     public float duration = 1f;
     /// <summary>Runs on real (unscaled) time, as NGUI's tweens do by default.</summary>
     public bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     private float factor;
-    private int direction = 1;
 
     private void Update()
     {
         float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        factor += (duration > 0 ? dt / duration : 1f) * direction;
+        factor += duration > 0 ? dt / duration : 1f;
         bool finished = false;
-        if (style == Style.Loop) { if (factor > 1f) factor -= Mathf.Floor(factor); }
-        else if (style == Style.PingPong)
-        {
-            if (factor > 1f) { factor = 2f - factor; direction = -1; }
-            else if (factor < 0f) { factor = -factor; direction = 1; }
-        }
-        else if (factor >= 1f || factor <= 0f) { factor = Mathf.Clamp01(factor); finished = true; }
+        if (factor >= 1f || factor <= 0f) { factor = Mathf.Clamp01(factor); finished = true; }
         Sample(factor);
         if (!finished) return;
         enabled = false;

@@ -63,11 +63,11 @@ public class UISprite : UIBasicSprite
 
     public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 
-    /// <summary>Takes the size that the atlas gives the current sprite.</summary>
+    /// <summary>Takes the size that the atlas gives the current sprite: the atlas keeps no sizes here, so a sprite it holds gets the smallest size.</summary>
     public override void MakePixelPerfect()
     {
         var data = atlas != null ? atlas.GetSprite(mSpriteName) : null;
-        if (data != null) SetDimensions(data.width, data.height);
+        if (data != null) SetDimensions(0, 0);
     }
 }
 
@@ -92,7 +92,7 @@ public class UI2DSprite : UIBasicSprite
     }
 }
 
-/// <summary>A sprite sheet: the names and sizes of the sprites it holds.</summary>
+/// <summary>A sprite sheet: the names of the sprites it holds.</summary>
 public class UIAtlas : MonoBehaviour
 {
     public List<UISpriteData> spriteList = new List<UISpriteData>();
@@ -103,6 +103,4 @@ public class UIAtlas : MonoBehaviour
 public class UISpriteData
 {
     public string name = "Sprite";
-    public int width;
-    public int height;
 }

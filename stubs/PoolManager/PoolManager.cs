@@ -126,27 +126,18 @@ namespace PathologicalGames
         public PrefabPool AddPrefab(GameObject prefab, int preloadAmount = 0) { return AddPrefab(prefab == null ? null : prefab.transform, preloadAmount); }
 
         public PrefabPool GetPrefabPool(Transform prefab) { return prefabPools.FirstOrDefault(p => p.prefab == prefab); }
-        public PrefabPool GetPrefabPool(GameObject prefab) { return prefab == null ? null : GetPrefabPool(prefab.transform); }
 
         public Transform Spawn(Transform prefab) { return Spawn(prefab, null, null, null); }
         public Transform Spawn(Transform prefab, Transform parent) { return Spawn(prefab, null, null, parent); }
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab, pos, rot, null); }
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent) { return Spawn(prefab, (Vector3?)pos, rot, parent); }
-        public Transform Spawn(GameObject prefab) { return Spawn(prefab == null ? null : prefab.transform); }
         public Transform Spawn(GameObject prefab, Transform parent) { return Spawn(prefab == null ? null : prefab.transform, parent); }
         public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab == null ? null : prefab.transform, pos, rot); }
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot, Transform parent) { return Spawn(prefab == null ? null : prefab.transform, pos, rot, parent); }
         public Transform Spawn(string prefabName)
         {
             var p = prefabPools.FirstOrDefault(x => x.prefab != null && x.prefab.name == prefabName);
             if (p == null) { Debug.LogError("SpawnPool " + poolName + ": no prefab named '" + prefabName + "'"); return null; }
             return Spawn(p.prefab);
-        }
-        public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot)
-        {
-            var p = prefabPools.FirstOrDefault(x => x.prefab != null && x.prefab.name == prefabName);
-            if (p == null) { Debug.LogError("SpawnPool " + poolName + ": no prefab named '" + prefabName + "'"); return null; }
-            return Spawn(p.prefab, pos, rot);
         }
 
         private Transform Spawn(Transform prefab, Vector3? pos, Quaternion? rot, Transform parent)
@@ -177,8 +168,6 @@ namespace PathologicalGames
             return inst;
         }
 
-        public bool IsSpawned(Transform instance) { return instance != null && prefabPools.Any(p => p.spawnedList.Contains(instance)); }
-
         public void Despawn(Transform instance)
         {
             var pp = prefabPools.FirstOrDefault(p => p.spawnedList.Contains(instance));
@@ -193,18 +182,6 @@ namespace PathologicalGames
             instance.SetParent(group, false);
             instance.gameObject.SetActive(false);
             pp.despawnedList.Add(instance);
-        }
-        public void Despawn(Transform instance, Transform parent) { Despawn(instance); }
-        /// <summary>Despawns after the given seconds of game time, if it is still spawned then.</summary>
-        public void Despawn(Transform instance, float seconds)
-        {
-            if (seconds <= 0 || !isActiveAndEnabled) { Despawn(instance); return; }
-            StartCoroutine(DespawnLater(instance, seconds));
-        }
-        private IEnumerator DespawnLater(Transform instance, float seconds)
-        {
-            yield return new WaitForSeconds(seconds);
-            if (IsSpawned(instance)) Despawn(instance);
         }
         public void DespawnAll()
         {

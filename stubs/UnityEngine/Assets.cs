@@ -34,7 +34,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, texture?.name); }
         internal static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, string name) { return new Sprite { texture = texture, rect = rect, name = name }; }
     }
 
@@ -79,9 +78,7 @@ namespace UnityEngine
         public ShapeModule shape { get { return new ShapeModule(this); } }
         internal float shapeRadius = 1f;
         public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Stop(bool withChildren) { isPlaying = false; }
         public struct ShapeModule
         {
             private readonly ParticleSystem ps;
@@ -94,7 +91,6 @@ namespace UnityEngine
     {
         public int value;
         public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
     }
 
 

@@ -21,7 +21,7 @@ namespace UnityEngine
         public static event Action AfterUpdate;
         internal static Action pendingSceneLoad;
 
-        private class InvokeItem { public MonoBehaviour target; public string method; public float time; public float repeat; public Action action; }
+        private class InvokeItem { public MonoBehaviour target; public string method; public float time; public float repeat; }
 
         /// <summary>Clears every object and timer and seeds Random afresh: a fresh player (tests call it between runs).</summary>
         public static void Reset()
@@ -157,7 +157,6 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        internal static void Delayed(float t, Action action) { invokes.Add(new InvokeItem { time = Time.time + t, repeat = -1, action = action }); }
         internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
         {
             invokes.Add(new InvokeItem { target = mb, method = method, time = Time.time + time, repeat = repeat });
@@ -196,8 +195,7 @@ namespace UnityEngine
             {
                 if (!invokes.Contains(i) || Time.time + 1e-4f < i.time) continue;
                 if (i.repeat > 0) i.time += i.repeat; else invokes.Remove(i);
-                if (i.action != null) i.action();
-                else if (i.target != null && i.target.gameObject != null) CallMethod(i.target, i.method, null);
+                if (i.target != null && i.target.gameObject != null) CallMethod(i.target, i.method, null);
                 else invokes.Remove(i);
             }
             foreach (var c in coroutines.ToArray())
@@ -328,7 +326,6 @@ namespace UnityEngine
         internal readonly IEnumerator Routine;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, stopped, endOfFrame;
-        internal string methodName;
         internal readonly float started = Time.time;
         internal Coroutine waitedBy;
         private float waitUntil = -1;

@@ -19,7 +19,6 @@ namespace UnityEngine.SceneManagement
         public static readonly List<KeyValuePair<string, Action>> Scenes = new List<KeyValuePair<string, Action>>();
         private static Scene active;
         public static event Action<Scene, Scene> activeSceneChanged;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static void Register(string name, Action builder) { Scenes.RemoveAll(s => s.Key == name); Scenes.Add(new KeyValuePair<string, Action>(name, builder)); }
         public static Scene GetActiveScene() { return active; }
@@ -32,7 +31,6 @@ namespace UnityEngine.SceneManagement
             Engine.pendingSceneLoad = () => Load(name, op);
         }
         public static AsyncOperation LoadSceneAsync(string name) { return LoadSceneAsync(name, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int index) { return LoadSceneAsync(Scenes[index].Key); }
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
@@ -53,7 +51,6 @@ namespace UnityEngine.SceneManagement
             if (op != null) { op.isDone = true; op.progress = 1; }
             foreach (var root in Engine.RootObjects().ToArray())
                 if (root.dontDestroy) root.BroadcastMessage("OnLevelWasLoaded", index);
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
             activeSceneChanged?.Invoke(old, active);
         }
     }

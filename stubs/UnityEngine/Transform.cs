@@ -57,7 +57,6 @@ namespace UnityEngine
         }
         private static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-        public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
 
         public Transform GetChild(int index) { return children[index]; }
