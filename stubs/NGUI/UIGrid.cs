@@ -48,10 +48,8 @@ public class UIGrid : MonoBehaviour
         int cols = 0, rows = 0;
         for (int i = 0; i < list.Count; i++)
         {
-            int along = maxPerLine > 0 ? i % maxPerLine : i;
-            int line = maxPerLine > 0 ? i / maxPerLine : 0;
-            int col = along;
-            int row = line;
+            int col = maxPerLine > 0 ? i % maxPerLine : i;
+            int row = maxPerLine > 0 ? i / maxPerLine : 0;
             cols = Mathf.Max(cols, col);
             rows = Mathf.Max(rows, row);
             var z = list[i].localPosition.z;
