@@ -130,6 +130,12 @@ using UnityEngine;
 						_curAnimation++;
 						_repCount=0;
 						_spriteNum=0;
+						if (_curAnimation < ManAnimations.Count) {
+							if (ManAnimations [_curAnimation].FromV3 != Vector3.zero) {
+								UnitySprite.transform.localPosition=ManAnimations [_curAnimation].FromV3;
+							}
+							UnitySprite.transform.localScale=(ManAnimations[_curAnimation].IsInvertedSprite)? new Vector3(-150,150,150): new Vector3(150,150,150);
+						}
 					}
 					else{
 
