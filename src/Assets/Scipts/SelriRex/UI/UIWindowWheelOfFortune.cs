@@ -77,6 +77,7 @@ namespace Assets.Scipts.SelriRex.UI
             if (www.error != null)
             {
                 Debug.LogError("www error " + www.error);
+                LoadJsonFromDisk();
                 yield break;
             }
             var wt = LoadFromString(www.text);
