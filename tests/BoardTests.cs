@@ -139,6 +139,19 @@ public class BoardTests
     }
 
     [Fact]
+    public void AMatchTakesOneLayerOffADoubleCookieTile()
+    {
+        var ls = Level(Three);
+        foreach (var t in ls.Tiles) { t.TileType = TileTypes.Cookie2; t.TileColor = GemColor.AnyColor; }
+        var gc = Start(ls);
+
+        Swipe(gc, 4, 1, 5, 1);
+
+        Assert.Equal(TileTypes.Cookie1, gc.CurTiles[5, 0].TileType);
+        Assert.Equal(TileTypes.Cookie2, gc.CurTiles[0, 0].TileType);
+    }
+
+    [Fact]
     public void TheLevelIsWonWhenTheRecipeIsMet()
     {
         var gc = Start(Level(Three, turns: 5, colorOneToCollect: 3));

@@ -836,7 +836,7 @@ namespace Assets.Scripts.Match3
             var tile = tb[gem.X, gem.Y];
             var result = (tile.TileType == TileTypes.Cookie1 || tile.TileType == TileTypes.Cookie2) && (tile.TileColor == GemColor.AnyColor || gem.ColorOnDestroy == tile.TileColor || gem.DestroyBySkill );
             if (updateBoard && result)
-                tile.TileType = tile.TileType == TileTypes.Cookie1 ? TileTypes.Base : TileTypes.Ice1;
+                tile.TileType = tile.TileType == TileTypes.Cookie1 ? TileTypes.Base : TileTypes.Cookie1;
             return result;
         }
 
