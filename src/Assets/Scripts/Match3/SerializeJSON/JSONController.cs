@@ -26,13 +26,15 @@ namespace Assets.Scripts.Match3.SerializeJSON
 
         public static SessionStackTrace DeSerializeSessionBson(string pathBson)
         {
-            // Uses no anti-cheat converters, and the file stream is left open after reading.
-            var fs = File.Open(pathBson, FileMode.Open);
-            var reader = new BsonReader(fs);
-            var sr = new JsonSerializer();
-            var sess = sr.Deserialize<SessionStackTrace>(reader);
-            sess.GenerateSeedsArray();
-            return sess;
+            // Uses no anti-cheat converters.
+            using (var fs = File.Open(pathBson, FileMode.Open))
+            using (var reader = new BsonReader(fs))
+            {
+                var sr = new JsonSerializer();
+                var sess = sr.Deserialize<SessionStackTrace>(reader);
+                sess.GenerateSeedsArray();
+                return sess;
+            }
         }
 
         public static string SerializeSession(SessionStackTrace s)
