@@ -843,10 +843,8 @@ namespace Assets.Scripts.Match3.Tests
         }
         private static void ManCreateMatrixemptyTiles3(out Tile[,] tiles, out Gem[,] boardGems)
         {
-            // tiles is null here, so the GetLength call on the next line throws before any gem is
-            // created. The assignments below also index up to row 6, beyond what a 4-row board
-            // would hold.
-            tiles = null;
+            // The assignments below index up to row 6 and column 4, so the board is 7 by 5.
+            tiles = new Tile[7, 5];
 
             boardGems = new Gem[tiles.GetLength(0), tiles.GetLength(1)];
 
