@@ -97,7 +97,9 @@ namespace Assets.Scripts.Match3
             _borders = new List<BorderExamples>();
             foreach (var sname in ExampleSpriteNames)
             {
-                _borders.Add(GenerateBorderFromString(sname));
+                var be = GenerateBorderFromString(sname);
+                if (be != null)
+                    _borders.Add(be);
             }
 
         }
@@ -113,8 +115,8 @@ namespace Assets.Scripts.Match3
             if (datanames.Length < 7)
             {
                 Debug.LogWarning("problem parse " + sname);
-                // Returns null for short names, and ParseListOfExamples adds that null to _borders
-                // as it is.
+                // Returns null for short names, and ParseListOfExamples leaves that null out of
+                // _borders.
                 return null;
             }
             var be = new BorderExamples();
