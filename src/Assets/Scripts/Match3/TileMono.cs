@@ -371,10 +371,10 @@ namespace Assets.Scripts.Match3
             }
 
             // Durations under 0.01 s are applied at once; the position change is added as an
-            // offset, while the scale is set absolutely.
+            // offset only when the action is marked relative, while the scale is set absolutely.
             if (Mathf.Abs(ec.TweenDuration) < 0.01f)
             {
-                moverLayer.transform.localPosition += ec.TweenChangePos;
+                moverLayer.transform.localPosition = ec.IsRealative ? moverLayer.transform.localPosition + ec.TweenChangePos : ec.TweenChangePos;
                 moverLayer.transform.localScale = ec.TweenChangeScale;
 
                 CompliteEcAction();
