@@ -155,8 +155,9 @@ public class UIWindowMainGame : SimpleWindow
 
     void NewBoardLoaded()
     {
-        // The stars are hidden on each new board, but maxStarActiv is not reset here, so a star
-        // already lit with an equal or higher id will not fire again.
+        // The stars are hidden on each new board and maxStarActiv is reset, so each star can fire
+        // again when the score reaches it.
+        maxStarActiv = -1;
         NGUITools.SetActive( Stars[0], false );
         NGUITools.SetActive( Stars[1], false );
         NGUITools.SetActive( Stars[2], false );
