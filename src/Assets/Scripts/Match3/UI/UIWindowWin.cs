@@ -87,7 +87,7 @@ namespace Assets.Scripts.Match3.UI
         protected override void Init()
         {
             base.Init();
-            _hour = Debug.isDebugBuild ? DebugHourInSec: 60;
+            _hour = Debug.isDebugBuild ? DebugHourInSec: 3600;
         }
 
         protected override void CutsomActivate()
