@@ -17,8 +17,13 @@ public class AutoAbTestRegister : MonoBehaviour
         // When OnlyForNewUsers is set, players who have reached past level 1 are never entered.
         if (OnlyForNewUsers && Eprefs.GetInt("LevelMaxReached", 1) > 1)
             return;
+#if UNITY_ANDROID
         if (DisableOnAndroid)
             return;
+#elif UNITY_IOS
+        if (DisableOnIos)
+            return;
+#endif
         // A value of -1 means the player is not yet in a group, so an existing group is never
         // drawn again.
         int group = Eprefs.GetInt(SK.InAbTestGroupPrefix + AbTestNum, -1);
