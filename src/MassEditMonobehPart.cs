@@ -25,6 +25,11 @@ public class MassEditMonobehPart : MonoBehaviour
         // Header columns must stay in the same order as the format string in ChapterToCsv.
         _output = "lvl;id;loose;turns;s1;s2;s3;abgroup\n";
         string outputDir = _currentConfig.PathToStoreServerLevels;
+        if (!Directory.Exists(outputDir))
+        {
+            Debug.LogWarning("not found dir " + outputDir);
+            Directory.CreateDirectory(outputDir);
+        }
         ConfigGame gc = ConfigManager.GetConfig();
 
         for (int idc = 0; idc < gc.CountMainStoryChaps(); idc++)
@@ -48,11 +53,6 @@ public class MassEditMonobehPart : MonoBehaviour
         }
 
         
-        if (!Directory.Exists(outputDir))
-        {
-            Debug.LogWarning("not found dir " + outputDir);
-            Directory.CreateDirectory(outputDir);
-        }
         // The path is joined without a separator, so the directory setting must end with one.
         string filepath = outputDir + _currentConfig.FileExportCSV;
 
