@@ -48,7 +48,13 @@ public class PlatformToggle : MonoBehaviour
             obj.Add(DefaultObject);
         }
 
-        // AndroidObject is always the element selected here.
-        TormenexStatic.ToogleElements(obj, AndroidObject);
+        // The variant for the build platform is the element selected here.
+        GameObject selected = DefaultObject;
+#if UNITY_ANDROID
+        selected = AndroidObject;
+#elif UNITY_IOS
+        selected = IosObject;
+#endif
+        TormenexStatic.ToogleElements(obj, selected);
     }
 }

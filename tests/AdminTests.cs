@@ -476,8 +476,8 @@ public class AdminTests
         Assert.True(groups[1].activeSelf);
         PressGui(toggles, "Next Group 2");
         Assert.True(groups[0].activeSelf);
-        // The platform toggle shows the Android variant on waking.
-        Assert.Equal(new[] { true, false, false }, platforms.Select(p => p.activeSelf));
+        // The platform toggle shows the default variant on waking, as the build is neither Android nor iOS.
+        Assert.Equal(new[] { false, false, true }, platforms.Select(p => p.activeSelf));
 
         // The inspector ticks: objects created under the tool and under each point, removed, and the bolt aimed.
         create.Now = true;
