@@ -7,6 +7,7 @@ public class TutorInMenuCollect : TutorBase
 
 
     public TutorBusterController _TutorBusterController;
+    private bool _isComplite;
     void Awake()
     {
         // The menu loader broadcasts SelectLevel right after spawning this prefab, which starts
@@ -28,6 +29,10 @@ public class TutorInMenuCollect : TutorBase
 
     void StartTutor()
     {
+        if (_isComplite)
+        {
+            return;
+        }
         TutorLoaderMenu.Instance.ActivateTutorLock();
         IsStarted = true;
 
@@ -60,6 +65,7 @@ public class TutorInMenuCollect : TutorBase
             // Menu tutorials save completion under a separate prefix from in-game ones, so the
             // same id can be done in one place and pending in the other.
             Eprefs.SetInt(SK.TutorMenuComplitePrefix + IdTutor, 1);
+            _isComplite = true;
             TutorLoaderMenu.Instance.DeActivateTutorLock();
 
             IsStarted = false;
@@ -74,7 +80,8 @@ public class TutorInMenuCollect : TutorBase
             return;
         }
         TutorComplitePhase();
-        DeactivateStage(CurStage - 1);
+        if (CurStage - 1 < StageTutors.Count)
+            DeactivateStage(CurStage - 1);
         ActivateStage(CurStage);
     }
 
@@ -142,7 +149,7 @@ public class TutorInMenuCollect : TutorBase
         // stage just finished.
         Eprefs.SetInt(SK.TutorMenuComplitePrefix + IdTutor + "_" + CurStage, 1);
         CurStage++;
-        if (StageTutors[CurStage - 1].UnlockAfterComplite)
+        if (CurStage - 1 < StageTutors.Count && StageTutors[CurStage - 1].UnlockAfterComplite)
         {
             TutorLoaderMenu.Instance.DeActivateTutorLock();
         }
