@@ -12,8 +12,12 @@ public class UIInEditModeActivate : MonoBehaviour {
 	void Awake ()
 	{
 	    UpdateView();
-        Messenger.AddListener(GameEvents.ToggleEditMode.ToString(),ToggleEditMode);
 	}
+
+    private void OnEnable()
+    {
+        Messenger.AddListener(GameEvents.ToggleEditMode.ToString(),ToggleEditMode);
+    }
 
     private void OnDisable()
     {
