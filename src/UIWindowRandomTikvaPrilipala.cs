@@ -142,6 +142,8 @@ public class UIWindowRandomTikvaPrilipala : UIWindowAdmins {
         // 3 gems while id 2 is selected moves the selection to 0.
         if (_curGemsList.Count <= _curSelectedId)
             _curSelectedId = 0;
+        if (_curGemsList.Count == 0)
+            return;
         CurrentSelectGemView.spriteName = _curGemsList[_curSelectedId].GetViewName();
         CurrentSelectLabel.text = _curGemsList[_curSelectedId].GetViewName();
         CurrentSelectIdLabel.text = _curSelectedId.ToString();
