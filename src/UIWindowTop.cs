@@ -107,11 +107,12 @@ public class UIWindowTop : SimpleWindow
             ObscuredInt high =Eprefs.GetInt(rec);
             scorenow += high;
         }
-        // A position past the last row puts the player in the last row with the summed score;
+        // A position past the last shown row puts the player in the last row with the summed score;
         // otherwise that row keeps its server score.
-        if (val >= _requestsPlaceHolders.Length)
+        int shownRows = Mathf.Min(Users.Length, _requestsPlaceHolders.Length);
+        if (val >= shownRows)
         {
-            _requestsPlaceHolders[_requestsPlaceHolders.Length - 1].SetSpecialUser(true,scorenow);
+            _requestsPlaceHolders[shownRows - 1].SetSpecialUser(true,scorenow);
         }
         else
         {

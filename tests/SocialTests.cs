@@ -293,6 +293,12 @@ public class SocialTests
         SocialServer.Instance.SendLevelHighScore(s => { }, (s, e) => { }, 1, 999999, other);
         Until(() => server.UserByToken(other).Scores.ContainsKey(1));
 
+        // With no score sent yet the player places past the one row shown, and is put in that row.
+        var top = Popups + "WINDOW TopWindow Group 2/";
+        Game.Execute("click UI Root/ButtonTop");
+        Until(() => Game.Find(top + "Users/User0") != null && GameTests.Text(top + "Users/User0/Name") == "Компот");
+        Game.Execute("click " + top + "ButtonClose");
+
         // The win window sends the player's score and shows the level's top.
         UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
         Game.Settle();
@@ -310,7 +316,6 @@ public class SocialTests
         // The map's top of all levels puts the other player first too.
         Game.Execute("click " + win + "ButtonMenu");
         Game.Execute("click UI Root/ButtonTop");
-        var top = Popups + "WINDOW TopWindow Group 2/";
         Until(() => Game.Find(top + "HasRequests") != null && Game.Find(top + "Users/User1") != null);
         Assert.Equal("Прилипала " + otherId, GameTests.Text(top + "Users/User0/Name"));
         Assert.Equal("999999", GameTests.Text(top + "Users/User0/Score"));
