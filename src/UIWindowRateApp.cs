@@ -8,8 +8,8 @@ public class UIWindowRateApp : SimpleWindow
 	protected override void Init()
 	{
 		base.Init();
-		// Debug builds use DebugHourInSec seconds as the time unit; release builds use 60.
-		_hour = Debug.isDebugBuild ? DebugHourInSec : 60;
+		// Debug builds use DebugHourInSec seconds as the time unit; release builds use 3600.
+		_hour = Debug.isDebugBuild ? DebugHourInSec : 3600;
 		Messenger.AddListener<int>(TormenexEvents.AnswerFromTimeServer.ToString(), OnGetTimeFromServer);
 	}
 

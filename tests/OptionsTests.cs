@@ -172,8 +172,9 @@ public class OptionsTests
         Game.Start();
         Application.OpenedUrls.Clear();
         // The time server's first answer is the start of play; later answers are broadcast here.
-        int start = Eprefs.GetInt(SK.FirstRunGameTime, -1), hour = 60;
+        int start = Eprefs.GetInt(SK.FirstRunGameTime, -1), hour = 3600;
         Assert.InRange(start, 1, int.MaxValue);
+        Messenger.Broadcast(TormenexEvents.AnswerFromTimeServer.ToString(), start + 71 * hour);
         Assert.False(GameTests.IsOpen(WindowNames.RateApp));
 
         Messenger.Broadcast(TormenexEvents.AnswerFromTimeServer.ToString(), start + 72 * hour);
