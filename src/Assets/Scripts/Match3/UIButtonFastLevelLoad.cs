@@ -14,12 +14,12 @@ namespace Assets.Scripts.Match3
 
         private void Awake()
         {
-            // Subscribes before the admin check. If the object is then destroyed, OnDisable
-            // removes the listener.
-            Messenger.AddListener(GameEvents.GameStart.ToString(), GameStart);
             if (!ConfigManager.GetConfig().AdminIsApproved())
                 Destroy(gameObject);
         }
+        // Subscribes on each enable. If the object is destroyed by the admin check, OnDisable
+        // removes the listener.
+        private void OnEnable() { Messenger.AddListener(GameEvents.GameStart.ToString(), GameStart); }
         private void OnDisable() { Messenger.RemoveListener(GameEvents.GameStart.ToString(), GameStart); }
         private void GameStart() { UpdateView(); }
 
