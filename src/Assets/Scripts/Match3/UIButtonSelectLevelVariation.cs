@@ -18,10 +18,10 @@ namespace Assets.Scripts.Match3
 
         private void Awake()
         {
-            Messenger.AddListener(GameEvents.GameStart.ToString(), GameStart);
             if (!ConfigManager.GetConfig().AdminIsApproved())
                 Destroy(gameObject);
         }
+        private void OnEnable() { Messenger.AddListener(GameEvents.GameStart.ToString(), GameStart); }
         private void OnDisable() { Messenger.RemoveListener(GameEvents.GameStart.ToString(), GameStart); }
         private void GameStart() { UpdateView(); }
 
