@@ -274,7 +274,7 @@ namespace Assets.Scripts.Match3.UI
 
             if (!specUFound)
             {
-                TopUsers[TopUsers.Length - 1].SetSpecialUser(true, hs);
+                TopUsers[Mathf.Min(Users.Length, TopUsers.Length) - 1].SetSpecialUser(true, hs);
             }
             NGUITools.SetActive(TopBlock, true);
         }
