@@ -543,37 +543,37 @@ namespace Assets.Scripts.Match3
         /// </summary>
         public void Swap(Gem fromGem)
         {
-            var copy = GColor;
+            var color = GColor;
             GColor = fromGem.GColor;
-            fromGem.GColor = copy;
+            fromGem.GColor = color;
 
-            var copy2 = GType;
+            var type = GType;
             GType = fromGem.GType;
-            fromGem.GType = copy2;
+            fromGem.GType = type;
 
-            var copy3 = AutoDestruct;
+            var autoDestruct = AutoDestruct;
             AutoDestruct = fromGem.AutoDestruct;
-            fromGem.AutoDestruct = copy3;
+            fromGem.AutoDestruct = autoDestruct;
 
-            var copy5 = TypeOnDestroy;
+            var typeOnDestroy = TypeOnDestroy;
             TypeOnDestroy = fromGem.TypeOnDestroy;
-            fromGem.TypeOnDestroy = copy5;
+            fromGem.TypeOnDestroy = typeOnDestroy;
 
-            var copy6 = ColorOnDestroy;
+            var colorOnDestroy = ColorOnDestroy;
             ColorOnDestroy = fromGem.ColorOnDestroy;
-            fromGem.ColorOnDestroy = copy6;
+            fromGem.ColorOnDestroy = colorOnDestroy;
 
-            var copy7 = ThiefMove;
+            var thiefMove = ThiefMove;
             ThiefMove = fromGem.ThiefMove;
-            fromGem.ThiefMove = copy7;
+            fromGem.ThiefMove = thiefMove;
 
-            var copy12 = Timer;
+            var timer = Timer;
             Timer = fromGem.Timer;
-            fromGem.Timer = copy12;
+            fromGem.Timer = timer;
 
-            var copy10 = IsCreatedByPumpkin;
+            var isCreatedByPumpkin = IsCreatedByPumpkin;
             IsCreatedByPumpkin = fromGem.IsCreatedByPumpkin;
-            fromGem.IsCreatedByPumpkin = copy10;
+            fromGem.IsCreatedByPumpkin = isCreatedByPumpkin;
 
         }
 
