@@ -83,8 +83,7 @@ namespace Assets.Scripts.Match3
 
                 for (int i = 0; i < aml.Count; i++) {
                     Tile tile1 = aml[i];
-                    int num2 = i + 1;
-                    tile1.AutoMoverOrderNum = num2;
+                    tile1.AutoMoverOrderNum = i + 1;
                     int nextIndex = i + 1;
                     if (nextIndex >= aml.Count)
                     {
