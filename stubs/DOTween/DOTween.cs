@@ -73,8 +73,7 @@ namespace DG.Tweening
         public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
         {
             float value = from;
-            var t = DOTween.To(() => value, x => { value = x; onVirtualUpdate?.Invoke(x); }, to, duration);
-            return t;
+            return DOTween.To(() => value, x => { value = x; onVirtualUpdate?.Invoke(x); }, to, duration);
         }
     }
 
