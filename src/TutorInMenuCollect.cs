@@ -80,8 +80,7 @@ public class TutorInMenuCollect : TutorBase
             return;
         }
         TutorComplitePhase();
-        if (CurStage - 1 < StageTutors.Count)
-            DeactivateStage(CurStage - 1);
+        DeactivateStage(CurStage - 1);
         ActivateStage(CurStage);
     }
 
@@ -111,6 +110,11 @@ public class TutorInMenuCollect : TutorBase
 
     protected override void DeactivateStage(int index)
     {
+        // As in ActivateStage, a stage index past the list has nothing to hide.
+        if (index >= StageTutors.Count)
+        {
+            return;
+        }
         NGUITools.SetActive(StageTutors[index].DescriptionGameObject, false);
         NGUITools.SetActive(StageTutors[index].ViewMaskHolls, false);
         TutorLoaderMenu.Instance.SetTutorialPanel(false);
