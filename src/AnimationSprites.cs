@@ -74,6 +74,13 @@ using UnityEngine;
 			_repCount = 0;
 			IsWork = true;
 
+			ApplyStepStart();
+		}
+
+		/// <summary>
+		/// Puts the sprite at the current step's start position and orientation.
+		/// </summary>
+		void ApplyStepStart(){
 			// Scale 150 on each axis, with x negated to mirror the sprite horizontally.
 			UnitySprite.transform.localScale=(ManAnimations[_curAnimation].IsInvertedSprite)? new Vector3(-150,150,150): new Vector3(150,150,150);
 		// A zero FromV3 means "keep the current position", so a step can never start exactly at
@@ -131,10 +138,7 @@ using UnityEngine;
 						_repCount=0;
 						_spriteNum=0;
 						if (_curAnimation < ManAnimations.Count) {
-							if (ManAnimations [_curAnimation].FromV3 != Vector3.zero) {
-								UnitySprite.transform.localPosition=ManAnimations [_curAnimation].FromV3;
-							}
-							UnitySprite.transform.localScale=(ManAnimations[_curAnimation].IsInvertedSprite)? new Vector3(-150,150,150): new Vector3(150,150,150);
+							ApplyStepStart();
 						}
 					}
 					else{
@@ -190,12 +194,7 @@ using UnityEngine;
 					
 					
 					
-							if (ManAnimations [_curAnimation].FromV3 != Vector3.zero) {
-								UnitySprite.transform.localPosition=ManAnimations [_curAnimation].FromV3;
-
-							}
-
-						UnitySprite.transform.localScale=(ManAnimations[_curAnimation].IsInvertedSprite)? new Vector3(-150,150,150): new Vector3(150,150,150);
+						ApplyStepStart();
 
 						}
 					
