@@ -95,14 +95,15 @@ public class UIBoardClickCatcher : MonoBehaviour
             if (Mathf.Abs(_prevY - nY) > 1)
                 nY = _prevY > nY ? _prevY - 1 : _prevY + 1;
 
-            // When both row and column changed, one is dropped based on the larger component of
-            // the accumulated drag, so each event is a one-step move.
+            // When both row and column changed, the change across the smaller component of the
+            // accumulated drag is dropped (a mostly horizontal drag keeps the column), so each
+            // event is a one-step move.
             if (nX != _prevX && _prevY != nY)
             {
                 if(Mathf.Abs(_delta.x)>Mathf.Abs(_delta.y))
-                    nY = _prevY;
-                else
                     nX = _prevX;
+                else
+                    nY = _prevY;
             }
 
             // Payload order is new row, new column, old row, old column. The new tile becomes the

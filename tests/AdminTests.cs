@@ -529,6 +529,51 @@ public class AdminTests
     }
 
     [Fact]
+    public void TheAiSearchesPickTheMoveThatMeetsTheGoalsAndTheTesterKeepsTheLevelsTurns()
+    {
+        GameTests.StartLevel();
+        var ai = AIControllerV2.Instance;
+        // What each move collects of the goal, twenty times (the copies' refills vary), and the goal
+        // set to the most that a move always collects. A search picks a move that met the goal in
+        // each of its games: one that meets it at least half the time.
+        var collected = Gc.AllMoves.Select(m => Enumerable.Range(0, 20).Select(i =>
+        {
+            var copy = Gc.CreateCopy(true, false);
+            copy.FirstRecipe[0].CountItem = 100;
+            copy.SwapByMove(m);
+            return 100 - copy.FirstRecipe[0].CountItem;
+        }).ToList()).ToList();
+        int goal = collected.Max(c => c.Min());
+        Gc.FirstRecipe[0].CountItem = goal;
+        var meeting = Gc.AllMoves.Where((m, i) => collected[i].Count(c => c >= goal) >= 10).Select(m => m.ToString()).ToList();
+        var picked = new List<string>();
+        System.Action<string, LogType> log = (text, type) => { if (text.StartsWith("------Move to do ")) picked.Add(text.Substring(17)); };
+        Debug.Logged += log;
+        try
+        {
+            ai.SetIterations("16");
+            ai.SetRandomGameDepth("1");
+            foreach (var algo in new[] { AIControllerV2.TypeMontecarlo.ByTurnW, AIControllerV2.TypeMontecarlo.ByRecipeCollect, AIControllerV2.TypeMontecarlo.ByRecipePriority })
+            {
+                ai.CurrentAlgo = algo;
+                var count = picked.Count;
+                ai.StartSingleTurnAlgo();
+                for (int i = 0; i < 60 && picked.Count == count; i++) Game.Wait(1);
+            }
+        }
+        finally { Debug.Logged -= log; }
+        Assert.Equal(3, picked.Count);
+        Assert.All(picked, p => Assert.Contains(p, meeting));
+
+        // A batch of no games (the count failed to parse) leaves the level's turns as they were.
+        ai.SetCountGames("none");
+        ai.SetCustomLevel("1");
+        ai.TestAllCustomLevels();
+        Game.Wait(6);
+        Assert.Equal((int)LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings.TurnToLoose, (int)Gc.CurLevelSettings.TurnToLoose);
+    }
+
+    [Fact]
     public void OnAnApprovedDeviceTheDebugButtonsRunTheAiTesterAndAddLivesAndMoney()
     {
         // Test set-up: the config approves this device (the Adminka flag and its id in the list).
@@ -577,6 +622,8 @@ public class AdminTests
             var dir = Path.Combine(Application.persistentDataPath, "simulated");
             for (int i = 0; i < 600 && !Directory.GetFiles(dir, "1_*.txt").Any(); i++) Game.Wait(1);
             Assert.Matches(@"^(-1|\d+)$", File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "1_*.txt"))).Single());
+            // The ten turns it adds to the level are taken back when it ends.
+            Assert.Equal((int)LoadServerLevels.Instance.LoadLevelDataById(1).LvlSettings.TurnToLoose, (int)Gc.CurLevelSettings.TurnToLoose);
 
             // ShareAdminButtons' "HP +1" and "Money +100".
             int hp = CurrencyController.Instance.Hp, money = CurrencyController.Instance.Money;

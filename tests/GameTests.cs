@@ -122,6 +122,39 @@ public class GameTests
     }
 
     [Fact]
+    public void ADiagonalDragSwapsAlongItsLongerAxis()
+    {
+        StartLevel();
+        var swipes = new System.Collections.Generic.List<int[]>();
+        Messenger.AddListener<int[]>(GameEvents.SwipeGem.ToString(), swipes.Add);
+        var catcher = Object.FindObjectOfType<UIBoardClickCatcher>();
+        var from = Game.TileCentre(catcher, 2, 2);
+        var right = Game.TileCentre(catcher, 2, 3) - from;
+        var down = Game.TileCentre(catcher, 3, 2) - from;
+
+        // Mostly to the right, and just over into the row below.
+        UICamera.Press(catcher.gameObject, from);
+        UICamera.DragTo(from + right + down * 0.6f);
+        UICamera.Release();
+
+        Assert.Equal(new[] { 2, 3, 2, 2 }, swipes[0]);
+    }
+
+    [Fact]
+    public void APieceThatStopsShowingAFruitLeavesTheFruitAnimations()
+    {
+        StartLevel();
+        PlayAMove();
+        Game.Execute("wait 10");
+
+        var animated = (System.Collections.IList)typeof(BoardVisualController).GetField("ActiveGemAnimators",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(BoardVisualController.Instance);
+        var gems = Object.FindObjectsOfType<GemMono>().Where(g => g.SpriteView.gameObject.activeSelf).ToList();
+        Assert.NotEmpty(gems);
+        Assert.All(gems, g => Assert.DoesNotContain(g.FruitsAnimated, f => animated.Contains(f.GetComponent<FruitAnimationController>())));
+    }
+
+    [Fact]
     public void AnInvalidSwipeSwapsBack()
     {
         StartLevel();
@@ -143,8 +176,15 @@ public class GameTests
     {
         StartLevel(coins: 100);
         Gc.CurLevelSettings.TurnToLoose = 1;
+        // Five goals, one more than the window's slots: the fifth is not shown, and stays a goal.
+        for (int i = 0; i < 4; i++)
+        {
+            Gc.FirstRecipe.Add(new RecipeItem { CountItem = 1 });
+            Gc.CurLevelSettings.Recipe.Add(new RecipeItem { CountItem = 1 });
+        }
         PlayAMove();
         Assert.True(IsOpen(WindowNames.EndTurns));
+        Assert.Equal(5, Gc.FirstRecipe.Count);
         var coins = (int)CurrencyController.Instance.Money;
         var price = (int)CurrencyController.Instance.GetPriceContinueGame();
 

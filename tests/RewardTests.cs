@@ -100,6 +100,13 @@ public class RewardTests
         Game.Execute("click " + Wheels + "WheelObject/Stone");
         slot = int.Parse(Flurry.Events.FindLast(e => e.Key == "WheelReward").Value["slot"]);
         Assert.Equal(100 - 19 + (slot == 0 ? 50 : 0), PlayerPrefs.GetInt("MoneyCount"));
+
+        // Back after two days away, in a run begun two days ago: the run starts again.
+        PlayerPrefs.SetInt("LastServTime", Now() - 2 * 86400);
+        PlayerPrefs.SetInt("DaysInRowStartTime", Now() - 2 * 86400);
+        PlayerPrefs.Save();
+        Game.Start();
+        Assert.InRange(PlayerPrefs.GetInt("DaysInRowStartTime"), Now() - 60, Now());
     }
 
     [Fact]

@@ -540,11 +540,11 @@ namespace Assets.Scripts.Match3
 					GameLoader.Instance.CurGC, iterations, depth, p, t));
 			}
 
-			// Takes the margin back off the shared level settings when the batch ends. This undoes
-			// an extension that FullGameSimulateByAlgo writes to the copies, so a changed margin,
-			// or a stop partway through, moves the real level's limit.
+			// Puts the level's own limit back on the shared level settings when the batch ends.
+			// This undoes the extension that FullGameSimulateByAlgo writes through the copies,
+			// which share the settings.
 			var ls = GameLoader.Instance.CurGC.CurLevelSettings;
-			ls.TurnToLoose = ls.TurnToLoose - addTurnsToAnalyze;
+			ls.TurnToLoose = depth - addTurnsToAnalyze;
 		}
 		
 		private IEnumerator FullGameSimulateByAlgo(
@@ -556,8 +556,8 @@ namespace Assets.Scripts.Match3
 			_curSimulatedGC = gc.CreateCopy(true, false);
 			_curSimulatedGC.RecreateBoardFromSettings();
 			_curSimulatedGC.GenerateVisual = false;
-			// Applies the extended limit to the copy only, so the simulation can go past the
-			// level's real limit.
+			// Applies the extended limit to the settings that the copy shares with the level, so
+			// the simulation can go past the level's real limit.
 			_curSimulatedGC.CurLevelSettings.TurnToLoose = maxTurnDepth;
 			_curSimulatedGC.CheckLevelForCorrectStartPosition();
 
@@ -658,7 +658,8 @@ namespace Assets.Scripts.Match3
 					case GameState.Win:
 					{
 						// A loss is also predicted when the win took more turns than the estimate
-						// from CheckForUserWin.
+						// from CheckForUserWin, taken on the level's own limit.
+						_curSimulatedGC.CurLevelSettings.TurnToLoose = maxTurnDepth - addTurnsToAnalyze;
 						if (ti > CheckForUserWin(_curSimulatedGC.CurLevelSettings))
 						{
 							_loosePredicts++;
@@ -781,8 +782,7 @@ namespace Assets.Scripts.Match3
 			int bestWins = 10000;
 			_betsMove = null;
 
-			// Every move shares the same copy gcn, and the move itself is never applied before the
-			// random games, so the random playouts are what tell the moves apart.
+			// Every move shares the same copy gcn; each random game starts with the move itself.
 			for (int index = 0; index < gc.AllMoves.Count; index++)
 			{
 				MatchPoint move = gc.AllMoves[index];
@@ -791,7 +791,7 @@ namespace Assets.Scripts.Match3
 				for (int i = 0; i < iterations; ++i)
 				{
 					Messenger.Broadcast(GameEvents.AdminMessage.ToString(), 4, string.Format(" game {0}/{1}", i, iterations));
-					wins += RandomGameT(gcn, maxTurnDepth);
+					wins += RandomGameT(gcn, maxTurnDepth, move);
 					if (CheckBalancer())
 					{
 						yield return new WaitForEndOfFrame();
@@ -828,7 +828,7 @@ namespace Assets.Scripts.Match3
 				for (int i = 0; i < iterations; ++i)
 				{
 					Messenger.Broadcast(GameEvents.AdminMessage.ToString(), 4, string.Format(" game {0}/{1}", i, iterations));
-					recipeItems += RandomGameR(gcn, _randomGameDepth, usePluse);
+					recipeItems += RandomGameR(gcn, _randomGameDepth, usePluse, move);
 					if (CheckBalancer())
 					{
 						yield return new WaitForEndOfFrame();
@@ -864,7 +864,7 @@ namespace Assets.Scripts.Match3
 				for (int i = 0; i < iterations; ++i)
 				{
 					Messenger.Broadcast(GameEvents.AdminMessage.ToString(), 4, string.Format(" game {0}/{1}", i, iterations));
-					score += RandomGameRecipeComulitive(gcn, _randomGameDepth);
+					score += RandomGameRecipeComulitive(gcn, _randomGameDepth, move);
 					if (CheckBalancer())
 					{
 						yield return new WaitForEndOfFrame();
@@ -902,13 +902,13 @@ namespace Assets.Scripts.Match3
 			return false;
 		}
 		
-		private int RandomGameT(GameController gc, int maxTurnDepth)
+		private int RandomGameT(GameController gc, int maxTurnDepth, MatchPoint firstMove = null)
 		{
 			GameController gcn = gc.CreateCopy(true, false);
 
 			for (int i = 0; i < maxTurnDepth; i++)
 			{
-				MatchPoint move = gcn.AllMoves[Random.Range(0, gcn.AllMoves.Count)];
+				MatchPoint move = i == 0 && firstMove != null ? firstMove : gcn.AllMoves[Random.Range(0, gcn.AllMoves.Count)];
 				gcn.SwapByMove(move);
 
 				int itemsCount = RecipeHelper.CountItemsInRecipe(gcn.CurPlayer == Players.Player1 ? gcn.FirstRecipe : gcn.SecondRecipe);
@@ -921,13 +921,13 @@ namespace Assets.Scripts.Match3
 			return maxTurnDepth;
 		}
 		
-		private int RandomGameR(GameController gc, int maxTurnDepth = 5, bool usePositionCheck = false)
+		private int RandomGameR(GameController gc, int maxTurnDepth = 5, bool usePositionCheck = false, MatchPoint firstMove = null)
 		{
 			GameController gcn = gc.CreateCopy(true, false);
 
 			for (int i = 0; i < maxTurnDepth; i++)
 			{
-				MatchPoint move = gcn.AllMoves[Random.Range(0, gcn.AllMoves.Count)];
+				MatchPoint move = i == 0 && firstMove != null ? firstMove : gcn.AllMoves[Random.Range(0, gcn.AllMoves.Count)];
 				gcn.SwapByMove(move);
 			}
 
@@ -937,7 +937,7 @@ namespace Assets.Scripts.Match3
 				(usePositionCheck ? CheckBoardForGood(gcn.CurrentBoard) : 0);
 		}
 
-		private float RandomGameRecipeComulitive(GameController gc, int maxTurnDepth = 5)
+		private float RandomGameRecipeComulitive(GameController gc, int maxTurnDepth = 5, MatchPoint firstMove = null)
 		{
 			GameController gcn = gc.CreateCopy(true, false);
 			float resultScore = 0;
@@ -947,7 +947,7 @@ namespace Assets.Scripts.Match3
 
 			for (int i = 0; i < maxTurnDepth; i++)
 			{
-				MatchPoint move = gcn.AllMoves[Random.Range(0, gcn.AllMoves.Count)];
+				MatchPoint move = i == 0 && firstMove != null ? firstMove : gcn.AllMoves[Random.Range(0, gcn.AllMoves.Count)];
 				gcn.SwapByMove(move);
 
 				int itemsCount = RecipeHelper.CountItemsInRecipe(
@@ -1306,6 +1306,7 @@ namespace Assets.Scripts.Match3
 
 				yield return StartCoroutine(GameByRecipe(countTryes, Players.Player1));
 			}
+			ls.TurnToLoose = ls.TurnToLoose - 10;
 		}
 
 		public IEnumerator GameByRecipe(int countTryes = 100,

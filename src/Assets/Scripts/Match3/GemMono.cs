@@ -167,7 +167,6 @@ namespace Assets.Scripts.Match3
                     SpriteView.gameObject.SetActive(false);
                     break;
                 default:
-                    currentfruitNum = -1;
                     SpriteView.gameObject.SetActive(true);
                     StopAnimationCooldowns();
                     DisableSpecificFruits();
@@ -197,9 +196,8 @@ namespace Assets.Scripts.Match3
             {
                 item.SetActive(false);
             }
-            // Unregisters the fruit's controller only when a fruit was shown. Because the fruits
-            // were just deactivated above, activeInHierarchy is false here.
-            if (currentfruitNum != -1 && FruitsAnimated[currentfruitNum].activeInHierarchy) {
+            // Unregisters the fruit's controller only when a fruit was shown.
+            if (currentfruitNum != -1) {
                 BoardVisualController.Instance.RemoveGemAnim(FruitsAnimated[currentfruitNum].GetComponent<FruitAnimationController>());
             }
             currentfruitNum = -1;

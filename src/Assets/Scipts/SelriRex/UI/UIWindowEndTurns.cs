@@ -89,12 +89,10 @@ namespace Assets.Scipts.SelriRex.UI
             // "7/10", red while anything is left.
             foreach (var RecipeItem in GameLoader.Instance.CurGC.FirstRecipe)
             {
-                // When there are more goals than slots, the first extra goal is removed from the
-                // live list and the loop stops at once, since the foreach cannot go on after the
-                // list is changed.
+                // When there are more goals than slots, the extra goals are not shown; the live
+                // list keeps them.
                 if (idx >= Reciepts.Length)
                 {
-                    GameLoader.Instance.CurGC.FirstRecipe.Remove(RecipeItem);
                     break;
                 }
                 Reciepts[idx].RecieptSprite.spriteName = RecipeItem.ParamItem.GetViewName(false);

@@ -309,8 +309,9 @@ namespace Assets.Scipts.SelriRex.UI
             // Pending counts are cleared once moved to the wheels.
             Eprefs.SetInt("DailyBonusToGrab", 0);
             Eprefs.SetInt("RowDailyBonusToGrab", 0);
-            // Blocks OnGetTimeFromServer from restarting the day chain while this flag is 1.
-            Eprefs.SetInt("tmpRowDailyBonusToGrab", 1);
+            // The chain bonus is no longer pending, so OnGetTimeFromServer may restart the day
+            // chain again.
+            Eprefs.SetInt("tmpRowDailyBonusToGrab", 0);
 
             RefreshTurnsCount();
             Deactivate();
